@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class InstantDeathCollider : MonoBehaviour
+{
+	void OnTriggerEnter(Collider col)
+	{
+		if(col.gameObject.tag == "Player")
+		{
+			FPSPlayer plyr = col.GetComponent<FPSPlayer>();
+			// Damage one above maximum hit points kills even at full health.
+			plyr.ApplyDamage(plyr.MaximumHitPoints + 1, null, false);
+		}
+	}
+
+	void Reset()
+	{
+		if (GetComponent<Collider>() == null)
+		{
+			gameObject.AddComponent<BoxCollider>();
+			GetComponent<Collider>().isTrigger = true;
+
+		}
+	}
+}

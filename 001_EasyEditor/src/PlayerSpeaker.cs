@@ -1,0 +1,172 @@
+using UnityEngine;
+
+public class PlayerSpeaker : MonoBehaviour
+{
+    [SerializeField]
+    AudioSource audio;
+    [SerializeField]
+    AudioSource uiAudio;
+    [SerializeField]
+    AudioClip[] sfx;
+
+    [Range(0, 1)]
+    public float volume;
+
+    [Header("PlaySfx by number")]
+    public int playSfx;
+
+    public int PlaySfx
+    {
+        get { return playSfx; }
+
+        set
+        {
+            playSfx = value;
+
+            // A missing clip is loaded from Resources on demand and played if found; otherwise
+            // nothing plays.
+            if (sfx[playSfx])
+            {
+                audio.PlayOneShot(sfx[playSfx], volume);
+            }
+            else
+            {
+                CheckForAudioInResources();
+
+                if (sfx[playSfx])
+                {
+                    audio.PlayOneShot(sfx[playSfx], volume);
+                }
+            }
+        }
+    }
+
+    [Header("Special Sfx")]
+    public AudioClip purchaseSound;
+    public AudioClip incomingSfx;
+    public AudioClip hungerReachedZero;
+    public AudioClip toggleHotbarItems;
+    public AudioClip toggleHotbarWeapons;
+    public AudioClip discardCraftingMaterialFromSlot;
+
+    [Header("UI sfx loaded from resources Audio/Player/Resources/UIButtons_Sfx")]
+    public AudioClip standardHover;
+    public AudioClip standardUse;
+
+    private void Start()
+    {
+        // Falls back to an AudioSource on this object when none is assigned in the inspector.
+        if (audio == null)
+        {
+            audio = gameObject.GetComponent<AudioSource>();
+        }
+
+        if (!uiAudio)
+        {
+            // Searches direct children only. If several children are named UIAudioSource with a
+            // source, the last one wins.
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                if (transform.GetChild(i).name == "UIAudioSource" &&
+                    transform.GetChild(i).GetComponent<AudioSource>())
+                {
+                    uiAudio = transform.GetChild(i).GetComponent<AudioSource>();
+                }
+            }
+        }
+
+        // Overwrites any inspector value on each Start. A clip missing from Resources becomes
+        // null, which PlayMenuUIfx skips.
+        standardHover = Resources.Load("UIButtons_Sfx/standardHover") as AudioClip;
+        standardUse = Resources.Load("UIButtons_Sfx/standardUse") as AudioClip;
+    }
+
+    void CheckForAudioInResources()
+    {
+        if (playSfx - 1 <= sfx.Length) // - 1 due to index of array 0
+        {
+            SfxResourceChecker();
+        }
+
+        if (playSfx - 1 > sfx.Length) // - 1 due to index of array 0
+        {
+            // The new array replaces the old one, so clips already cached in sfx are dropped.
+            sfx = new AudioClip[playSfx];
+            SfxResourceChecker();
+        }
+    }
+
+    void SfxResourceChecker()
+    {
+        // Only indices 0 to 6 have a resource path; any other value leaves its slot empty.
+        switch (playSfx)
+        {
+            case 0:
+                AudioClip clip = Resources.Load("UseItemsSfx/jumpPadAirtype_1") as AudioClip;
+                sfx[0] = clip;
+                break;
+
+            case 1:
+                clip = Resources.Load("UseItemsSfx/Eat_crunch_sfx") as AudioClip;
+                sfx[1] = clip;
+                break;
+
+            case 2:
+                clip = Resources.Load("UseItemsSfx/drink_sfx") as AudioClip;
+                sfx[2] = clip;
+                break;
+
+            case 3:
+                clip = Resources.Load("UseItemsSfx/useWoodArmor_sfx") as AudioClip;
+                sfx[3] = clip;
+                break;
+
+            case 4:
+                clip = Resources.Load("UseItemsSfx/useHelmet_Sfx") as AudioClip;
+                sfx[4] = clip;
+                break;
+
+            case 5:
+                clip = Resources.Load("UseItemsSfx/bodyArmor_Sfx") as AudioClip;
+                sfx[5] = clip;
+                break;
+
+            case 6:
+                clip = Resources.Load("UseItemsSfx/heavyArmor_sfx") as AudioClip;
+                sfx[6] = clip;
+                break;
+        }
+    }
+
+    public void PlayUISfx(AudioClip audioclip)
+    {
+        incomingSfx = audioclip;
+        // Plays on the main source at full volume, ignoring the volume field and uiAudio.
+        audio.PlayOneShot(audioclip, 1);
+    }
+
+    public void PlayMenuUIfx(UIHoverAndUse type)
+    {
+
+        switch (type)
+        {
+            case UIHoverAndUse.Hover:
+
+                if (uiAudio && standardHover)
+                {
+                    uiAudio.PlayOneShot(standardHover, 1);
+                }
+
+                break;
+
+            case UIHoverAndUse.Use:
+
+                if (uiAudio && standardUse)
+                {
+                    uiAudio.PlayOneShot(standardUse, 1);
+                }
+
+                break;
+        }
+    }
+}
