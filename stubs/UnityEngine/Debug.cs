@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine: Debug writes to standard output and keeps what was logged for the host.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) => Write("", message);
+        public static void Log(object message, Object context) => Write("", message);
+        public static void LogWarning(object message) => Write("Warning: ", message);
+        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
+        public static void LogError(object message) => Write("Error: ", message);
+        public static void LogError(object message, Object context) => Write("Error: ", message);
+        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
+        public static void LogException(Exception e) => Write("Exception: ", e);
+        // Drawing is the renderer's part: no renderer runs here.
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
+
+        static void Write(string prefix, object message)
+        {
+            string line = prefix + (message ?? "Null");
+            EngineHost.Logs.Add(line);
+            Console.WriteLine(line);
+        }
+    }
+}
