@@ -40,6 +40,8 @@ namespace UnityEngine
             SceneManager.builders[name] = build;
         }
         public static void LoadScene(string name) => SceneManager.Load(name);
+        /// <summary>Async scene loads started and not yet activated.</summary>
+        public static int PendingSceneLoads => SceneManager.PendingAsyncLoads;
 
         public static void Step(float deltaTime = 0.02f) => Engine.Frame(deltaTime);
         public static void Frames(int count) { for (int i = 0; i < count; i++) Step(); }

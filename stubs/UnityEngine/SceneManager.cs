@@ -88,6 +88,8 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        internal static int PendingAsyncLoads => asyncLoads.Count;
+
         internal static void Reset()
         {
             buildScenes.Clear(); builders.Clear(); asyncLoads.Clear();
