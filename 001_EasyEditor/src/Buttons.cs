@@ -12,7 +12,7 @@ public class Buttons : MonoBehaviour
     public void OpenStoreUpgrades()
     {
         // Opens only while the popup is off, so repeated clicks don't reopen it.
-        if (dataComps.store.upgradePopUpStatus == PopUpState.Off)
+        if (dataComps.store.upgradePopUpStatus == UpgradePopUpStatus.Closed)
         {
             dataComps.store.OpenWeaponUpgrade();
         }

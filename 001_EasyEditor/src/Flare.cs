@@ -47,7 +47,7 @@ public class Flare : MonoBehaviour
 		// The wait length is read when the coroutine starts, so the countdown in Update does not
 		// shorten it.
 		yield return new WaitForSeconds(duration);
-		SolroVel.instance.RecyclePooledObj(objectPoolIndex, gameObject);
+		AzuObjectPool.instance.RecyclePooledObj(objectPoolIndex, gameObject);
     }
 
 	void OnTriggerStay(Collider col)

@@ -55,7 +55,7 @@ public class StoreTrigger : MonoBehaviour
             //here we check if the store panel is currently active if the
             //player is performing an upgrade in the store, the store should remain open
            
-            if(dataComps.storePanel.activeSelf && dataComps.store.upgradePopUpStatus == UpgradePopUpStatus.UpgradeClosed)
+            if(dataComps.storePanel.activeSelf && dataComps.store.upgradePopUpStatus == UpgradePopUpStatus.Closed)
             {
                 dataComps.playerInventory_ref.StoreSwitch();
             }

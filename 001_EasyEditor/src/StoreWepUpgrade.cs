@@ -96,7 +96,7 @@ public class StoreWepUpgrade : MonoBehaviour {
 					if (upgrade.upgradeType == MeleeUpgradeType.BlockRanged
 						&& dataComps.invItems_ref.weaponsSaveInventory[0].onlyBlockMelee[dataComps.store.currentWeapon.itemID]) continue;
 
-					if (upgrade.upgradeType == MeleeUpgradeType.BurnsEnemies
+					if (upgrade.upgradeType == MeleeUpgradeType.Burns
 						&& dataComps.invItems_ref.weaponsSaveInventory[0].burnsEnemies[dataComps.store.currentWeapon.itemID]) continue;
 
 					break;

@@ -245,6 +245,27 @@ namespace UnityEngine
             return clone;
         }
 
+        /// <summary>
+        /// As the engine's serializer does for a new component, fills its serialized fields left null:
+        /// strings, arrays and lists empty, serializable classes new.
+        /// </summary>
+        internal static void Deserialize(object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    object value = ft == typeof(string) ? "" :
+                        ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) :
+                        ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(ft) :
+                        depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : null;
+                    if (value == null) continue;
+                    f.SetValue(target, value);
+                    if (!(value is string) && !(value is IList)) Deserialize(value, depth + 1);
+                }
+        }
+
         // ---- coroutines and Invoke ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {

@@ -46,6 +46,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             Component c = (Component)Activator.CreateInstance(type, true);
+            Engine.Deserialize(c, 0);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;
