@@ -61,6 +61,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public Component GetComponentInChildren(Type type) => Engine.Tree(this, false).SelectMany(g => g.components).FirstOrDefault(c => c && type.IsInstanceOfType(c));
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
+            Engine.Tree(this, includeInactive).SelectMany(g => g.components).Where(c => c && type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             Engine.Tree(this, includeInactive).SelectMany(g => g.components).Where(c => c && c is T).Cast<T>().ToArray();
         public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
@@ -145,6 +147,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
         public Component GetComponentInChildren(Type type) => gameObject.GetComponentInChildren(type);
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObject.GetComponentsInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
