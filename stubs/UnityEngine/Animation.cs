@@ -22,6 +22,7 @@ namespace UnityEngine
         public string name;
         public AnimationClip clip;
         public float speed = 1f, time, weight;
+        public int layer;
         public bool enabled;
         public WrapMode wrapMode;
         public float length => clip != null ? clip.length : 0f;

@@ -8,6 +8,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    /// <summary>An engine component (not a script) that acts when its object becomes active.</summary>
+    internal interface IActivation { void Activated(); }
+
     internal static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -71,6 +74,7 @@ namespace UnityEngine
         // ---- lifecycle ----
         internal static void ComponentAdded(Component c)
         {
+            if (c is IActivation a && c.gameObject.activeInHierarchy) a.Activated();
             if (!(c is MonoBehaviour mb) || !c.gameObject.activeInHierarchy) return;
             if (building > 0) { pendingAwake.Add(c); return; }
             Wake(mb);
@@ -90,6 +94,12 @@ namespace UnityEngine
             Message(mb, "OnDisable");
         }
 
+        /// <summary>Engine components that start when their object becomes active (playOnAwake sound and particles).</summary>
+        static void Activated(GameObject go)
+        {
+            foreach (IActivation a in Tree(go, false).SelectMany(g => g.components.OfType<IActivation>()).ToList()) a.Activated();
+        }
+
         internal static void EndBuild()
         {
             if (--building > 0) return;
@@ -103,6 +113,7 @@ namespace UnityEngine
             var behaviours = Tree(go, true).Where(g => g.activeSelf || g == go).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             if (nowActive)
             {
+                Activated(go);
                 if (building > 0) { pendingAwake.AddRange(behaviours); return; }
                 foreach (MonoBehaviour mb in behaviours) Wake(mb);
             }
@@ -176,6 +187,7 @@ namespace UnityEngine
             if (rotation.HasValue) rt.rotation = rotation.Value;
             if (rootCopy.activeInHierarchy)
             {
+                Activated(rootCopy);
                 if (building > 0) pendingAwake.AddRange(Tree(rootCopy, false).SelectMany(g => g.components.OfType<MonoBehaviour>()));
                 else foreach (GameObject g in Tree(rootCopy, false).ToList()) foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
             }

@@ -18,6 +18,7 @@ namespace UnityEngine
             Input.Clear();
             SceneManager.Reset();
             Application.isQuitting = false;
+            Screen.Reset(); QualitySettings.Reset(); Resources.Reset(); Analytics.Analytics.events.Clear();
             Logs.Clear();
         }
 

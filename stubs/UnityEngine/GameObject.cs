@@ -44,12 +44,30 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
+            if (type == typeof(Transform)) return transform;
+            if (type == typeof(RectTransform)) return ToRectTransform();
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type t in r.types) if (!t.IsAbstract && GetComponent(t) == null) AddComponent(t);
             Component c = (Component)Activator.CreateInstance(type, true);
             Engine.Deserialize(c, 0);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;
+        }
+
+        /// <summary>As in Unity, a RectTransform takes the place of the plain Transform, keeping its place in the tree.</summary>
+        RectTransform ToRectTransform()
+        {
+            if (transform is RectTransform done) return done;
+            Transform old = transform;
+            var rt = new RectTransform { localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale, parentValue = old.parentValue, children = old.children };
+            foreach (Transform child in rt.children) child.parentValue = rt;
+            if (old.parentValue != null) old.parentValue.children[old.parentValue.children.IndexOf(old)] = rt;
+            components[components.IndexOf(old)] = rt;
+            rt.gameObject = this;
+            transform = rt;
+            old.destroyed = true;
+            return rt;
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

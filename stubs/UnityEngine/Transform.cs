@@ -134,9 +134,35 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    /// <summary>The transform of a UI element: its rectangle within the parent's.</summary>
+    /// <summary>The transform of a UI element: its rectangle within the parent's. The pivot sits at
+    /// localPosition; anchoredPosition is the pivot's offset from the anchors' reference point.</summary>
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100), anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+
+        Rect ParentRect => parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
+        /// <summary>The rectangle in local space, around the pivot.</summary>
+        public Rect rect
+        {
+            get
+            {
+                Rect p = ParentRect;
+                Vector2 size = new Vector2(p.width * (anchorMax.x - anchorMin.x) + sizeDelta.x, p.height * (anchorMax.y - anchorMin.y) + sizeDelta.y);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
+        Vector2 AnchorPoint
+        {
+            get
+            {
+                Rect p = ParentRect;
+                return new Vector2(p.x + p.width * Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x), p.y + p.height * Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
+            }
+        }
+        public Vector2 anchoredPosition
+        {
+            get { return (Vector2)localPosition - AnchorPoint; }
+            set { Vector2 p = AnchorPoint + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
+        }
     }
 }

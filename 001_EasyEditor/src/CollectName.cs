@@ -1,0 +1,41 @@
+/// <summary>
+/// What a collect mission counts; one value per item count kept by InventoryDatabase. None matches nothing.
+/// </summary>
+public enum CollectName
+{
+    None,
+    GoldCubes,
+    Apples,
+    Banana,
+    Coconut,
+    Wood,
+    HardenedWood,
+    DarkWood,
+    HardenedDarkWood,
+    Stone,
+    DarkStone,
+    Iron,
+    DarkIron,
+    Steel,
+    DarkSteel,
+    Charcoal,
+    Vines,
+    Bonfire,
+    Cloth,
+    Meat,
+    Flare,
+    Landmine,
+    SpeedTreeSap,
+    Turret,
+    FireTrap,
+    ToughnessTreeSap,
+    HealthPack,
+    ChickenAtk,
+    BossStone,
+    WoodArmor,
+    BallisticHelmet,
+    Level2BodyArmor,
+    Level3BodyArmor,
+    Level4BodyArmor,
+    Grenade
+}

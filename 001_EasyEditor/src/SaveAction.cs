@@ -1,0 +1,8 @@
+/// <summary>
+/// Branch taken by InventoriesItems.SaveSystemWeapons.
+/// </summary>
+public enum SaveAction
+{
+    Save,
+    Load
+}

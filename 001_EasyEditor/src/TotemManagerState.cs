@@ -1,0 +1,9 @@
+/// <summary>
+/// State of the ElementalTotemAI group.
+/// </summary>
+public enum TotemManagerState
+{
+    Scouting,
+    Command,
+    Destroy
+}

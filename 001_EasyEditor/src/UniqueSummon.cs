@@ -1,0 +1,9 @@
+/// <summary>
+/// Summons that only one at a time may exist of. Default is not unique.
+/// </summary>
+public enum UniqueSummon
+{
+    Default,
+    ChickenAtk,
+    BabyDragon
+}
