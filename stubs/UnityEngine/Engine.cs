@@ -416,6 +416,9 @@ namespace UnityEngine
         {
             building = 0;
             pendingAwake.Clear();
+            // As at an unload: scripts get OnDisable and OnDestroy and can let go of static events.
+            foreach (GameObject root in objects.Where(g => g && g.transform.parent == null).ToList())
+                try { DestroyNow(root); } catch (Exception e) { Debug.LogException(e); }
             foreach (GameObject g in objects.ToList()) g.destroyed = true;
             objects.Clear();
             coroutines.Clear();
