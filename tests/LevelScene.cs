@@ -151,6 +151,11 @@ public class LevelScene
         Child<Slider>(canvas.transform, "Exp Slider");
         Child<Slider>(canvas.transform, "Exp Slider Lighter");
         Child<SpriteObjToggler>(canvas.transform, "Control Prompts");
+        GameObject notification = new GameObject("Notification");
+        notification.AddComponent<RectTransform>();
+        notification.AddComponent<Text>();
+        notification.SetActive(false);
+        Child<NotificationSystem>(canvas.transform, "Panel - Notifications").notificationPrefab = notification;
 
         // Inventory panels (hidden until opened) and the two hotbars.
         GameObject weaponsInv = Panel("Panel - Inventory Weapons", "MainInventory", "Slots - Inventory Weapons", 8);

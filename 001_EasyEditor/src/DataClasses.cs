@@ -26,6 +26,8 @@ using System;
         public float PlayerWalkSpeed;
         public float PlayerSprintSpeed;
         public int GoldCubes;
+        [System.Runtime.Serialization.OptionalField]
+        public float PlayerHealthRegenRate;
 
     }
 

@@ -159,8 +159,10 @@ public class PlayerLeveling : MonoBehaviour {
         }
 
         //Display the HUD amount of xp and pass the current level max xp
-        expSlider.maxValue = playerLevel[level].xpForNextLevel;
-        expSliderLighter.maxValue = playerLevel[level].xpForNextLevel;
+        if (level < playerLevel.Length) {
+            expSlider.maxValue = playerLevel[level].xpForNextLevel;
+            expSliderLighter.maxValue = playerLevel[level].xpForNextLevel;
+        }
     }
 
     /// <summary>
@@ -366,6 +368,7 @@ public class PlayerLeveling : MonoBehaviour {
         }
         
         player_ref.HungerInverval = dt.PlayerHungerInterval;
+        player_ref.healthRegenRate = dt.PlayerHealthRegenRate;
 
         playerRigid_ref.jumpSpeed = dt.PlayerJumpSpeed;
         playerRigid_ref.walkSpeed = dt.PlayerWalkSpeed;
@@ -384,6 +387,7 @@ public class PlayerLeveling : MonoBehaviour {
         dt.PlayerMaxHP = player_ref.MaximumHitPoints;
         dt.PlayerHunger = player_ref.HungerPoints;
         dt.PlayerHungerInterval = player_ref.HungerInverval;
+        dt.PlayerHealthRegenRate = player_ref.healthRegenRate;
 
         dt.PlayerJumpSpeed = playerRigid_ref.jumpSpeed;
         dt.PlayerWalkSpeed = playerRigid_ref.walkSpeed;
