@@ -48,6 +48,7 @@ public class LevelScene
         ground.size = new Vector3(200, 1, 200);
         ground.transform.position = new Vector3(0, -0.5f, 0);
         new GameObject("NPCRegistry").AddComponent<NPCRegistry>();
+        new GameObject("Pause").AddComponent<SimplePause>();
         GameObject events = new GameObject("EventSystem");
         events.AddComponent<EventSystem>();
         events.AddComponent<StandaloneInputModule>();
@@ -110,9 +111,10 @@ public class LevelScene
         playerObj.AddComponent<AudioSource>();
         playerObj.AddComponent<InputControl>();
         playerObj.AddComponent<FPSRigidBodyWalker>();
-        playerObj.AddComponent<PlayerSpeaker>();
+        PlayerSpeaker speaker = playerObj.AddComponent<PlayerSpeaker>();
         playerObj.AddComponent<PlayerInventory>();
         level.player = playerObj.AddComponent<FPSPlayer>();
+        level.player.playerSpeaker_ref = speaker;
         GameObject cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.transform.SetParent(playerObj.transform, false);
         cam.transform.localPosition = new Vector3(0, 0.7f, 0);
@@ -206,7 +208,7 @@ public class LevelScene
 
     /// <summary>
     /// Adds an enemy soldier standing at position, facing the player: AI, NPCAttack, CharacterDamage,
-    /// a NavMeshAgent, legacy animations and one capsule collider.
+    /// NPCAnim, a NavMeshAgent, legacy animations and one capsule collider.
     /// </summary>
     public static AI AddEnemy(string name, Vector3 position)
     {
@@ -219,10 +221,11 @@ public class LevelScene
             npc.AddComponent<CapsuleCollider>().center = Vector3.up;
             npc.AddComponent<NavMeshAgent>();
             Animation anim = npc.AddComponent<Animation>();
-            foreach (string clip in new[] { "idle", "run", "shoot" })
+            foreach (string clip in new[] { "idle", "run", "shoot", "hurt", "death" })
                 anim.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Loop }, clip);
             npc.AddComponent<CharacterDamage>().isEnemy = true;
             npc.AddComponent<NPCAttack>();
+            npc.AddComponent<NPCAnim>();
             ai = npc.AddComponent<AI>();
         });
         return ai;

@@ -75,7 +75,7 @@ public class FPSPlayer : MonoBehaviour
     private float bulletTimeEnd;
     private bool dead;
     private bool falling;
-    private bool isPaused;
+    private SimplePause simplePause;
 
     public float HitPoints
     {
@@ -152,6 +152,7 @@ public class FPSPlayer : MonoBehaviour
     void Start()
     {
         dataComps = GameObject.FindGameObjectWithTag("Database").GetComponent<DatabaseComponents>();
+        simplePause = FindObjectOfType<SimplePause>();
         StartCoroutine(ShowHudCo());
     }
 
@@ -319,12 +320,12 @@ public class FPSPlayer : MonoBehaviour
             yield break;
         }
         bulletTimeEnd = Mathf.Max(bulletTimeEnd, Time.unscaledTime + s);
-        if (!isPaused)
+        if (!simplePause.isPaused)
         {
             Time.timeScale = bulletTimeScale;
         }
         yield return new WaitForSecondsRealtime(s);
-        if (Time.unscaledTime >= bulletTimeEnd && !isPaused)
+        if (Time.unscaledTime >= bulletTimeEnd && !simplePause.isPaused)
         {
             Time.timeScale = 1f;
         }
@@ -361,15 +362,14 @@ public class FPSPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens or closes the pause menu; time stands still while it is open.
+    /// Opens or closes the pause menu; the scene's SimplePause stops time while it is open.
     /// </summary>
     public void TogglePause()
     {
-        isPaused = !isPaused;
-        Time.timeScale = isPaused ? 0f : 1f;
+        simplePause.TogglePause();
         if (dataComps.UIContainer_ref)
         {
-            dataComps.UIContainer_ref.pausePanel.SetActive(isPaused);
+            dataComps.UIContainer_ref.pausePanel.SetActive(simplePause.isPaused);
         }
     }
 

@@ -520,6 +520,7 @@ public class InventoriesItems : MonoBehaviour
 
 					//Load
 				weaponsSaveInventory[0].damage[i] = playerInventoryStatsData.WeaponDamage[i];
+				weaponsSaveInventory[0].force[i] = playerInventoryStatsData.WeaponForce[i];
 				weaponsSaveInventory[0].fireRate[i] = playerInventoryStatsData.WeaponFireRate[i];
 				weaponsSaveInventory[0].range[i] = playerInventoryStatsData.WeaponRange[i];
 				weaponsSaveInventory[0].projectilecount[i] = playerInventoryStatsData.WeaponProjectiles[i];

@@ -541,6 +541,20 @@ public class InventoryDatabase : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The count properties call this before storing a new count. A rise is an item collected:
+    /// collect missions hear the amount gained, and the island's pick-up tally grows by it. A drop
+    /// (items spent) raises nothing.
+    /// </summary>
+    void CollectedItem(CollectName colName, int oldAmmount, int newAmmount)
+    {
+        if (newAmmount > oldAmmount)
+        {
+            dataComps.GetComponent<DataBaseManager>().levelPickedUp += newAmmount - oldAmmount;
+            CallCollectEvent(colName, newAmmount - oldAmmount);
+        }
+    }
+
     public void CallCollectRecipe(collectItem colName, int ammount)
     {
         recipeName = colName;
@@ -593,6 +607,7 @@ public class InventoryDatabase : MonoBehaviour
             // entry if there is none.
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(125);
 
+            CollectedItem(CollectName.Apples, apple, value);
             apple = value;
             PickUpItem(item_ref, value);
         }
@@ -608,6 +623,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(128);
 
+            CollectedItem(CollectName.Banana, banana, value);
             banana = value;
             PickUpItem(item_ref, value);
         }
@@ -623,6 +639,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(129);
 
+            CollectedItem(CollectName.Coconut, coconut, value);
             coconut = value;
             PickUpItem(item_ref, value);
         }
@@ -638,6 +655,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(100);
 
+            CollectedItem(CollectName.Wood, wood, value);
             wood = value;
             PickUpItem(item_ref, value);
         }
@@ -653,6 +671,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(105);
 
+            CollectedItem(CollectName.HardenedWood, hardenedWood, value);
             hardenedWood = value;
             PickUpItem(item_ref, value);
         }
@@ -668,6 +687,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(101);
 
+            CollectedItem(CollectName.DarkWood, darkWood, value);
             darkWood = value;
             PickUpItem(item_ref, value);
         }
@@ -683,6 +703,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(106);
 
+            CollectedItem(CollectName.HardenedDarkWood, hardenedDarkWood, value);
             hardenedDarkWood = value;
             PickUpItem(item_ref, value);
         }
@@ -698,6 +719,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(102);
 
+            CollectedItem(CollectName.Stone, stone, value);
             stone = value;
             PickUpItem(item_ref, value);
         }
@@ -713,6 +735,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(103);
 
+            CollectedItem(CollectName.DarkStone, darkStone, value);
             darkStone = value;
             PickUpItem(item_ref, value);
         }
@@ -728,6 +751,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(107);
 
+            CollectedItem(CollectName.Iron, iron, value);
             iron = value;
             PickUpItem(item_ref, value);
         }
@@ -743,6 +767,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(108);
 
+            CollectedItem(CollectName.DarkIron, darkIron, value);
             darkIron = value;
             PickUpItem(item_ref, value);
         }
@@ -758,6 +783,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(109);
 
+            CollectedItem(CollectName.Steel, steel, value);
             steel = value;
             PickUpItem(item_ref, value);
         }
@@ -773,6 +799,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(110);
 
+            CollectedItem(CollectName.DarkSteel, darkSteel, value);
             darkSteel = value;
             PickUpItem(item_ref, value);
         }
@@ -788,6 +815,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(111);
 
+            CollectedItem(CollectName.Charcoal, charcoal, value);
             charcoal = value;
             PickUpItem(item_ref, value);
         }
@@ -803,6 +831,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(104);
 
+            CollectedItem(CollectName.Vines, vines, value);
             vines = value;
             PickUpItem(item_ref, vines);
         }
@@ -818,6 +847,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(120);
 
+            CollectedItem(CollectName.Bonfire, bonfire, value);
             bonfire = value;
             PickUpItem(item_ref, value);
         }
@@ -833,6 +863,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(112);
 
+            CollectedItem(CollectName.Cloth, cloth, value);
             cloth = value;
             PickUpItem(item_ref, value);
         }
@@ -849,6 +880,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(127);
 
+            CollectedItem(CollectName.Meat, meat, value);
             meat = value;
             PickUpItem(item_ref, value);
         }
@@ -864,6 +896,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(117);
 
+            CollectedItem(CollectName.Flare, flare, value);
             flare = value;
             PickUpItem(item_ref, value);
         }
@@ -879,6 +912,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(118);
 
+            CollectedItem(CollectName.Landmine, landmine, value);
             landmine = value;
             PickUpItem(item_ref, value);
         }
@@ -894,6 +928,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(119);
 
+            CollectedItem(CollectName.SpeedTreeSap, speedTreeSap, value);
             speedTreeSap = value;
             PickUpItem(item_ref, value);
         }
@@ -909,6 +944,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(121);
 
+            CollectedItem(CollectName.Turret, turret, value);
             turret = value;
             PickUpItem(item_ref, value);
         }
@@ -924,6 +960,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(122);
 
+            CollectedItem(CollectName.FireTrap, fireTrap, value);
             fireTrap = value;
             PickUpItem(item_ref, value);
         }
@@ -939,6 +976,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(123);
 
+            CollectedItem(CollectName.ToughnessTreeSap, toughnessTreeSap, value);
             toughnessTreeSap = value;
             PickUpItem(item_ref, value);
         }
@@ -954,6 +992,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(124);
 
+            CollectedItem(CollectName.HealthPack, healthPack, value);
             healthPack = value;
             PickUpItem(item_ref, value);
         }
@@ -969,6 +1008,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(136);
 
+            CollectedItem(CollectName.ChickenAtk, chickenAtk, value);
             chickenAtk = value;
             PickUpItem(item_ref, value);
         }
@@ -983,6 +1023,7 @@ public class InventoryDatabase : MonoBehaviour
         set
         {
             // Unlike the other counts, setting this does not save it or show a notice.
+            CollectedItem(CollectName.BossStone, bossStone, value);
             bossStone = value;
         }
     }
@@ -997,6 +1038,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(131);
 
+            CollectedItem(CollectName.WoodArmor, woodArmor, value);
             woodArmor = value;
             PickUpItem(item_ref, value);
         }
@@ -1012,6 +1054,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(113);
 
+            CollectedItem(CollectName.BallisticHelmet, ballisticHelmet, value);
             ballisticHelmet = value;
             PickUpItem(item_ref, value);
         }
@@ -1027,6 +1070,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(114);
 
+            CollectedItem(CollectName.Level2BodyArmor, level2BodyArmor, value);
             level2BodyArmor = value;
             PickUpItem(item_ref, value);
         }
@@ -1042,6 +1086,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(115);
 
+            CollectedItem(CollectName.Level3BodyArmor, level3BodyArmor, value);
             level3BodyArmor = value;
             PickUpItem(item_ref, value);
         }
@@ -1057,6 +1102,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(116);
 
+            CollectedItem(CollectName.Level4BodyArmor, level4BodyArmor, value);
             level4BodyArmor = value;
             PickUpItem(item_ref, value);
         }
@@ -1072,6 +1118,7 @@ public class InventoryDatabase : MonoBehaviour
         {
             item_ref = dataComps.itemDataBaseList_ref.getItemByID(130);
 
+            CollectedItem(CollectName.Grenade, grenade, value);
             grenade = value;
             PickUpItem(item_ref, value);
         }

@@ -225,12 +225,16 @@ public class MissionTrigger : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Boss kills are counted but never complete the mission from here.
-    /// </summary>
     void SubstractBossEnemy()
     {
         killedUnits += 1;
+
+        // if the player has killed all bosses
+        if (killedUnits == unitsToKill)
+        {
+            // declare the mission complete
+            MissionComplete();
+        }
     }
 
 	public void SetUnitsToKill(int ammount)

@@ -89,9 +89,7 @@ public class MissionsManager : MonoBehaviour
         LoadComponents();
         // add all enemies counting event to monitor kill missions. 
         CharacterDamage.enemyCountingEvent += NormalEnemyCounting;
-        // Both counters are on the same event, so each spawn raises the normal and boss counts
-        // together.
-        CharacterDamage.enemyCountingEvent += BossEnemyCounting;
+        CharacterDamage.bossCounterEvent += BossEnemyCounting;
 
         // store the mission displayer ui 
         missionCanvas[0] = dataComp_ref.OptionalMissionsUI[0];
@@ -281,6 +279,6 @@ public class MissionsManager : MonoBehaviour
     private void OnDestroy()
     {
         CharacterDamage.enemyCountingEvent -= NormalEnemyCounting;
-        CharacterDamage.enemyCountingEvent -= BossEnemyCounting;
+        CharacterDamage.bossCounterEvent -= BossEnemyCounting;
     }
 }

@@ -157,6 +157,7 @@ public class Portal : MonoBehaviour
 
         if (dataManager)
         {
+            dataManager.totalIslandsCompleted++;
             dataManager.OverallAnalytics(); // Please note that overall analytics are NOT nulled with ResetLevelVariables
             dataManager.LevelCompleteAnalytics(); // Please note that level analytics ARE nulled with ResetLevelVariables
             dataManager.ResetLevelVariables();

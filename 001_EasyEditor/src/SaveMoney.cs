@@ -50,6 +50,9 @@ public class SaveMoney : MonoBehaviour {
 		money += moneyToAdd;	// increase money amount
         // Saved right away, so the balance persists even if the pickup coroutine never ends.
         SaveSystem.SetGoldCubes(money);     // set money on save
+        dataComps.GetComponent<DataBaseManager>().levelGoldCubes += moneyToAdd;
+        dataComps.GetComponent<DataBaseManager>().totalGoldCubes += moneyToAdd;
+        dataComps.inv_ref.CallCollectEvent(CollectName.GoldCubes, moneyToAdd);
 
         if (SteamManager.Initialized)
             dataComps.steamStatsAndAch_ref.SetGoldCubes(money); // Send to steam stats

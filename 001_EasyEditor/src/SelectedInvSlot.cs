@@ -1,14 +1,17 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using System;
 
 /// <summary>
 /// A slot object with a Button: weapon and item hotbars, crafting, materials inventory and store.
 /// itemID is the item the slot holds (0 = empty). The hotbar slots follow InventoryDatabase's
 /// interactable events. A click on an item hotbar slot selects and uses its item, on a materials
-/// slot puts the material into the crafting panel, and on a crafting slot takes it back out.
+/// slot puts the material into the crafting panel, on a crafting slot takes it back out, and on an
+/// ammo, item or recipe store slot buys its offer. Selecting a slot and clicking it play the
+/// player's menu sounds.
 /// </summary>
-public class SelectedInvSlot : MonoBehaviour
+public class SelectedInvSlot : MonoBehaviour, ISelectHandler
 {
     [EasyEditor.ReadOnly]
     public int itemID;
@@ -145,11 +148,30 @@ public class SelectedInvSlot : MonoBehaviour
         }
     }
 
+    public void OnSelect(BaseEventData eventData)
+    {
+        dataComps.playerSpeaker_ref.PlayMenuUIfx(UIHoverAndUse.Hover);
+    }
+
     void SlotClicked()
     {
+        dataComps.playerSpeaker_ref.PlayMenuUIfx(UIHoverAndUse.Use);
         Inventory panel = GetComponentInParent<Inventory>();
 
-        if (panel == dataComps.hotbarItems_ref)
+        // The store slots sit in no inventory panel, so they are told apart first.
+        if (Array.IndexOf(dataComps.ammoStoreSlots, this) >= 0)
+        {
+            BuyItem(dataComps.store.storeAmmoItems[Array.IndexOf(dataComps.ammoStoreSlots, this)]);
+        }
+        else if (Array.IndexOf(dataComps.itemStoreSlots, this) >= 0)
+        {
+            BuyItem(dataComps.store.storeItemitems[Array.IndexOf(dataComps.itemStoreSlots, this)]);
+        }
+        else if (Array.IndexOf(dataComps.recipeStoreSlots, this) >= 0)
+        {
+            BuyRecipe(dataComps.store.resultRecipe[Array.IndexOf(dataComps.recipeStoreSlots, this)]);
+        }
+        else if (panel == dataComps.hotbarItems_ref)
         {
             int slot = Array.IndexOf(dataComps.itemHotbarSlot, this);
             dataComps.inv_ref.SpecificItemHighlight(slot);
@@ -175,5 +197,31 @@ public class SelectedInvSlot : MonoBehaviour
             Destroy(itemObj.gameObject);
             dataComps.craftingInventory_ref.updateItemList();
         }
+    }
+
+    //The store charges the item's price in gold cubes, or shows its not-enough-gold popup
+    void BuyItem(Item item)
+    {
+        if (SaveSystem.GetGoldCubes() < item.cubeCost)
+        {
+            dataComps.store.DisplayUI(2);
+            return;
+        }
+        dataComps.store.SubstractGoldCubes(item.cubeCost);
+        dataComps.inv_ref.PurchaseItem(item, 1);
+    }
+
+    //A recipe offer sells the blueprint: the player has its recipe from then on
+    void BuyRecipe(int blueprint)
+    {
+        int price = dataComps.bluePrintData_ref.blueprints[blueprint].cubeCost;
+        if (SaveSystem.GetGoldCubes() < price)
+        {
+            dataComps.store.DisplayUI(2);
+            return;
+        }
+        dataComps.store.SubstractGoldCubes(price);
+        dataComps.invItems_ref.recipeList[0].haveRecipe[blueprint] = true;
+        SaveSystem.SetHaveRecipe(blueprint, true);
     }
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Pauses and resumes the game on the "Pause" or "Cancel" button by stopping scaled time.
-/// Listeners hear pauseEnemiesEvent on both, and toggle their own state.
+/// The scene's pause: TogglePause stops or resumes scaled time. Listeners hear pauseEnemiesEvent on
+/// every toggle, and toggle their own state. The pause menu (FPSPlayer.TogglePause) drives it.
 /// </summary>
 public class SimplePause : MonoBehaviour
 {
@@ -12,17 +12,14 @@ public class SimplePause : MonoBehaviour
     [EasyEditor.ReadOnly]
     public bool isPaused;
 
-    void Update()
+    public void TogglePause()
     {
-        if (Input.GetButtonDown("Pause") || Input.GetButtonDown("Cancel"))
-        {
-            isPaused = !isPaused;
-            Time.timeScale = isPaused ? 0f : 1f;
+        isPaused = !isPaused;
+        Time.timeScale = isPaused ? 0f : 1f;
 
-            if (pauseEnemiesEvent != null)
-            {
-                pauseEnemiesEvent();
-            }
+        if (pauseEnemiesEvent != null)
+        {
+            pauseEnemiesEvent();
         }
     }
 }

@@ -173,8 +173,9 @@ public class WeaponBehavior : MonoBehaviour
     }
 
     /// <summary>
-    /// Hands the damage to whatever the ray struck: an armour part, an NPC hit box or body, or one of
-    /// the breakable, harvestable and boss parts. NPCs also get the push and, with burnsEnemies, fire.
+    /// Hands the damage to whatever the ray struck: an armour part, an NPC hit box or body, one of
+    /// the breakable, harvestable and boss parts, a crate, barrel, apple or fractured chunk. NPCs
+    /// also get the push and, with burnsEnemies, fire.
     /// </summary>
     void HitTarget(RaycastHit hit, Vector3 direction)
     {
@@ -233,6 +234,22 @@ public class WeaponBehavior : MonoBehaviour
         else if (col.GetComponentInParent<HarvestingCollider>())
         {
             col.GetComponentInParent<HarvestingCollider>().SubstractHP(damage);
+        }
+        else if (col.GetComponent<ExplosiveObject>())
+        {
+            col.GetComponent<ExplosiveObject>().ApplyDamage(damage);
+        }
+        else if (col.GetComponent<BreakableObject>())
+        {
+            col.GetComponent<BreakableObject>().ApplyDamage(damage);
+        }
+        else if (col.GetComponent<AppleFall>())
+        {
+            col.GetComponent<AppleFall>().ApplyDamage(damage);
+        }
+        else if (col.GetComponent<FracturedChunk>())
+        {
+            col.GetComponent<FracturedChunk>().Impact(hit.point, damage, 0f, false);
         }
         else if (hit.rigidbody)
         {

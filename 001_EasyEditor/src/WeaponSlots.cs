@@ -79,6 +79,9 @@ public class WeaponSlots : MonoBehaviour {
         slotWeaponIndex[3] = equipmentData.WeaponSlot4;
         slotWeaponIndex[4] = equipmentData.WeaponSlot5;
         slotWeaponIndex[5] = equipmentData.WeaponSlot6;
+        // The slot boxes re-read their weapons from the loaded slots.
+        if (refreshWeaponSlotsEvent != null)
+            refreshWeaponSlotsEvent();
     }
 
     //ShowWeaponIcon if weapon is obtained
