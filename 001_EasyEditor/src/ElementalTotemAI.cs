@@ -134,6 +134,10 @@ public class ElementalTotemAI : MonoBehaviour {
         get { return totemManager_state; }
 
         set {
+            // Destroy is final, as Totem_AI keeps Die: a pending StateTimerCo or the player's
+            // trigger can neither repeat it nor replace it before the group is switched off.
+            if (totemManager_state == TotemManagerState.Destroy)
+                return;
             totemManager_state = value;
 
             switch (totemManager_state) {

@@ -120,6 +120,7 @@ public class FinalBossManager : MonoBehaviour
     [SerializeField]
     IntRange hazardsAmmountToActivate;
     int hazardsToActivateOnOneGo;
+    int hazardIndex;
     [SerializeField]
     GameObject[] cardinalPoints;
     int randomCardinalPoint;
@@ -139,6 +140,9 @@ public class FinalBossManager : MonoBehaviour
     AudioClip finalBossSpawnSFXStage2;
     bool stage2Once;
     bool completedStage2;
+    /// <summary>The stage 2 or 3 boss spawned by StageBossCo; its stage is done once it is gone.</summary>
+    GameObject stageFinalBoss;
+    bool hasStageBossSpawned;
     #endregion
 
     #region STAGETHREE
@@ -222,8 +226,7 @@ public class FinalBossManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops IntroCutsceneCo by name. That only works for coroutines started with the string
-    /// overload, so IntroCutsceneCo can still run its own restore steps later.
+    /// Stops IntroCutsceneCo, which is started by name so that it can be stopped by name.
     /// </summary>
     IEnumerator SkipIntro()
     {
@@ -295,10 +298,7 @@ public class FinalBossManager : MonoBehaviour
                 {
                     if (triggersBannerAnim.gameObject.activeSelf && crystalsLeft)
                     {
-                        // Only destroyables.Length is shown as the total, while destroyed also
-                        // counts beaten totems. With 4 crystals and 2 beaten totems, the text can
-                        // read 6/4.
-                        crystalsLeft.text = destroyed.ToString() + "/" + destroyables.Length.ToString();
+                        crystalsLeft.text = destroyed.ToString() + "/" + objsToDestroy.ToString();
                     }
                     if (triggersBannerAnim.gameObject.activeSelf && dataComps.inv_ref.InvState != InventoryState.WepSlots)
                     {
@@ -408,9 +408,13 @@ public class FinalBossManager : MonoBehaviour
                 finalBossState = FinalBossState.Stage3; //Skip stage
             }
 
-            // Stage 2 counts as completed once the serialized prefab reference itself becomes
-            // null, not a spawned instance.
-            if (hasStageTwo && !finalBossSpawnPrefabStage2 && !completedStage2)
+            if (hasStageTwo && !stage2Once)
+            {
+                stage2Once = true;
+                StartCoroutine(StageBossCo(finalBossAppearStage2_p, finalBossSpawnSFXStage2, finalBossSpawnPrefabStage2, finalBossSpawnPositionStage2));
+            }
+
+            if (hasStageTwo && !stageFinalBoss && hasStageBossSpawned && !completedStage2)
             {
                 completedStage2 = true;
                 StartCoroutine(StartBossState(3));
@@ -425,7 +429,13 @@ public class FinalBossManager : MonoBehaviour
                     finalBossState = FinalBossState.Defeated; //Skip stage
                 }
 
-                if (hasStageThree && !finalBossSpawnPrefabStage3 && !completedStage3)
+                if (hasStageThree && !stage3Once)
+                {
+                    stage3Once = true;
+                    StartCoroutine(StageBossCo(finalBossAppearStage3_p, finalBossSpawnSFXStage3, finalBossSpawnPrefabStage3, finalBossSpawnPositionStage3));
+                }
+
+                if (hasStageThree && !stageFinalBoss && hasStageBossSpawned && !completedStage3)
                 {
                     completedStage3 = true;
                     StartCoroutine(StartBossState(4));
@@ -589,6 +599,25 @@ public class FinalBossManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Spawns the stage 2 or 3 boss as StageOneCo does the first one.
+    /// </summary>
+    IEnumerator StageBossCo(GameObject appear_p, AudioClip spawnSFX, GameObject bossPrefab, Transform spawnPosition)
+    {
+        hasStageBossSpawned = false;
+        yield return null;
+
+        appear_p.SetActive(true);
+        if (spawnSFX)
+        {
+            audioS.PlayOneShot(spawnSFX, 1f);
+        }
+        yield return new WaitForSeconds(1.5f);
+        stageFinalBoss = Instantiate(bossPrefab, spawnPosition.position, Quaternion.identity) as GameObject;
+        yield return new WaitForSeconds(1f);
+        hasStageBossSpawned = true;
+    }
+
+    /// <summary>
     /// Hides the boss and spawns it again at a random cardinal point. Its health is set to the
     /// threshold just passed, so teleporting never heals it past that fraction.
     /// </summary>
@@ -638,25 +667,22 @@ public class FinalBossManager : MonoBehaviour
         {
             if (hazards.Count > 1)
             {
-                // This replaces the remaining count with a random index. The same variable is both
-                // loop counter and list index, so the number of passes depends on the index
-                // picked.
-                hazardsToActivateOnOneGo = UnityEngine.Random.Range(0, hazards.Count);
+                hazardIndex = UnityEngine.Random.Range(0, hazards.Count);
             }
             if (hazards.Count == 1)
             {
-                hazardsToActivateOnOneGo = 0;
+                hazardIndex = 0;
             }
 
             hazardsSpawning = true;
 
             yield return hazardsWait;
-            if (hazards.Count > 0 && hazards[hazardsToActivateOnOneGo])
+            if (hazards.Count > 0 && hazards[hazardIndex])
             {
-                hazards[hazardsToActivateOnOneGo].SetActive(true);
+                hazards[hazardIndex].SetActive(true);
                 // Taking it off the list makes the list shorter, so the index range for the next
                 // pass changes.
-                hazards.Remove(hazards[hazardsToActivateOnOneGo]);
+                hazards.Remove(hazards[hazardIndex]);
             }
 
             hazardsToActivateOnOneGo--;
@@ -743,7 +769,7 @@ public class FinalBossManager : MonoBehaviour
         switch (stageStart)
         {
             case 0: //Start
-                StartCoroutine(IntroCutsceneCo());
+                StartCoroutine("IntroCutsceneCo");
                 break;
 
 
