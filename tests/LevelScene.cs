@@ -26,6 +26,8 @@ public class LevelScene
     public InventoriesItems invItems;
     public Store store;
     public ItemDataBaseList items;
+    /// <summary>The recipe (blueprint) slots of the crafting tab, with four slots.</summary>
+    public RecipeSlot recipes;
     public FPSPlayer player;
     public PlayerWeapons weapons;
     public HpandHungerUI hud;
@@ -40,6 +42,9 @@ public class LevelScene
         EngineHost.LoadScene(Name);
         return Current;
     }
+
+    /// <summary>Puts a further island in the build (where a portal leads), holding the same core.</summary>
+    public static void AddIsland(string name) => EngineHost.RegisterScene(name, () => Current = Build());
 
     static LevelScene Build()
     {
@@ -165,6 +170,36 @@ public class LevelScene
         GameObject materialsInv = Panel("Panel - Inventory Materials", "MaterialInv", "Slots - Inventory Materials", 8);
         Panel("Panel - HotbarWeapons", "Untagged", "Slots - Inventory WeaponsHotbar", 6);
         Panel("Panel - HotbarItems", "Untagged", "Slots - Inventory Items Hotbar", 4);
+
+        // The crafting panel in the materials tab: three crafting slots, the result slot, the owned
+        // amount labels of the slots, and the recipe (blueprint) slots with their tooltip.
+        GameObject craftPanel = new GameObject("Panel - CraftSystem");
+        craftPanel.transform.SetParent(materialsInv.transform);
+        craftPanel.AddComponent<Inventory>();
+        craftPanel.AddComponent<CraftSystem>();
+        Slots(craftPanel.transform, "Slots - crafting", 3);
+        CraftResultSlot resultSlot = Child<CraftResultSlot>(craftPanel.transform, "ResultSlot - CraftSystem");
+        resultSlot.gameObject.AddComponent<Button>();
+        Serialized(resultSlot, "spriteBounce_ref", resultSlot.gameObject.AddComponent<SpriteBounce>());
+        for (int i = 1; i <= 3; i++) Child<Text>(Child<Transform>(craftPanel.transform, "MaterialAmmount Slot " + i), "Text");
+        dataComps.craftingSlots_ref = new SelectedInvSlot[3];
+        GameObject recipes = new GameObject("Panel - Recipes") { tag = "Recipes" };
+        recipes.transform.SetParent(materialsInv.transform);
+        level.recipes = recipes.AddComponent<RecipeSlot>();
+        Serialized(level.recipes, "bluePrintData_ref", dataComps.bluePrintData_ref);
+        Serialized(level.recipes, "itemBaseData_ref", level.items);
+        Transform recipeSlots = Child<Transform>(recipes.transform, "Slots - Recipes");
+        for (int i = 0; i < 4; i++) Child<Image>(recipeSlots, "Recipe Slot " + i);
+        Serialized(level.recipes, "RecipeSlotsParent", recipeSlots);
+        level.recipes.recipeTooltip = Child<Animator>(recipes.transform, "Recipe Tooltip").gameObject;
+        level.recipes.recipeFinalItem = Child<Image>(level.recipes.recipeTooltip.transform, "Final Item");
+        level.recipes.recipeFinalITemName = Child<Text>(level.recipes.recipeTooltip.transform, "Final Item Name");
+        level.recipes.recipeItemDisplay = new RecipeSlot.RecipeItemDisplay[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Image icon = Child<Image>(level.recipes.recipeTooltip.transform, "Material " + (i + 1));
+            level.recipes.recipeItemDisplay[i] = new RecipeSlot.RecipeItemDisplay { materialNumber = "Material " + (i + 1), materialIcon = icon, matName = Child<Text>(icon.transform, "Name"), matAmmount = Child<Text>(icon.transform, "Ammount") };
+        }
 
         // The store panel and the pause menu, level-up and store pop-ups.
         GameObject storePanel = new GameObject("Panel - InventoryStore");

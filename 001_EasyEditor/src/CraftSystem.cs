@@ -142,8 +142,11 @@ public class CraftSystem : MonoBehaviour
             WeaponBehavior weapon = dataComps.playerWeapons_ref.weaponOrder[crafted.itemID].GetComponent<WeaponBehavior>();
             if (weapon.haveWeapon)
             {
-                // A weapon already owned comes as extra clips.
-                weapon.ammo += weapon.bulletsPerClip * dataComps.invItems_ref.craftedWeaponClipMultiplier;
+                // A weapon already owned comes as extra clips, in the save the weapon re-reads
+                // when drawn.
+                InventoriesItems.WeaponsSaveInventory save = dataComps.invItems_ref.weaponsSaveInventory[0];
+                save.ammoList[crafted.itemID] += save.clipSize[crafted.itemID] * dataComps.invItems_ref.craftedWeaponClipMultiplier;
+                weapon.ammo = save.ammoList[crafted.itemID];
             }
             else
             {

@@ -117,6 +117,7 @@ public class DataBaseManager : MonoBehaviour
 
     void Start()
     {
+        dataComps = GetComponent<DatabaseComponents>();
         //1rst Time Playing Status
         SavedfirstTimeMission = SaveSystem.IsFirstTime();
 
@@ -257,27 +258,27 @@ public class DataBaseManager : MonoBehaviour
 
     public void PlaytimeCommunicator()
     {        
-                if (!m_StatsAndAchievements && dataComps.steamStatsAndAch_ref)
+                if (dataComps.steamStatsAndAch_ref)
                 {
                     m_StatsAndAchievements = dataComps.steamStatsAndAch_ref;
                     m_StatsAndAchievements.AddPlaytime(statPlayTime);
                 }
           
-        // This is zeroed on every call, whether or not the time was passed on.
         statPlayTime = 0;
     }
 
     void LoadPlayTime()
     {
         secondsCount = SaveSystem.GetSeconds();
-        minuteCount = (int)(secondsCount % 3600);
-        hourCount = (int)(secondsCount % 3600) % 60;
+        minuteCount = (int)(secondsCount % 3600) / 60;
+        hourCount = (int)secondsCount / 3600;
+        secondsCount %= 60;
     }
 
     void SaveAndUploadTime()
     {
        //uploading the playTime stat into Analytics
-        SaveSystem.SetSeconds(secondsCount);
+        SaveSystem.SetSeconds(hourCount * 3600 + minuteCount * 60 + secondsCount);
         Analytics.CustomEvent("Playtime", new Dictionary<string, object>
         {
             {"is",playTime}
@@ -437,8 +438,7 @@ public class DataBaseManager : MonoBehaviour
 
     void OnApplicationPause(bool pauseStatus)
     {
-        // This branch runs when the app resumes, since pauseStatus is false at that point.
-        if (!pauseStatus)
+        if (pauseStatus)
         {
             OverallAnalytics();
             SaveAnalytics();

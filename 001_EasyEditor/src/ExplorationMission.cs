@@ -40,9 +40,9 @@ public class ExplorationMission : MonoBehaviour
 
     public void ActivateNextTrigger(int index)
     {
-        // Assumes child order follows the spot indices; on the last spot index + 1 is out of range
-        // and GetChild throws.
-        transform.GetChild(index+1).gameObject.SetActive(true);
+        // Assumes child order follows the spot indices; the last spot has no next one.
+        if (index + 1 < exploreSpots.Length)
+            transform.GetChild(index+1).gameObject.SetActive(true);
     }
 
     public void CheckCompletion()

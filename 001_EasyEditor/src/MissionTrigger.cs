@@ -310,8 +310,7 @@ public class MissionTrigger : MonoBehaviour
     void CheckCraftedItem()
     {
         craftItem name = inv_ref.craftedItem;
-        // Uses colAmmount, the collect amount, as the number crafted.
-        int ammount = inv_ref.colAmmount;
+        int ammount = inv_ref.craftedAmmount;
 
         // increase collected items by the acquired ammount for the collected item
         for (int i = 0; i < craftedItems.Length; i++)
@@ -405,7 +404,7 @@ public class MissionTrigger : MonoBehaviour
             }
             
             // setup collider 
-            triggerCol.GetComponent<SphereCollider>();
+            triggerCol = GetComponent<SphereCollider>();
             triggerCol.isTrigger = true;
 
             

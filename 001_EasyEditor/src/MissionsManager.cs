@@ -135,8 +135,8 @@ public class MissionsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Callers pass the trigger's mission number, which starts at 1, so this index is not shifted
-    /// by one like the trigger's own lookups.
+    /// Callers pass the trigger's mission number, which starts at 1, so the mission is at index - 1
+    /// like the trigger's own lookups.
     /// </summary>
     public void DisplayMissionStart(int index)
     {
@@ -145,7 +145,7 @@ public class MissionsManager : MonoBehaviour
         {
             missionCanvas[0].GetComponent<Image>().enabled = true;
             missionCanvas[0].transform.GetChild(0).GetComponent<Text>().enabled = true;
-            missionCanvas[0].transform.GetChild(0).GetComponent<Text>().text = mission[index].mTitle;
+            missionCanvas[0].transform.GetChild(0).GetComponent<Text>().text = mission[index - 1].mTitle;
 
             StartCoroutine(HideMissionDisplay(index));
         }
@@ -163,8 +163,8 @@ public class MissionsManager : MonoBehaviour
 
     
     /// <summary>
-    /// Called with the trigger's number, which starts at 1, and indexes the array directly, unlike
-    /// the trigger's missionNumber - 1 lookups; saved status uses this same index.
+    /// Called with the trigger's number, which starts at 1, so the mission is at missNum - 1 like
+    /// the trigger's own lookups; saved status uses this same index.
     /// </summary>
     public void MissionComplete(int missNum)
     {
@@ -174,13 +174,13 @@ public class MissionsManager : MonoBehaviour
     IEnumerator MissionCompleteCo(int missNum)
     {
         // Guards against a mission being saved and counted twice.
-        if (!mission[missNum].mStatus)
+        if (!mission[missNum - 1].mStatus)
         {
-            mission[missNum].mStatus = true;
+            mission[missNum - 1].mStatus = true;
 
             Debug.Log("<color=green> Mission completed number is   </color>" + missNum);
             // save the completed mission
-            SaveSystem.SetMissionComplete(scene.buildIndex, missNum, true);
+            SaveSystem.SetMissionComplete(scene.buildIndex, missNum - 1, true);
             // update analytics
             dataComp_ref.GetComponent<DataBaseManager>().levelMissionsCompleted++;
 
@@ -242,11 +242,11 @@ public class MissionsManager : MonoBehaviour
     /// </summary>
     public void SpecificEnemyCounting(int index)
     {
-        mission[index].mAmmount -= 1;
-        print("mission " + mission[index].mNumber + "  ammount is" + mission[index].mAmmount);
-        if(mission[index].mAmmount <= 0)
+        mission[index - 1].mAmmount -= 1;
+        print("mission " + mission[index - 1].mNumber + "  ammount is" + mission[index - 1].mAmmount);
+        if(mission[index - 1].mAmmount <= 0)
         {
-            mission[index].mTrigger.MissionComplete();
+            mission[index - 1].mTrigger.MissionComplete();
         }
     }
     /// <summary>

@@ -96,12 +96,14 @@ public class PlayerInventory : MonoBehaviour
     public void MaterialsSwitch()
     {
         dataComps.materialsInventory_ref.gameObject.SetActive(true);
+        dataComps.materialsInventory_ref.stackableSettings();
         dataComps.inv_ref.InvState = InventoryState.MaterialInventory;
     }
 
     public void ItemsSwitch()
     {
         dataComps.itemsInventory_ref.gameObject.SetActive(true);
+        dataComps.itemsInventory_ref.stackableSettings();
         dataComps.inv_ref.InvState = InventoryState.ItemsInventory;
     }
 

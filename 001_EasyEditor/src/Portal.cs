@@ -159,9 +159,9 @@ public class Portal : MonoBehaviour
         {
             dataManager.totalIslandsCompleted++;
             dataManager.OverallAnalytics(); // Please note that overall analytics are NOT nulled with ResetLevelVariables
+            dataManager.SaveAnalytics();// Saved before the stored level values are nulled, so ALL totals are kept
             dataManager.LevelCompleteAnalytics(); // Please note that level analytics ARE nulled with ResetLevelVariables
             dataManager.ResetLevelVariables();
-            dataManager.SaveAnalytics();// This should be called last to ensure ALL values are saved
         }
     }
 }

@@ -83,10 +83,7 @@ public class RecipeSlot : MonoBehaviour {
 						// Removes the item prefab's second child, leaving only the icon image at
 						// child 0.
 						DestroyImmediate (itemGameObject.transform.GetChild (1).gameObject);
-						// This reads blueprint i + 1 for slot i, one past the loop index, so the
-						// last slot reads past the list unless it holds one more blueprint than
-						// there are slots.
-						itemGameObject.GetComponent<ItemOnObject> ().item = itemBaseData_ref.getItemByID (bluePrintData_ref.blueprints [i + 1].finalItem.itemID);
+						itemGameObject.GetComponent<ItemOnObject> ().item = itemBaseData_ref.getItemByID (bluePrintData_ref.blueprints [i].finalItem.itemID);
                         itemGameObject.SetActive(true);
                     }
 				}
@@ -102,10 +99,9 @@ public class RecipeSlot : MonoBehaviour {
         // Destroy all icons attached on the recipe slots
         for (int i = 0; i < RecipeSlotsParent.childCount; i++)
         {
-            // Removes only the first child of each slot; a slot filled by LoadRecipeSlots holds
-            // two, and an empty slot throws here.
             if (RecipeSlotsParent.GetChild(i))
-                DestroyImmediate(RecipeSlotsParent.GetChild(i).transform.GetChild(0).gameObject);
+                for (int j = RecipeSlotsParent.GetChild(i).transform.childCount - 1; j >= 0; j--)
+                    DestroyImmediate(RecipeSlotsParent.GetChild(i).transform.GetChild(j).gameObject);
         }
     }
     #endregion

@@ -115,12 +115,13 @@ public class SelectedInvSlot : MonoBehaviour, ISelectHandler
 
     /// <summary>
     /// Puts a consumable into the first empty item hotbar slot, unless the hotbar already holds
-    /// it, and saves the hotbar.
+    /// it (then only its amount is shown anew), and saves the hotbar.
     /// </summary>
     public void EquipCraftedIfPossible(Item item)
     {
         if (dataComps.hotbarItems_ref.CheckIfItemAlreadyExistsWithoutAdding(item.itemID))
         {
+            dataComps.hotbarItems_ref.stackableSettings();
             return;
         }
 
