@@ -118,6 +118,7 @@ public class LevelScene
         playerObj.AddComponent<FPSRigidBodyWalker>();
         PlayerSpeaker speaker = playerObj.AddComponent<PlayerSpeaker>();
         playerObj.AddComponent<PlayerInventory>();
+        playerObj.AddComponent<UseItem>();
         level.player = playerObj.AddComponent<FPSPlayer>();
         level.player.playerSpeaker_ref = speaker;
         GameObject cam = new GameObject("Main Camera") { tag = "MainCamera" };

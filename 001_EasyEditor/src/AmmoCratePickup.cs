@@ -35,7 +35,7 @@ public class AmmoCratePickup : MonoBehaviour
         // prompt can fire immediately.
         StartCoroutine(PickUpTimerCo());
 
-        if (Resources.Load("Particles/Pickup_highlight_p"))
+        if (Resources.Load("Particles/PickupAmmo_highlight_p"))
         {
             particles = Instantiate(Resources.Load("Particles/PickupAmmo_highlight_p"), new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z), transform.rotation) as GameObject;
             particles.transform.SetParent(transform);

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Object pool on "Object Pooling Manager". Each prefab slot keeps the copies made of it as
 /// children of this object; a spawn reuses an inactive copy or makes a new one, and a recycled
-/// object is switched off and waits for the next spawn.
+/// object is switched off and waits for the next spawn. Objects that never recycle themselves
+/// (a burnt-out bonfire) are taken back once all the copies allowed are out.
 /// </summary>
 public class AzuObjectPool : MonoBehaviour
 {
@@ -12,6 +13,8 @@ public class AzuObjectPool : MonoBehaviour
 
 	[Tooltip("Pooled prefabs; the position in this list is the objectPoolIndex the items use.")]
 	public GameObject[] pooledPrefabs = new GameObject[0];
+	[Tooltip("Copies kept of each prefab; once all are out, the oldest starts again. 0: no limit.")]
+	public int copiesPerPrefab;
 
 	private List<GameObject>[] pools;
 
@@ -34,6 +37,13 @@ public class AzuObjectPool : MonoBehaviour
 				obj = pooled;
 				break;
 			}
+		}
+		if (!obj && copiesPerPrefab > 0 && pools[index].Count >= copiesPerPrefab)
+		{
+			obj = pools[index][0];
+			pools[index].RemoveAt(0);
+			pools[index].Add(obj);
+			obj.SetActive(false);
 		}
 		if (!obj)
 		{

@@ -55,6 +55,16 @@ public class Bonfire : MonoBehaviour
         }
     }
 
+    void OnEnable()
+    {
+        // A copy taken again from the pool starts lit, with its full burn time.
+        duration = startingDuration;
+        deactivated = false;
+        soundOnce = false;
+        canHeal = true;
+        timerImage.fillAmount = 1f;
+    }
+
     /// <summary>
     /// Gates healing so overlapping trigger calls heal only once per healRate seconds.
     /// </summary>
@@ -92,7 +102,7 @@ public class Bonfire : MonoBehaviour
 
     void OnTriggerStay(Collider other)
     {
-        if (other.tag == "Player" && canHeal && player)
+        if (other.tag == "Player" && canHeal && player && !deactivated)
         {
             canHeal = false;
             // Coroutines cannot start on an inactive object, and canHeal would then never reset.

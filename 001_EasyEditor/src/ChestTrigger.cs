@@ -82,7 +82,7 @@ public class ChestTrigger : MonoBehaviour {
 			DisplayCanOpen (true);
 			// hasOpened stops a second open during the same stay, before the save and disable take
 			// effect.
-			if(Input.GetButtonDown("Use") && dataComps.inv_ref.invState == InventoryState.WepSlots && !hasOpened){ //we can only open if state is weaponSlots othherwise
+			if(!hasOpened && Input.GetButtonDown("Use") && dataComps.inv_ref.invState == InventoryState.WepSlots){ //we can only open if state is weaponSlots othherwise
 				OpenChest();
 				hasOpened = true;
 				// Saved right away, before the coroutine finishes, so leaving mid-animation still

@@ -10,9 +10,17 @@ public class Flare : MonoBehaviour
 	[SerializeField] AudioClip fadingOutAlarm_sfx;
 	[SerializeField] AudioSource alarm_audioS;
 	public int objectPoolIndex = 27;
+	float startingDuration;
+
+	void Awake()
+	{
+		startingDuration = duration;
+	}
 		
 	void OnEnable()
     {
+		duration = startingDuration;
+		soundAlarmOnce = false;
         StartCoroutine(Expire());
 		
 		if (!alarm_audioS)

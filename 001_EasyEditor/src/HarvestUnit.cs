@@ -154,16 +154,16 @@ IEnumerator UnitExplode()
         // Drop items for collecting
         for (int i = 0; i < harvestDrops.Count; i++)
         {
-            // Integer overload: the result is -1 or 0, and the same offset is used on x and z, so
-            // drops spread only along one diagonal.
-            float rd = Random.Range(-1, 1);
+            float rdX = Random.Range(-1f, 1f);
+            float rdZ = Random.Range(-1f, 1f);
             if (harvestDrops[i])
             {
-                Instantiate(harvestDrops[i], new Vector3(spawnPoint.position.x + rd, spawnPoint.position.y, spawnPoint.position.z + rd), Quaternion.identity);
+                Instantiate(harvestDrops[i], new Vector3(spawnPoint.position.x + rdX, spawnPoint.position.y, spawnPoint.position.z + rdZ), Quaternion.identity);
             }
         }
         // grant player Xp
         playerLev_ref.Xp += xpToGrant;
+        DestroyAnalytics();
 
         // Waits one frame before deactivating, so the drops and XP are handed out before the
         // object is switched off.

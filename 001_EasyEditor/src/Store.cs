@@ -227,7 +227,7 @@ public class Store : MonoBehaviour
 		}
 		// Index 0 is never rolled. For example, with 10 blueprints the roll covers 1 to 9.
 		randomRecipe.Min = 1 ;
-		randomRecipe.Max = dataComps.bluePrintData_ref.blueprints.Count - 1;
+		randomRecipe.Max = dataComps.bluePrintData_ref.blueprints.Count;
 		for(int i = 0;i < resultRecipe.Length;i++)
 		{
 			comodin = randomRecipe.Get();
@@ -260,7 +260,7 @@ public class Store : MonoBehaviour
 		}
 		// Material offers come from item ids 100 to 131.
 		randomItem.Min = 100 ;
-		randomItem.Max = 131;
+		randomItem.Max = 132;
 		for(int i = 0;i < 4 ;i++)
 		{
 			comodin = randomItem.Get();

@@ -94,7 +94,7 @@ public class StoreWepUpgrade : MonoBehaviour {
 					if (lastRandomNum == randomUpgrade) continue;
 
 					if (upgrade.upgradeType == MeleeUpgradeType.BlockRanged
-						&& dataComps.invItems_ref.weaponsSaveInventory[0].onlyBlockMelee[dataComps.store.currentWeapon.itemID]) continue;
+						&& !dataComps.invItems_ref.weaponsSaveInventory[0].onlyBlockMelee[dataComps.store.currentWeapon.itemID]) continue;
 
 					if (upgrade.upgradeType == MeleeUpgradeType.Burns
 						&& dataComps.invItems_ref.weaponsSaveInventory[0].burnsEnemies[dataComps.store.currentWeapon.itemID]) continue;

@@ -360,6 +360,7 @@ public class UseItem : MonoBehaviour
                 // Gated by canSpawn_ChickenAtk, which SummonCooldown sets back to true.
                 if (dataComps.invItems_ref.itemsSaveInventory[0].value[item.itemID - 100] > 0 && canSpawn_ChickenAtk == true) // If an amount is 0 in the dataBase instance
                 {
+                    canSpawn_ChickenAtk = false;
                     // Instantiated directly rather than taken from AzuObjectPool.
                     projectile = Instantiate(item.itemModel, mainCamTransform.position + (mainCamTransform.forward * projSpawnForwardAmt), item.itemModel.transform.rotation) as GameObject;
 

@@ -74,10 +74,10 @@ namespace UnityEngine
         // ---- lifecycle ----
         internal static void ComponentAdded(Component c)
         {
-            if (c is IActivation a && c.gameObject.activeInHierarchy) a.Activated();
-            if (!(c is MonoBehaviour mb) || !c.gameObject.activeInHierarchy) return;
+            if (!c.gameObject.activeInHierarchy) return;
             if (building > 0) { pendingAwake.Add(c); return; }
-            Wake(mb);
+            if (c is IActivation a) a.Activated();
+            if (c is MonoBehaviour mb) Wake(mb);
         }
 
         static void Wake(MonoBehaviour mb)
@@ -97,7 +97,8 @@ namespace UnityEngine
         /// <summary>Engine components that start when their object becomes active (playOnAwake sound and particles).</summary>
         static void Activated(GameObject go)
         {
-            foreach (IActivation a in Tree(go, false).SelectMany(g => g.components.OfType<IActivation>()).ToList()) a.Activated();
+            foreach (IActivation a in Tree(go, false).SelectMany(g => g.components.OfType<IActivation>()).ToList())
+                if (building > 0) pendingAwake.Add((Component)a); else a.Activated();
         }
 
         internal static void EndBuild()
@@ -105,7 +106,11 @@ namespace UnityEngine
             if (--building > 0) return;
             var list = pendingAwake.ToList();
             pendingAwake.Clear();
-            foreach (Component c in list) Wake((MonoBehaviour)c);
+            foreach (Component c in list.Distinct())
+            {
+                if (c is IActivation a && c && c.gameObject.activeInHierarchy) a.Activated();
+                if (c is MonoBehaviour mb) Wake(mb);
+            }
         }
 
         internal static void ActivationChanged(GameObject go, bool nowActive)
