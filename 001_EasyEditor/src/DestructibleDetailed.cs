@@ -95,7 +95,7 @@ public class DestructibleDetailed : MonoBehaviour {
 					{
 						if (destructibleParts [i].activeSelf)
 						{
-							destructibleParts [i].SetActive (true);
+							destructibleParts [i].SetActive (false);
 						}
 					}
 				}
