@@ -15,6 +15,8 @@ public class LevelScene
 {
     public const string Name = "island_1";
     public const int Pistol = 1, BrokenSword = 28;
+    /// <summary>The scene the pause menu's Quit button loads.</summary>
+    public const string MainMenu = "main_menu";
 
     /// <summary>The level built by the last load of the island.</summary>
     public static LevelScene Current { get; private set; }
@@ -229,6 +231,20 @@ public class LevelScene
         container.storePopup_Upgrade = Child<Transform>(c, "Store Popup Upgrade").gameObject;
         container.storePopup_alreadyMaxAmmo = Child<Transform>(c, "Store Popup Max Ammo").gameObject;
         container.storePopup_itemMaxStack = Child<Transform>(c, "Store Popup Max Stack").gameObject;
+        // The pause menu's buttons and its restart panel, wired as the scene wires them.
+        Transform pause = container.pausePanel.transform;
+        container.resumeButton = MenuButton(pause, "Resume", container.Resume);
+        container.restartButton = MenuButton(pause, "Restart", container.RestartBtn);
+        container.settingsButton = MenuButton(pause, "Settings", container.SettingsBtn);
+        container.graphicsButton = MenuButton(pause, "Graphics", container.GraphicsBtn);
+        container.quitButton = MenuButton(pause, "Quit", container.QuitToMainMenu);
+        Serialized(container, "mainMenuName", MainMenu);
+        CloseMenu restart = Child<CloseMenu>(c, "Restart Panel");
+        restart.UIComps = container;
+        container.panelRestart = restart.gameObject;
+        container.restartCheckpoint = MenuButton(restart.transform, "Restart Checkpoint", container.RestartCheckPoint);
+        MenuButton(restart.transform, "Restart Level", container.RestartLevel);
+        container.panelRestart.SetActive(false);
         container.pausePanel.SetActive(false);
         container.panelSettings.SetActive(false);
 
@@ -278,6 +294,13 @@ public class LevelScene
         Transform label = Child<Transform>(panel.transform, "Panel - Character Level");
         Child<Text>(Child<Transform>(label, "Level"), "Text");
         return panel;
+    }
+
+    static GameObject MenuButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        Button button = Child<Button>(parent, name);
+        button.onClick.AddListener(onClick);
+        return button.gameObject;
     }
 
     static void Slots(Transform parent, string name, int count)

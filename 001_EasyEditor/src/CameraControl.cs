@@ -12,6 +12,8 @@ public class CameraControl : MonoBehaviour
     public GameObject weaponObj;
     [Tooltip("Eye distance below the top of the player's capsule")]
     public float eyeOffset = 0.1f;
+    [Tooltip("How fast kicks and shakes of the camera itself ease back to the rig's view")]
+    public float kickReturnSpeed = 5f;
 
     private FPSRigidBodyWalker walker;
 
@@ -41,5 +43,7 @@ public class CameraControl : MonoBehaviour
         {
             rig.position = playerObj.transform.position + Vector3.up * (walker.capsule.height * 0.5f - eyeOffset);
         }
+        // Mount sways and slams and camera shakes turn the camera itself; it settles back level.
+        transform.localRotation = Quaternion.Slerp(transform.localRotation, Quaternion.identity, Time.deltaTime * kickReturnSpeed);
     }
 }

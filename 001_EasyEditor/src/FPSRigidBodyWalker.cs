@@ -55,7 +55,14 @@ public class FPSRigidBodyWalker : MonoBehaviour
 
     void FixedUpdate()
     {
-        capsule.height = standingHeight + playerHeightMod;
+        // A taller capsule (a mount) lifts the player off the ground it would sink into, as the
+        // physics would push it out.
+        float height = standingHeight + playerHeightMod;
+        if (height > capsule.height)
+        {
+            transform.position += Vector3.up * ((height - capsule.height) * 0.5f);
+        }
+        capsule.height = height;
 
         Transform cam = Camera.main.transform;
         Vector3 forward = cam.forward;

@@ -22,4 +22,16 @@ public class SimplePause : MonoBehaviour
             pauseEnemiesEvent();
         }
     }
+
+    /// <summary>
+    /// Time scale outlives the scene: leaving it paused (restart or quit from the pause menu) must
+    /// not stop the next one.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (isPaused)
+        {
+            Time.timeScale = 1f;
+        }
+    }
 }

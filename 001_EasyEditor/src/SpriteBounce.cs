@@ -32,7 +32,7 @@ public class SpriteBounce : MonoBehaviour
     Color32 endAnimColour;
     [SerializeField] float colorAnimTime;
 
-    void Start()
+    void OnEnable()
     {
         if (gameObject.activeSelf)
         {
@@ -42,30 +42,6 @@ public class SpriteBounce : MonoBehaviour
                 {
                     // A fixed scale gives the same base on every enable. Otherwise the scale the
                     // object has at that moment becomes the base.
-                    initialScale = fixedScale;
-                }
-                else
-                {
-                    initialScale = this.transform.localScale;
-                }
-                StartCoroutine(BounceCo());
-            }
-            if (animateColor)
-            {
-                image = gameObject.GetComponent<Image>();
-                StartCoroutine(FlashyColourCo());
-            }
-        }
-    }
-
-    void OnEnable()
-    {
-        if (gameObject.activeSelf)
-        {
-            if (animateScale)
-            {
-                if (isFixedScale)
-                {
                     initialScale = fixedScale;
                 }
                 else

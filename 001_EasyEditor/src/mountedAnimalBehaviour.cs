@@ -94,7 +94,7 @@ public class mountedAnimalBehaviour : MonoBehaviour {
         if (InputComponent.leftHold || InputComponent.rightHold || InputComponent.forwardHold || InputComponent.backHold)
 		{
             randXkick = Random.Range(-kickSideAmt * 0.3f, kickSideAmt * 0.3f);
-            randYkick = Random.Range(kickUpAmt * 0.3f, kickUpAmt * 0.3f);
+            randYkick = Random.Range(-kickUpAmt * 0.3f, kickUpAmt * 0.3f);
             objectWithAnims.GetComponent<Animation>().CrossFade("idle");
             kickRotation = Quaternion.Euler(mainCamTransform.localRotation.eulerAngles - new Vector3(randYkick, randXkick, 0));
             // Slerp at 0.1 moves a tenth of the way toward the kicked rotation each frame, so the

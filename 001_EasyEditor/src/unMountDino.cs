@@ -36,9 +36,6 @@ public class unMountDino : MonoBehaviour
         FPSPlayerFootsteps = playerObj.GetComponent<Footsteps>();
         mountCam = FPSPlayerComponent.mountCam;
         mountanimal = mountCam.GetComponent<MountedAnimal>();
-        // activeAnimal is used as an array index and read only once here; MountedItem must have an
-        // entry at that index.
-        MountAnimBehavior = mountCam.GetComponent<MountedAnimal>().MountedItem[mountanimal.activeAnimal].mountedAnimal;
     }
 
 	public void unMount()
@@ -65,6 +62,8 @@ public class unMountDino : MonoBehaviour
        
         FPSPlayerComponent.isMounting = false;
         mountCam.SetActive(false);
+        // activeAnimal is used as an array index; MountedItem must have an entry at that index.
+        MountAnimBehavior = mountCam.GetComponent<MountedAnimal>().MountedItem[mountanimal.activeAnimal].mountedAnimal;
         if (MountAnimBehavior.hasheadgear)
         {
             FPSPlayerComponent.headgear.SetActive(false);
