@@ -188,8 +188,8 @@ public class CharacterDamage : MonoBehaviour
             if (nightMaterial != null && enemyRenderer != null) 
             {
                 enemyRenderer.material = nightMaterial;
-               // The colour is taken from the night material before any flash. FlashDamage
-               // restores OriginalColour, which is a separate field and not this one.
+               // The colour is taken from the night material before any flash; FlashDamage
+               // restores it.
                originalColour = enemyRenderer.material.color;
                 takeDamage = false;
             }
@@ -481,10 +481,8 @@ public class CharacterDamage : MonoBehaviour
             // This takes the first mixer group whose name matches _OutputMixer and throws if none
             // matches.
             newSource.outputAudioMixerGroup = _AudioMixer.FindMatchingGroups(_OutputMixer)[0];
-            // Here the unsubscription from the night explosion happens only when a die sound is
-            // set.
-            NightModeSpawner.explodeEnemiesEvent -= ExplodeEnemy;
         }
+        NightModeSpawner.explodeEnemiesEvent -= ExplodeEnemy;
         CallDeadEnemy();
         GrantExpToPlayer();
         if (GetComponent<EnableOnDeath>())
@@ -544,9 +542,9 @@ public class CharacterDamage : MonoBehaviour
         yield return new WaitForSeconds(0.02f);
          if (explosionCheck == false)
          {
-             // For non-explosion deaths this pushes only hitBody. A null hitBody, which is the
-             // default, throws here.
-             body.AddForce(attackDir2 *(attackForce), ForceMode.Impulse);
+             // For non-explosion deaths this pushes only hitBody, when one was given.
+             if (body)
+                 body.AddForce(attackDir2 *(attackForce), ForceMode.Impulse);
          }
          else
          {
@@ -571,7 +569,7 @@ public class CharacterDamage : MonoBehaviour
                 // red tint at half alpha.
                 enemyRenderer.material.color = new Color(100, 0.5f, 0.5f, .5f);
                 yield return new WaitForSeconds(0.2f);
-                enemyRenderer.material.color =OriginalColour;
+                enemyRenderer.material.color =originalColour;
             }
         }
         else
@@ -795,6 +793,7 @@ public class CharacterDamage : MonoBehaviour
     }
     private void CallDeadEnemy()
     {
+        dataComps.GetComponent<DataBaseManager>().levelEnemiesKilled += 1;
         if (isSpecific == true)
         {
             missManager_ref.SpecificEnemyCounting(specificNum);
@@ -982,16 +981,15 @@ public class CharacterDamage : MonoBehaviour
             for (int i = 0; i < nightNormalDropAmmount; i++)
             {
                 int normalChance = Random.Range(0, 100);
-                // Rolls of 41 and 87 match no branch, so about 2% of these rolls drop nothing.
                 if (normalChance <= 40)
                 {
                     SpawnRandomLowMaterial();
                 }
-                if (normalChance > 41 && normalChance <= 86)
+                if (normalChance >= 41 && normalChance <= 86)
                 {
                     SpawnRandomMediumMaterial();
                 }
-                if (normalChance > 87 && normalChance <= 100)
+                if (normalChance >= 87 && normalChance <= 100)
                 {
                     SpawnRandomHighMaterial();
                 }
@@ -1002,12 +1000,11 @@ public class CharacterDamage : MonoBehaviour
             for (int i = 0; i < nightToughDropAmmount; i++)
             {
                 int toughChance = Random.Range(0, 100);
-                // A roll of exactly 41 drops nothing.
                 if (toughChance <= 40)
                 {
                     SpawnRandomMediumMaterial();
                 }
-                if (toughChance > 41 && toughChance <= 100)
+                if (toughChance >= 41 && toughChance <= 100)
                 {
                     SpawnRandomHighMaterial();
                 }
@@ -1045,13 +1042,6 @@ public class CharacterDamage : MonoBehaviour
     }
     void OnDestroy()
     {
-        if (dataComps)
-        {
-            // This counts every destroy as an enemy killed, including scene unloads and the night
-            // explosion, not only deaths from damage.
-            dataComps.GetComponent<DataBaseManager>().levelEnemiesKilled += 1;
-        }
-
         bossCounterEvent -= subscriptionNull;
         enemyCountingEvent -= subscriptionNull;
         deadBossEvent -= subscriptionNull;

@@ -58,12 +58,11 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 		var newDmg = damage * damageAug;
 		print ("Body amror damage is " + newDmg);
 		ColorFlash();
-		// Only armorBody parts pass damage on. The incoming flags are not forwarded; the character
-		// always gets true, false, null and 0.
+		// Only armorBody parts pass damage on, with the incoming flags and this part's body.
 		switch (enemyType) {
 		case CustomEnemyPart.armorBody:
 			if (character_ref) {
-				character_ref.ApplyDamage (newDmg, vec1, vec2, t, true, false, null, 0);
+				character_ref.ApplyDamage (newDmg, vec1, vec2, t, boolOne, boolTwo, GetComponentInParent<Rigidbody>(), 0);
 			}
 			break;
 		}
@@ -99,11 +98,11 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 
 	[Inspector]
 	public void ColorFlash () {
-		// The starting emission is read only when the mesh is not set. If mesh is assigned in the
-		// inspector, startingColor stays (0,0,0,0).
+		// The starting emission is read on the first flash, whether or not mesh was set.
 		if (mesh == null) {
 			mesh = gameObject.GetComponent<MeshRenderer>();
-			
+		}
+		if (!isFlashing) {
 			startingColor = (Color32)mesh.material.GetColor ("_EmissionColor");
 			lerpedColor = startingColor;
 		}

@@ -525,6 +525,10 @@ public class DragonEnemy : MonoBehaviour {
 
     public void ApplyDamage(float dmg) {
 
+        // A dead dragon ignores further hits, so it dies only once.
+        if (hp <= 0)
+            return;
+
         // hp loses the exact amount, while the number shown is floored: a 12.7 hit removes 12.7 hp
         // and displays "12".
         hp -= dmg;

@@ -144,6 +144,7 @@ public class MultiWeaponBoss : MonoBehaviour
         NPCAttackComp.damage = weapons[newWeapon].damage;
         NPCAttackComp.fireRate = weapons[newWeapon].fireRate;
         NPCAttackComp.range = weapons[newWeapon].range;
+        AIComponent.shootRange = weapons[newWeapon].range;
         NPCAttackComp.burstShots = weapons[newWeapon].burstShots;
         NPCAttackComp.inaccuracy = weapons[newWeapon].inaccuracy;
         NPCAttackComp.force = weapons[newWeapon].force;

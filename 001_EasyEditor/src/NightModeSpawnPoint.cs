@@ -100,22 +100,22 @@ public class NightModeSpawnPoint : MonoBehaviour
         {
             if(otherSpawnPoints[0].isInView && otherSpawnPoints[0].preferGroundSpawn)
             {
-                StartCoroutine(SpawnGroundEnemyCo());
+                otherSpawnPoints[0].StartCoroutine(otherSpawnPoints[0].SpawnGroundEnemyCo());
                 return;
             }
             else if(otherSpawnPoints[1].isInView && otherSpawnPoints[1].preferGroundSpawn)
             {
-                StartCoroutine(SpawnGroundEnemyCo());
+                otherSpawnPoints[1].StartCoroutine(otherSpawnPoints[1].SpawnGroundEnemyCo());
                 return;
             }
             else if(otherSpawnPoints[0].isInView && !otherSpawnPoints[0].preferGroundSpawn)
             {
-                StartCoroutine(SpawnGroundEnemyCo());
+                otherSpawnPoints[0].StartCoroutine(otherSpawnPoints[0].SpawnGroundEnemyCo());
                 return;
             }
             else if(otherSpawnPoints[1].isInView && !otherSpawnPoints[1].preferGroundSpawn)
             {
-                StartCoroutine(SpawnGroundEnemyCo());
+                otherSpawnPoints[1].StartCoroutine(otherSpawnPoints[1].SpawnGroundEnemyCo());
                 return;
             }
         }
@@ -124,14 +124,12 @@ public class NightModeSpawnPoint : MonoBehaviour
         {
             if(otherSpawnPoints[0].isInView && otherSpawnPoints[0].preferGroundSpawn)
             {
-                // Runs on the neighbour's MonoBehaviour, but the iterator was made from this
-                // point, so the position, crack object and enemy list are still this point's.
-                otherSpawnPoints[0].StartCoroutine(SpawnGroundEnemyCo());
+                otherSpawnPoints[0].StartCoroutine(otherSpawnPoints[0].SpawnGroundEnemyCo());
                 return;
             }
             else if(otherSpawnPoints[1].isInView && otherSpawnPoints[1].preferGroundSpawn)
             {
-                otherSpawnPoints[1].StartCoroutine(SpawnGroundEnemyCo());
+                otherSpawnPoints[1].StartCoroutine(otherSpawnPoints[1].SpawnGroundEnemyCo());
                 return;
             }
             else if(!otherSpawnPoints[0].isInView && otherSpawnPoints[0].preferGroundSpawn)

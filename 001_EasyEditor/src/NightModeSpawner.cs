@@ -199,16 +199,17 @@ public class NightModeSpawner : MonoBehaviour
             {
                 case (NightState.Measure):
                 currentState = "Measure state";
-                // Pause and cooldown set Wait but do not skip the rest of Measure, so a spawn can
-                // still be attempted this pass.
+                // Pause and cooldown set Wait and skip the rest of Measure for this pass.
                 if(pauseSwitch == true)
                 {
                     _state = NightState.Wait;
+                    break;
                 }
 
                 if(onCooldown == true)
                 {
                     _state = NightState.Wait;
+                    break;
                 }
 
                 GetDistance();
@@ -259,7 +260,7 @@ public class NightModeSpawner : MonoBehaviour
 
                 // Viewport z is the depth in front of the camera, so points closer than 1 unit or
                 // behind the camera count as out of view.
-                if(camVector[i].z > 1 && camVector[i].x < 1 && camVector[i].y < 1)
+                if(camVector[i].z > 1 && camVector[i].x > 0 && camVector[i].x < 1 && camVector[i].y > 0 && camVector[i].y < 1)
                 {
                     spawnPoints[i].GetComponent<NightModeSpawnPoint>().isInView = true;
 
@@ -398,7 +399,7 @@ public class NightModeSpawner : MonoBehaviour
 
                camVector[i] = mainCamera.WorldToViewportPoint(spawnPoints[i].transform.position);
 
-                if(camVector[i].z > 1 && camVector[i].x < 1 && camVector[i].y < 1)
+                if(camVector[i].z > 1 && camVector[i].x > 0 && camVector[i].x < 1 && camVector[i].y > 0 && camVector[i].y < 1)
                 {
                     spawnPoints[i].GetComponent<NightModeSpawnPoint>().isInView = true;
 

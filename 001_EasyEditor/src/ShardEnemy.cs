@@ -266,6 +266,9 @@ public class ShardEnemy : MonoBehaviour
     //Apply dmg function that will be called by player script everytime he shoots something
     public void ApplyDamage(float dmg)
     {
+        // A dead shard ignores further hits, so it dies only once.
+        if (hp <= 0)
+            return;
         // hp drops by the full value and only the displayed number is floored; a hit of 12.7 takes
         // 12.7 off but shows 12.
         hp -= dmg;
@@ -294,7 +297,7 @@ public class ShardEnemy : MonoBehaviour
         {
             //You have explode chance probability(%), generate random number
             float rand = Random.Range(0, 100);
-            if (rand <= explodeChance)
+            if (rand < explodeChance)
             {
                 //distance positive check
                 //check for distance

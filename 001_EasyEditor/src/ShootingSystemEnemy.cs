@@ -122,7 +122,7 @@ public class ShootingSystemEnemy : MonoBehaviour
             // Null spawn entries are skipped and use no ammo.
             if (projectileSpawns[spawnNumber])
             {
-                GameObject bullet = Instantiate(projectile, projectileSpawns[spawnNumber].transform.position, Quaternion.Euler(projectileSpawns[spawnNumber].transform.forward)) as GameObject;
+                GameObject bullet = Instantiate(projectile, projectileSpawns[spawnNumber].transform.position, projectileSpawns[spawnNumber].transform.rotation) as GameObject;
                 bullet.GetComponent<BaseProjectile>().FireProjectile(projectileSpawns[spawnNumber], target, damage);
                 // Each spawn point uses one ammo, so a volley costs as many rounds as there are
                 // non-null spawns.

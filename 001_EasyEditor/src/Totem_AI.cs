@@ -113,7 +113,7 @@ public class Totem_AI : MonoBehaviour {
             }
             else
             {
-                totemElementalchild = i;
+                totemElementalchild = elementalMissileclass[i].elementIndex;
                 gameObject.transform.GetChild(elementalMissileclass[i].elementIndex).gameObject.SetActive(true);
             }
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Spawns a wave every WaveSpawnTimer seconds until SpawnNumber passes SpawnLimit, then restarts
+/// Spawns a wave every WaveSpawnTimer seconds until SpawnLimit waves have spawned, then restarts
 /// once no WaveEnemy-tagged object remains.
 /// </summary>
 public class WaveSpawnerBoss : MonoBehaviour {
@@ -17,6 +17,7 @@ public class WaveSpawnerBoss : MonoBehaviour {
 	public float ResetWaveTimer = 10f;
 
 	public int SpawnLimit = 20;
+	bool resetting;
 
 
 	// Use this for initialization
@@ -33,15 +34,14 @@ public class WaveSpawnerBoss : MonoBehaviour {
             // Disabling affects later frames only; the rest of this Update still runs.
             enabled = false;
         }
-		// With <=, SpawnNumber can reach SpawnLimit + 1 before spawning stops.
-		if (SpawnNumber <= SpawnLimit)
+		if (SpawnNumber < SpawnLimit)
 		{
 			WaveSpawn ();
 		}
-		if (SpawnNumber >= SpawnLimit && GameObject.FindGameObjectWithTag ("WaveEnemy") == null)
+		if (!resetting && SpawnNumber >= SpawnLimit && GameObject.FindGameObjectWithTag ("WaveEnemy") == null)
 		{
-			// A new coroutine starts each frame this holds, until the first one resets SpawnNumber
-			// after ResetWaveTimer seconds.
+			// One reset at a time, SpawnNumber going back to 0 after ResetWaveTimer seconds.
+			resetting = true;
 			StartCoroutine (ResetSpawn ());
 		}
 
@@ -52,9 +52,10 @@ public class WaveSpawnerBoss : MonoBehaviour {
 		if (InstantiationTimer <= 0)
 		{
 			
-            for (int i = 0; i < Random.Range(2, spawnPoints.Length); i++)
+            int points = Random.Range(2, spawnPoints.Length + 1);
+            for (int i = 0; i < points; i++)
 			{
-                int whichspawner = Random.Range(0, 1);
+                int whichspawner = Random.Range(0, waveEnemies.Length);
                 Transform waveSpawned = ((GameObject)Instantiate(waveEnemies[whichspawner], spawnPoints[i].position, spawnPoints[i].rotation)).transform;
 			}
 			InstantiationTimer = WaveSpawnTimer;
@@ -69,5 +70,6 @@ public class WaveSpawnerBoss : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(ResetWaveTimer);
 		SpawnNumber = 0;
+		resetting = false;
 	}
 }

@@ -15,6 +15,7 @@ public class WaveSpawnerMission : MonoBehaviour {
 	public float ResetWaveTimer = 10f;
 
 	public int SpawnLimit = 20; 
+	bool resetting;
 
 
 	// Use this for initialization
@@ -27,15 +28,14 @@ public class WaveSpawnerMission : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		// With <=, SpawnNumber can reach SpawnLimit + 1 before spawning stops.
-		if (SpawnNumber <= SpawnLimit)
+		if (SpawnNumber < SpawnLimit)
         {
 			WaveSpawn ();
 		}
-		if (SpawnNumber >= SpawnLimit && GameObject.FindGameObjectWithTag ("WaveEnemy") == null)
+		if (!resetting && SpawnNumber >= SpawnLimit && GameObject.FindGameObjectWithTag ("WaveEnemy") == null)
         {
-			// A new coroutine starts each frame this holds, until the first one resets
-			// SpawnNumber.
+			// One reset at a time.
+			resetting = true;
 			StartCoroutine (ResetSpawn ());
 
 		}
@@ -48,9 +48,10 @@ public class WaveSpawnerMission : MonoBehaviour {
 		if (InstantiationTimer <= 0) 
 		{
 			
-			for (int i = 0; i < Random.Range(2,spawnPoints.Length); i++)
+			int points = Random.Range(2,spawnPoints.Length + 1);
+			for (int i = 0; i < points; i++)
 			{
-                int whichspawner = Random.Range(0, 1);
+                int whichspawner = Random.Range(0, waveEnemies.Length);
                 Transform waveSpawned = ((GameObject)Instantiate(waveEnemies[whichspawner], spawnPoints[i].position, spawnPoints[i].rotation)).transform;
 			}
 			InstantiationTimer = WaveSpawnTimer;
@@ -65,6 +66,7 @@ public class WaveSpawnerMission : MonoBehaviour {
     {
         yield return new WaitForSeconds(ResetWaveTimer);
         SpawnNumber = 0;
+        resetting = false;
     }
 
 
