@@ -45,6 +45,14 @@ public class LevelScene
         return Current;
     }
 
+    /// <summary>Opens the island whose scene also holds the objects more adds (built with the core on every load).</summary>
+    public static LevelScene Open(System.Action<LevelScene> more)
+    {
+        EngineHost.RegisterScene(Name, () => { Current = Build(); more(Current); });
+        EngineHost.LoadScene(Name);
+        return Current;
+    }
+
     /// <summary>Puts a further island in the build (where a portal leads), holding the same core.</summary>
     public static void AddIsland(string name) => EngineHost.RegisterScene(name, () => Current = Build());
 
