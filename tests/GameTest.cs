@@ -24,6 +24,9 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         EngineHost.Reset();
+        // The Steam cloud outlives a test: its save files go with it.
+        SteamManager.Initialized = true;
+        SaveSystem.DeleteSaveData();
         SteamManager.Initialized = false;
         Directory.Delete(dataPath, true);
     }
