@@ -32,7 +32,6 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         readonly List<AnimationState> states = new List<AnimationState>();
         AnimationState playing;
@@ -40,14 +39,12 @@ namespace UnityEngine
 
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
-        public int GetClipCount() => states.Count;
 
         public void AddClip(AnimationClip clip, string newName)
         {
             states.RemoveAll(s => s.name == newName);
             states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
         }
-        public void RemoveClip(string name) => states.RemoveAll(s => s.name == name);
 
         /// <summary>The state now playing, or null when it has run its length (a looping clip never ends).</summary>
         AnimationState Current
@@ -81,10 +78,7 @@ namespace UnityEngine
             return true;
         }
         public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(name, mode);
-        public void CrossFadeQueued(string name) => Play(name);
-        public void PlayQueued(string name) => Play(name);
         public void Stop() { if (playing != null) playing.enabled = false; playing = null; }
         public void Stop(string name) { if (playing?.name == name) Stop(); }
-        public void Rewind() { startedAt = Time.time; }
     }
 }

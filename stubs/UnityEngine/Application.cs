@@ -6,15 +6,11 @@ using System.IO;
 namespace UnityEngine
 {
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
-    public enum RuntimePlatform { LinuxPlayer = 13, WindowsPlayer = 2 }
 
     public static class Application
     {
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static int targetFrameRate { get; set; } = -1;
         public static bool isQuitting { get; internal set; }
 
         public static string persistentDataPath
@@ -37,7 +33,5 @@ namespace UnityEngine
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
         public static AsyncOperation LoadLevelAsync(int index) => SceneManagement.SceneManager.LoadSceneAsync(index);
         public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
-        public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
-        public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
     }
 }

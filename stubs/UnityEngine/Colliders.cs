@@ -120,7 +120,6 @@ namespace UnityEngine
         public float height = 2f;
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
-        public bool isGrounded => (collisionFlags & CollisionFlags.Below) != 0;
         internal override Vector3 LocalCenter => center;
         internal override Vector3 LocalSize => new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius);
 

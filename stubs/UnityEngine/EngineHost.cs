@@ -59,6 +59,5 @@ namespace UnityEngine
         public static void Press(KeyCode key) => Input.Set(key.ToString(), true);
         public static void Release(KeyCode key) => Input.Set(key.ToString(), false);
         public static void SetAxis(string name, float value) => Input.SetAxis(name, value);
-        public static void SetJoysticks(params string[] names) => Input.joysticks = names;
     }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-        public bool isStatic;
 
         internal void Attach(Component c)
         {
@@ -143,7 +142,6 @@ namespace UnityEngine
             }
             return Engine.objects.FirstOrDefault(g => g && g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(g => g && g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g && g.tag == tag && g.activeInHierarchy).ToArray();
     }
@@ -193,7 +191,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, enableCalled;
-        public bool useGUILayout = true;
 
         public static void print(object message) => Debug.Log(message);
 

@@ -43,16 +43,10 @@ namespace UnityEngine
 
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
-        public static bool GetButtonUp(string name) => up.Contains(name);
         public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
         public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
         public static string[] GetJoystickNames() => (string[])joysticks.Clone();
     }

@@ -10,12 +10,9 @@ namespace UnityEngine
         public float speed = 3.5f, acceleration = 8f, angularSpeed = 120f, stoppingDistance;
         public bool isStopped, updateRotation = true;
         public bool hasPath { get; private set; }
-        public bool pathPending => false;
-        public bool isOnNavMesh => isActiveAndEnabled;
 
         public Vector3 destination { get { return destinationValue; } set { SetDestination(value); } }
         public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; } }
-        public float remainingDistance => hasPath ? (destinationValue - transform.position).magnitude : 0;
 
         // Unity refuses these calls on a disabled agent and logs why.
         bool Usable(string call)

@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         public bool playOnAwake = true;
         public float duration = 5f, startSpeed = 5f, startSize = 1f;
-        public Color startColor = Color.white;
         public int maxParticles = 1000;
         float rate = 10f, lifetime = 5f;
         bool emitting = true, looping = true, playing, paused;
@@ -116,7 +115,6 @@ namespace UnityEngine
         }
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) { ps.batches.Clear(); ps.Cut(); } }
-        public void Emit(int count) => batches.Add(new ParticleBatch { start = Now, end = Now, count = count, life = lifetime });
 
         /// <summary>Whether it still plays or has live particles (withChildren: or any child system does).</summary>
         public bool IsAlive() => IsAlive(true);

@@ -47,7 +47,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => layerName != null && names.TryGetValue(layerName, out int l) ? l : -1;
-        public static string LayerToName(int layer) => names.FirstOrDefault(n => n.Value == layer).Key ?? "";
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -72,8 +72,6 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
         public void SetColor(string name, Color value) => Put(name).color = value;
         public Color GetColor(string name) => Get(name)?.color ?? Color.clear;
@@ -83,9 +81,6 @@ namespace UnityEngine
         public Texture GetTexture(string name) => Get(name)?.texture;
         public void SetTextureOffset(string name, Vector2 value) => Put(name).offset = value;
         public Vector2 GetTextureOffset(string name) => Get(name)?.offset ?? Vector2.zero;
-        public void EnableKeyword(string keyword) { if (!keywords.Contains(keyword)) keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     public class Renderer : Component
@@ -134,7 +129,6 @@ namespace UnityEngine
             points[index] = position;
         }
         public Vector3 GetPosition(int index) => index >= 0 && index < points.Length ? points[index] : Vector3.zero;
-        public void SetPositions(Vector3[] positions) => points = (Vector3[])positions.Clone();
     }
 
     public class Light : Behaviour
@@ -145,7 +139,6 @@ namespace UnityEngine
 
     public class LensFlare : Behaviour
     {
-        public float brightness = 1f;
         public Color color = Color.white;
     }
 

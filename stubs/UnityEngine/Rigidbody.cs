@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; sleeping = false; } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public void MovePosition(Vector3 p) => transform.position = p;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -47,8 +46,6 @@ namespace UnityEngine
         }
 
         public void Sleep() { velocityValue = angularVelocity = Vector3.zero; sleeping = true; }
-        public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
 
         static Vector3 Freeze(Vector3 v, RigidbodyConstraints c, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z) =>
             new Vector3((c & x) != 0 ? 0 : v.x, (c & y) != 0 ? 0 : v.y, (c & z) != 0 ? 0 : v.z);

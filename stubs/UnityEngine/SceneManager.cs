@@ -14,9 +14,6 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => handle != 0;
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() { int h = handle; return Engine.objects.Where(g => g && g.transform.parent == null && g.sceneHandle == h).ToArray(); }
     }
 
     public static class SceneManager
@@ -28,7 +25,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<(AsyncOperation op, string scene)> asyncLoads = new List<(AsyncOperation, string)>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => buildScenes.Count;
         public static Scene GetActiveScene() => active;
 
         static string Resolve(string name) => buildScenes.FirstOrDefault(s => s == name || s.EndsWith("/" + name));

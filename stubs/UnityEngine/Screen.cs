@@ -55,7 +55,6 @@ namespace UnityEngine
         static QualitySettings() => Reset();
         internal static void Reset() => SetQualityLevel(levels.Length - 1);
 
-        public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
         {
             level = Mathf.Clamp(index, 0, levels.Length - 1);

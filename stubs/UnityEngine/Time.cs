@@ -12,10 +12,8 @@ namespace UnityEngine
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static bool inFixedTimeStep { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void Reset()
         {

@@ -24,7 +24,6 @@ namespace UnityEngine.EventSystems
         readonly EventSystem eventSystem;
         public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
         public BaseInputModule currentInputModule => eventSystem.currentInputModule;
-        public GameObject selectedObject { get { return eventSystem.currentSelectedGameObject; } set { eventSystem.SetSelectedGameObject(value, this); } }
     }
 
     public class PointerEventData : BaseEventData
@@ -153,7 +152,6 @@ namespace UnityEngine
         bool realtime;
         float Now => realtime ? Time.unscaledTime : Time.time;
         public float GetAlpha() => duration <= 0 ? to : Mathf.Lerp(from, to, (Now - start) / duration);
-        public void SetAlpha(float alpha) { from = to = alpha; duration = 0; }
         internal void Fade(float target, float seconds, bool ignoreTimeScale)
         {
             from = GetAlpha(); to = target; realtime = ignoreTimeScale; start = Now; duration = seconds;
@@ -169,7 +167,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
@@ -183,7 +180,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -260,7 +256,6 @@ namespace UnityEngine.UI
         public float maxValue { get { return max; } set { if (max == value) return; max = value; Set(sliderValue); } }
         public bool wholeNumbers { get { return whole; } set { if (whole == value) return; whole = value; Set(sliderValue); } }
         public float value { get { return whole ? Mathf.Round(sliderValue) : sliderValue; } set { Set(value); } }
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
         void Set(float input)
         {
             float v = Mathf.Clamp(input, min, max);
