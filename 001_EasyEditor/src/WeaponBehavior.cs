@@ -93,8 +93,8 @@ public class WeaponBehavior : MonoBehaviour
 
     void Update()
     {
-        // Time held, for the most used weapon statistic.
-        if (invItems)
+        // Time held, for the most used weapon statistic (empty hands are no weapon).
+        if (invItems && wepIndex != 0)
         {
             invItems.weaponsSaveInventory[0].weaponPlayTime[wepIndex] += Time.deltaTime;
         }
