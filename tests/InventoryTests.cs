@@ -275,4 +275,81 @@ public class InventoryTests : GameTest
         Assert.Equal("X 4", recipes.recipeItemDisplay[2].matAmmount.text);
         Assert.True(recipes.recipeItemDisplay[2].materialIcon.enabled);
     }
+
+    /// <summary>A click as the player makes it: a button that is not interactable ignores it.</summary>
+    static void PlayerClick(Component slot) => slot.GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+
+    [Fact]
+    public void AWeaponPickedInTheWeaponsTabGoesIntoTheClickedHotbarBoxIsSavedAndDrawn()
+    {
+        WeaponSlots weaponSlots = null;
+        Open(() =>
+        {
+            level.Weapon(LevelScene.Pistol).haveWeapon = true;
+            dc.mainInventory_ref.addItemToInventory(LevelScene.Pistol);
+            weaponSlots = dc.transform.Find("WeaponSlots Database").GetComponent<WeaponSlots>();
+            for (int i = 0; i < 2; i++)
+            {
+                SwitchWeapon box = new GameObject("Weapon Box " + (i + 1)).AddComponent<SwitchWeapon>();
+                Set(box, "weaponBoxSlot", i + 1);
+                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 100);
+                Set(box, "isStoring", i == 0);
+                Set(box, "playerWeapons_ref", level.weapons);
+                Set(box, "ammotext", new GameObject("Ammo").AddComponent<Text>());
+            }
+        });
+        PressOnce("Inventory");
+        Button pistolInTab = dc.mainInventory_ref.slotsParent.GetChild(Array.IndexOf(Held(dc.mainInventory_ref), LevelScene.Pistol)).GetComponent<Button>();
+
+        PlayerClick(dc.wepHotbarSlot[1]); // the hotbar is locked until a weapon is picked
+        PlayerClick(pistolInTab);
+        Assert.Equal(InventoryState.WepSelect, inv.InvState);
+        Assert.False(pistolInTab.interactable);
+
+        PlayerClick(dc.wepHotbarSlot[1]);
+        EngineHost.Run(0.5f);
+        Assert.Equal(InventoryState.WepInventory, inv.InvState);
+        Assert.True(pistolInTab.interactable);
+        Assert.False(dc.wepHotbarSlot[1].GetComponent<Button>().interactable);
+        Assert.Equal(new[] { LevelScene.BrokenSword, LevelScene.Pistol, 0, 0, 0, 0 }, Held(dc.hotbarWeapons_ref));
+        Assert.Equal("30", Amount(dc.hotbarWeapons_ref, 1));
+        Assert.Equal(LevelScene.Pistol, level.invItems.weaponSlots[1].weaponID);
+        Assert.Equal(LevelScene.Pistol, weaponSlots.slotWeaponIndex[1]);
+        Assert.Equal(LevelScene.Pistol, SaveSystem.LoadEquipment().WeaponSlot2);
+        // The boxes re-read the slots: box 2 holds the pistol now and draws it.
+        Assert.Equal(LevelScene.Pistol, level.weapons.currentWeapon);
+    }
+
+    [Fact]
+    public void AnItemPickedInTheItemsTabReplacesTheClickedHotbarItemAndIsSaved()
+    {
+        const int Turret = 121, FireTrap = 122;
+        Open(() =>
+        {
+            foreach (int id in new[] { Flare, Flare + 1, Flare + 2, Turret, FireTrap }) level.items.getItemByID(id).itemType = ItemType.Consumable;
+        });
+        inv.Flare = 1;
+        inv.Landmine = 1;
+        inv.SpeedTreeSap = 1;
+        inv.Turret = 1;
+        inv.FireTrap = 2; // the hotbar is full: only in the items tab
+        Assert.Equal(new[] { Flare, Flare + 1, Flare + 2, Turret }, Held(dc.hotbarItems_ref));
+        InventorySwap tabs = null;
+        EngineHost.BuildScene(() => tabs = new GameObject("Inventory Tabs").AddComponent<InventorySwap>());
+        PressOnce("Inventory");
+        tabs.SwitchToItems();
+        Assert.Equal(FireTrap, Held(dc.itemsInventory_ref)[4]);
+
+        PlayerClick(dc.itemsInventory_ref.slotsParent.GetChild(4));
+        Assert.Equal(InventoryState.ItemSelect, inv.InvState);
+        PlayerClick(dc.itemHotbarSlot[1]);
+        EngineHost.Frames(2);
+        Assert.Equal(InventoryState.ItemsInventory, inv.InvState);
+        Assert.False(dc.itemHotbarSlot[1].GetComponent<Button>().interactable);
+        Assert.Equal(new[] { Flare, FireTrap, Flare + 2, Turret }, Held(dc.hotbarItems_ref));
+        Assert.Equal("2", Amount(dc.hotbarItems_ref, 1));
+        Assert.Equal(FireTrap, level.invItems.itemSlots[1].itemID);
+        Assert.Equal(FireTrap, SaveSystem.LoadEquipment().ItemSlot2);
+        Assert.Equal(2, inv.FireTrap); // placed, not used
+    }
 }

@@ -130,6 +130,40 @@ public class PlayerInventory : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Puts the weapon picked in the weapons tab into weapon hotbar box slot: WeaponSlots saves it
+    /// and the boxes re-read it, as when a box stores a weapon; then back to the weapons tab.
+    /// </summary>
+    public void EquipSelectedWeapon(int slot)
+    {
+        int weapon = dataComps.inv_ref.wepIndexToEquip;
+        ClearSlots(new[] { dataComps.wepHotbarSlot[slot] });
+        dataComps.hotbarWeapons_ref.AddItemToSlot(slot, weapon);
+        dataComps.wepHotbarSlot[slot].MeleeWeaponValueDisplay();
+        dataComps.invItems_ref.weaponSlots[slot].weaponID = weapon;
+        weaponSlots_ref.slotWeaponIndex[slot] = weapon;
+        weaponSlots_ref.SaveWeaponCollection();
+        weaponSlots_ref.LoadWeaponCollection();
+        dataComps.inv_ref.InvState = InventoryState.WepInventory;
+    }
+
+    //Same for an item of the items tab, saved in the item slot InventoriesItems reads back
+    public void EquipSelectedItem(int slot)
+    {
+        int item = dataComps.inv_ref.itemIndexToEquip;
+        ClearSlots(new[] { dataComps.itemHotbarSlot[slot] });
+        dataComps.hotbarItems_ref.AddItemToSlot(slot, item);
+        dataComps.invItems_ref.itemSlots[slot].itemID = item;
+        switch (slot)
+        {
+            case 0: SaveSystem.SetItemSlotOne(item); break;
+            case 1: SaveSystem.SetItemSlotTwo(item); break;
+            case 2: SaveSystem.SetItemSlotThree(item); break;
+            case 3: SaveSystem.SetItemSlotFour(item); break;
+        }
+        dataComps.inv_ref.InvState = InventoryState.ItemsInventory;
+    }
+
     void CloseInventory()
     {
         CallEvents(1);

@@ -6,7 +6,9 @@ using System;
 /// <summary>
 /// A slot object with a Button: weapon and item hotbars, crafting, materials inventory and store.
 /// itemID is the item the slot holds (0 = empty). The hotbar slots follow InventoryDatabase's
-/// interactable events. A click on an item hotbar slot selects and uses its item, on a materials
+/// interactable events. A click on a weapon or item of its inventory tab picks it for the hotbar,
+/// and a click on a hotbar slot then puts it there; otherwise a click on an item hotbar slot
+/// selects and uses its item, on a materials
 /// slot puts the material into the crafting panel, on a crafting slot takes it back out, and on an
 /// ammo, item or recipe store slot buys its offer. Selecting a slot and clicking it play the
 /// player's menu sounds.
@@ -171,6 +173,25 @@ public class SelectedInvSlot : MonoBehaviour, ISelectHandler
         else if (Array.IndexOf(dataComps.recipeStoreSlots, this) >= 0)
         {
             BuyRecipe(dataComps.store.resultRecipe[Array.IndexOf(dataComps.recipeStoreSlots, this)]);
+        }
+        // A weapon or item of its tab is picked first, then the hotbar slot that takes it.
+        else if (panel == dataComps.mainInventory_ref && itemID != 0)
+        {
+            dataComps.inv_ref.wepIndexToEquip = itemID;
+            dataComps.inv_ref.InvState = InventoryState.WepSelect;
+        }
+        else if (panel == dataComps.itemsInventory_ref && itemID != 0)
+        {
+            dataComps.inv_ref.itemIndexToEquip = itemID;
+            dataComps.inv_ref.InvState = InventoryState.ItemSelect;
+        }
+        else if (panel == dataComps.hotbarWeapons_ref && dataComps.inv_ref.InvState == InventoryState.WepSelect)
+        {
+            dataComps.playerInventory_ref.EquipSelectedWeapon(Array.IndexOf(dataComps.wepHotbarSlot, this));
+        }
+        else if (panel == dataComps.hotbarItems_ref && dataComps.inv_ref.InvState == InventoryState.ItemSelect)
+        {
+            dataComps.playerInventory_ref.EquipSelectedItem(Array.IndexOf(dataComps.itemHotbarSlot, this));
         }
         else if (panel == dataComps.hotbarItems_ref)
         {
