@@ -27,19 +27,6 @@ public class BossTests : GameTest
         return Child<T>(holder, name, Vector3.zero);
     }
 
-    /// <summary>LevelScene's soldier, harmless unless a test arms it, standing its ground; parts adds to it before it wakes.</summary>
-    static AI Enemy(string name, Vector3 position, Action<GameObject> parts = null)
-    {
-        AI ai = null;
-        EngineHost.BuildScene(() =>
-        {
-            ai = LevelScene.AddEnemy(name, position);
-            ai.GetComponent<NPCAttack>().damage = 0;
-            parts?.Invoke(ai.gameObject);
-        });
-        return ai;
-    }
-
     /// <summary>A hit box on the torso (layer 13) that passes hits to the NPC.</summary>
     static void HitBox(GameObject npc)
     {
@@ -57,8 +44,8 @@ public class BossTests : GameTest
     public void BerserkersPastTheirThresholdHitHarderAndChargeBetweenTelegraphsAndOnlyTheSmallOneIsStunnedByBlasts()
     {
         LevelScene.Open();
-        AI berserker = Enemy("Berserker", new Vector3(-5, 0, 30), n => n.AddComponent<BerserkerBoss>());
-        AI giant = Enemy("Giant", new Vector3(5, 0, 30), n => n.AddComponent<BerserkerBossGiant>().secondPhaseSpeed = 20);
+        AI berserker = LevelScene.HarmlessEnemy("Berserker", new Vector3(-5, 0, 30), n => n.AddComponent<BerserkerBoss>());
+        AI giant = LevelScene.HarmlessEnemy("Giant", new Vector3(5, 0, 30), n => n.AddComponent<BerserkerBossGiant>().secondPhaseSpeed = 20);
         AI[] bosses = { berserker, giant };
         EngineHost.Run(0.5f);
 
@@ -93,7 +80,7 @@ public class BossTests : GameTest
         LevelScene.Open();
         LeaderBoss leader = null;
         GameObject[] guards = Enumerable.Range(2, 3).Select(p => new GameObject("Phase " + p + " Guard") { transform = { position = new Vector3(p * 3, 0, 20) } }).ToArray();
-        AI boss = Enemy("Leader", new Vector3(0, 0, 20), n =>
+        AI boss = LevelScene.HarmlessEnemy("Leader", new Vector3(0, 0, 20), n =>
         {
             leader = n.AddComponent<LeaderBoss>();
             (leader.phase2Enemies, leader.phase3Enemies, leader.phase4Enemies) = (new[] { guards[0] }, new[] { guards[1] }, new[] { guards[2] });
@@ -133,13 +120,13 @@ public class BossTests : GameTest
     {
         LevelScene level = LevelScene.Open();
         Func<string, GameObject> Rocket = name => { Rigidbody rocket = Prefab<Rigidbody>(name); rocket.useGravity = false; return rocket.gameObject; };
-        AI sapper = Enemy("Sapper", new Vector3(-4, 0, 12), n =>
+        AI sapper = LevelScene.HarmlessEnemy("Sapper", new Vector3(-4, 0, 12), n =>
         {
             SapperBoss boss = n.AddComponent<SapperBoss>();
             boss.grenade = Prefab<Rigidbody>("Grenade").gameObject;
             boss.rocket = Rocket("Rocket");
         });
-        AI giant = Enemy("Giant Sapper", new Vector3(4, 0, 12), n =>
+        AI giant = LevelScene.HarmlessEnemy("Giant Sapper", new Vector3(4, 0, 12), n =>
         {
             SapperBossGiant boss = n.AddComponent<SapperBossGiant>();
             boss.grenade = Prefab<Rigidbody>("Giant Grenade").gameObject;
@@ -174,7 +161,7 @@ public class BossTests : GameTest
     public void TheNightTrollBuffsAlliesInItsAuraSlamsThePlayerNearbyAndThrowsRocksFromAfar()
     {
         LevelScene level = LevelScene.Open();
-        AI troll = Enemy("Night Troll", new Vector3(0, 0, 6), n =>
+        AI troll = LevelScene.HarmlessEnemy("Night Troll", new Vector3(0, 0, 6), n =>
         {
             Animation anim = n.GetComponent<Animation>();
             foreach (var (clip, length) in new[] { ("groundslam", 3f), ("roar", 3f), ("throw", 2.5f) })
@@ -190,7 +177,7 @@ public class BossTests : GameTest
             aura.gameObject.AddComponent<NightTrollBuff>().AIComponent = n.GetComponent<AI>();
         });
         // Allies in the aura, one hit through its hit box, and one outside it.
-        AI[] allies = { Enemy("Ally", new Vector3(2.5f, 0, 7), HitBox), Enemy("Brute", new Vector3(-2.5f, 0, 7), n => n.layer = 13), Enemy("Stray", new Vector3(-20, 0, 30)) };
+        AI[] allies = { LevelScene.HarmlessEnemy("Ally", new Vector3(2.5f, 0, 7), HitBox), LevelScene.HarmlessEnemy("Brute", new Vector3(-2.5f, 0, 7), n => n.layer = 13), LevelScene.HarmlessEnemy("Stray", new Vector3(-20, 0, 30)) };
         foreach (AI npc in allies.Append(troll)) npc.baseRunSpeed = 0;
         EngineHost.Run(0.5f);
         Assert.Equal(new[] { true, true, true, false }, allies.Prepend(troll).Select(a => a.buffed));
@@ -217,7 +204,7 @@ public class BossTests : GameTest
     public void AWoundedTurtleHidesInItsShellAndHoldsStillForTenSecondsOnce()
     {
         LevelScene level = LevelScene.Open();
-        AI turtle = Enemy("Turtle", new Vector3(0, 0, 10), n =>
+        AI turtle = LevelScene.HarmlessEnemy("Turtle", new Vector3(0, 0, 10), n =>
         {
             n.GetComponent<Animation>().AddClip(new AnimationClip { name = "shellHide" }, "shellHide");
             turtleenemy shell = n.AddComponent<turtleenemy>();
@@ -321,7 +308,7 @@ public class BossTests : GameTest
     public void SpreadingFireSetsTheEnemiesItReachesBurningForTheTimeItHasLeftThenDiesDown()
     {
         LevelScene.Open();
-        AI[] npcs = { Enemy("Raider", new Vector3(-1, 0, 10), HitBox), Enemy("Brute", new Vector3(1, 0, 10), n => n.layer = 13), Enemy("Far", new Vector3(10, 0, 10)) };
+        AI[] npcs = { LevelScene.HarmlessEnemy("Raider", new Vector3(-1, 0, 10), HitBox), LevelScene.HarmlessEnemy("Brute", new Vector3(1, 0, 10), n => n.layer = 13), LevelScene.HarmlessEnemy("Far", new Vector3(10, 0, 10)) };
         foreach (AI npc in npcs) npc.baseRunSpeed = 0;
         EngineHost.Frames(2);
         SphereCollider patch = new GameObject("Fire") { layer = 2, transform = { position = new Vector3(0, 0, 10) } }.AddComponent<SphereCollider>();
@@ -346,7 +333,7 @@ public class BossTests : GameTest
     {
         LevelScene level = LevelScene.Open();
         LineRenderer laser = null;
-        AI sniper = Enemy("Sniper", new Vector3(0, 0, 12), n =>
+        AI sniper = LevelScene.HarmlessEnemy("Sniper", new Vector3(0, 0, 12), n =>
         {
             laser = n.AddComponent<LineRenderer>();
             LaserSight sight = n.AddComponent<LaserSight>();

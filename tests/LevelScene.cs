@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -270,6 +271,19 @@ public class LevelScene
     /// Adds an enemy soldier standing at position, facing the player: AI, NPCAttack, CharacterDamage,
     /// NPCAnim, a NavMeshAgent, legacy animations and one capsule collider.
     /// </summary>
+    /// <summary>An enemy that does the player no harm, built as its scene holds it; parts adds to it before it wakes.</summary>
+    public static AI HarmlessEnemy(string name, Vector3 position, Action<GameObject> parts = null)
+    {
+        AI ai = null;
+        EngineHost.BuildScene(() =>
+        {
+            ai = AddEnemy(name, position);
+            ai.GetComponent<NPCAttack>().damage = 0;
+            parts?.Invoke(ai.gameObject);
+        });
+        return ai;
+    }
+
     public static AI AddEnemy(string name, Vector3 position)
     {
         AI ai = null;

@@ -7,19 +7,6 @@ using Xunit;
 
 public class TrapAndSpawnTests : GameTest
 {
-    /// <summary>LevelScene's soldier, harmless to the player; parts adds to it before it wakes.</summary>
-    static AI Enemy(string name, Vector3 position, Action<GameObject> parts = null)
-    {
-        AI ai = null;
-        EngineHost.BuildScene(() =>
-        {
-            ai = LevelScene.AddEnemy(name, position);
-            ai.GetComponent<NPCAttack>().damage = 0;
-            parts?.Invoke(ai.gameObject);
-        });
-        return ai;
-    }
-
     static T Child<T>(GameObject parent, string name, Vector3 localPosition) where T : Component
     {
         GameObject go = new GameObject(name);
@@ -66,7 +53,7 @@ public class TrapAndSpawnTests : GameTest
             l.dataManager.currentLevelName = LevelScene.Name;
             spawner = new GameObject("Spawner").AddComponent<NPCSpawner>();
             minion = new GameObject("Minion");
-            AI boss = Enemy("Boss", new Vector3(0, 0, 30), npc =>
+            AI boss = LevelScene.HarmlessEnemy("Boss", new Vector3(0, 0, 30), npc =>
             {
                 EnableOnDeath onDeath = npc.AddComponent<EnableOnDeath>();
                 (onDeath.objectsToActivate, onDeath.delay) = (new[] { minion }, 1);
@@ -74,7 +61,7 @@ public class TrapAndSpawnTests : GameTest
             });
             // Registered as a spawner that made it would; nothing in the game spawns through NPCSpawner.
             spawner.RegisterSpawnedNPC(boss);
-            EnemyID sentry = Enemy("Sentry", new Vector3(10, 0, 30)).gameObject.AddComponent<EnemyID>();
+            EnemyID sentry = LevelScene.HarmlessEnemy("Sentry", new Vector3(10, 0, 30)).gameObject.AddComponent<EnemyID>();
             sentry.saveMe = sentry.savePos = true;
             sentry.myId = 2;
         });
@@ -102,7 +89,7 @@ public class TrapAndSpawnTests : GameTest
     {
         LevelScene.Open();
         ArrowObject arrow = null;
-        AI brute = Enemy("Brute", new Vector3(0, 0, 12), npc =>
+        AI brute = LevelScene.HarmlessEnemy("Brute", new Vector3(0, 0, 12), npc =>
         {
             foreach (string bone in new[] { "Hips", "Chest" })
                 Child<Rigidbody>(npc, bone, Vector3.up).isKinematic = true;
@@ -166,7 +153,7 @@ public class TrapAndSpawnTests : GameTest
 
         // A barrel on its stand; the mine beside it, and a raider that only the mine's blast reaches.
         MineExplosion mine = Mine(new Vector3(-4, 0, 10), 40);
-        AI raider = Enemy("Raider", new Vector3(-6.5f, 0, 10));
+        AI raider = LevelScene.HarmlessEnemy("Raider", new Vector3(-6.5f, 0, 10));
         GameObject stand = new GameObject("Barrel Stand") { transform = { position = new Vector3(-2, 0, 10) } };
         BoxCollider barrelBox = Child<BoxCollider>(stand, "Barrel", Vector3.up);
         barrelBox.size = new Vector3(1, 2, 1);
@@ -232,7 +219,7 @@ public class TrapAndSpawnTests : GameTest
         GameObject wolf = Child<Transform>(kinds, "Wolf", Vector3.zero).gameObject, boar = Child<Transform>(kinds, "Boar", Vector3.zero).gameObject;
         Vector3[] spots = { new Vector3(-5, 0, 25), new Vector3(0, 0, 25), new Vector3(5, 0, 25) };
         Transform[] points = spots.Select(p => new GameObject("Point") { transform = { position = p } }.transform).ToArray();
-        AI summoner = Enemy("Summoner", new Vector3(0, 0, 12), npc =>
+        AI summoner = LevelScene.HarmlessEnemy("Summoner", new Vector3(0, 0, 12), npc =>
         {
             NPCAttack attack = npc.GetComponent<NPCAttack>();
             attack.muzzleFlash = Child<MeshRenderer>(npc, "Flash", Vector3.up);
@@ -250,7 +237,7 @@ public class TrapAndSpawnTests : GameTest
 
         WaveSpawnerMission waves = null;
         activateWaveSpawner sighting = null;
-        AI king = Enemy("Shadow King", new Vector3(0, 0, -45), npc =>
+        AI king = LevelScene.HarmlessEnemy("Shadow King", new Vector3(0, 0, -45), npc =>
         {
             waves = npc.AddComponent<WaveSpawnerMission>();
             (waves.enabled, waves.waveEnemies, waves.spawnPoints) = (false, new[] { wolf }, points);
@@ -267,7 +254,7 @@ public class TrapAndSpawnTests : GameTest
     public void WalkingIntoAMonsterTrapCallsItsHiddenMonsterOnceButAChestItemTrapsMonsterStaysHidden()
     {
         LevelScene level = LevelScene.Open();
-        AI ogre = Enemy("Ogre", new Vector3(0, 0, 20)), mimic = Enemy("Mimic", new Vector3(5, 0, 20));
+        AI ogre = LevelScene.HarmlessEnemy("Ogre", new Vector3(0, 0, 20)), mimic = LevelScene.HarmlessEnemy("Mimic", new Vector3(5, 0, 20));
         MonsterTrigger trap = null;
         EngineHost.BuildScene(() =>
         {

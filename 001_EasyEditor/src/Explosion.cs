@@ -56,20 +56,28 @@ public class Explosion : MonoBehaviour
 		if (detonated)
 			return;
 		detonated = true;
-		if (explosionEffect)
-			Instantiate(explosionEffect, transform.position, Quaternion.identity);
-		if (explosionSound)
-			PlayAudioAtPos.PlayClipAt(explosionSound, transform.position, 1.0f, 1.0f, 1.0f, 1.0f, 500.0f);
-		BlastArea(transform.position, radius, damage, force, transform, true);
+		Blast(transform, explosionEffect, explosionSound, radius, damage, force, true);
 		AzuObjectPool.instance.RecyclePooledObj(objectPoolIndex, gameObject);
+	}
+
+	/// <summary>
+	/// The blast at source: its effect, its sound (from its own object, so it outlives source) and
+	/// the area damage. Also used by ExplosiveObject and MineExplosion.
+	/// </summary>
+	public static void Blast(Transform source, GameObject effect, AudioClip sound, float radius, float damage, float force, bool byPlayer)
+	{
+		if (effect)
+			Instantiate(effect, source.position, Quaternion.identity);
+		if (sound)
+			PlayAudioAtPos.PlayClipAt(sound, source.position, 1.0f, 1.0f, 1.0f, 1.0f, 500.0f);
+		BlastArea(source.position, radius, damage, force, source, byPlayer);
 	}
 
 	/// <summary>
 	/// Blast damage to every damage receiver within radius of center (once per NPC or player), and a
 	/// push to every body. Colliders under source are left out. byPlayer: the player set it off.
-	/// Also used by ExplosiveObject and MineExplosion.
 	/// </summary>
-	public static void BlastArea(Vector3 center, float radius, float damage, float force, Transform source, bool byPlayer)
+	static void BlastArea(Vector3 center, float radius, float damage, float force, Transform source, bool byPlayer)
 	{
 		List<Component> hurt = new List<Component>();
 		Collider[] hitColliders = Physics.OverlapSphere(center, radius);

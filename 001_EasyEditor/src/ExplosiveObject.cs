@@ -34,13 +34,8 @@ public class ExplosiveObject : MonoBehaviour
 		if (exploded)
 			return;
 		exploded = true;
-		if (explosionEffect)
-			Instantiate(explosionEffect, transform.position, Quaternion.identity);
-		// The sound plays from its own object, so it outlives this one.
-		if (explosionSound)
-			PlayAudioAtPos.PlayClipAt(explosionSound, transform.position, 1.0f, 1.0f, 1.0f, 1.0f, 500.0f);
+		Explosion.Blast(transform, explosionEffect, explosionSound, radius, damage, force, false);
 		audioPlayed = true;
-		Explosion.BlastArea(transform.position, radius, damage, force, transform, false);
 		Destroy(gameObject);
 	}
 }

@@ -31,11 +31,7 @@ public class MineExplosion : MonoBehaviour
 		if (exploded)
 			return;
 		exploded = true;
-		if (explosionEffect)
-			Instantiate(explosionEffect, transform.position, Quaternion.identity);
-		if (explosionSound)
-			PlayAudioAtPos.PlayClipAt(explosionSound, transform.position, 1.0f, 1.0f, 1.0f, 1.0f, 500.0f);
-		Explosion.BlastArea(transform.position, radius, damage, force, transform, false);
+		Explosion.Blast(transform, explosionEffect, explosionSound, radius, damage, force, false);
 		Destroy(gameObject);
 	}
 }
