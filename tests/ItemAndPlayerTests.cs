@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The player's own jobs (items used from the hotbar, hunger, bullet time, death zones) and the
-/// world items (pooled placeables, bonfire, flare, summons, ammo crate, chest, harvesting).
+/// world items (pooled placeables, bonfire, flare, summons, ammo crate, chest, harvesting, drops
+/// picked up).
 /// </summary>
 public class ItemAndPlayerTests : GameTest
 {
@@ -100,6 +101,34 @@ public class ItemAndPlayerTests : GameTest
         {
             harvestType = type, harvestingDrop = drops, randomDrops = new GameObject[0], destroyParticle = Prefab("Dust"), unitHp = 10, xpToGrant = 5
         } };
+    }
+
+    /// <summary>A drop prefab giving one of the item, lying still where it falls.</summary>
+    GameObject Drop(string name, int id)
+    {
+        GameObject drop = Prefab(name);
+        drop.AddComponent<SphereCollider>().isTrigger = true;
+        drop.AddComponent<Rigidbody>().isKinematic = true;
+        drop.AddComponent<ItemPickup>().itemID = id;
+        return drop;
+    }
+
+    /// <summary>The player's pickup trigger.</summary>
+    void Magnet()
+    {
+        SphereCollider magnet = Obj("Magnet", Vector3.zero, player.transform).AddComponent<SphereCollider>();
+        magnet.tag = "BlockMagnet";
+        magnet.isTrigger = true;
+    }
+
+    /// <summary>Walks the player over each dropped copy of prefab.</summary>
+    void WalkOver(string prefab)
+    {
+        foreach (Transform drop in Spawned<Transform>(prefab))
+        {
+            player.transform.position = drop.position;
+            EngineHost.Run(0.1f);
+        }
     }
 
     [Fact]
@@ -453,5 +482,68 @@ public class ItemAndPlayerTests : GameTest
         Assert.Contains(offsets, o => Mathf.Abs(o.x - o.z) > 0.01f);
         Assert.Equal(xp + 5, level.leveling.Xp);
         Assert.Equal(1, level.dataManager.treesHarvested);
+    }
+
+    [Fact]
+    public void WoodOfATreeFelledWithTheSwordIsPickedUpByTheMagnetCountedSavedAndCountsForTheWoodMission()
+    {
+        Open();
+        Magnet();
+        GameObject wood = Drop("Wood", 100);
+        Harvest(HarvestUnitType.Tree, wood, wood);
+        MissionTrigger mission = null;
+        EngineHost.BuildScene(() =>
+        {
+            HarvestUnit tree = Obj("Tree", new Vector3(0, 1.7f, 3)).AddComponent<HarvestUnit>();
+            tree.harvestType = HarvestUnitType.Tree;
+            Obj("HarvestSpawn", Vector3.zero, tree.transform);
+            Obj("Trunk", Vector3.zero, tree.transform).AddComponent<BoxCollider>().gameObject.AddComponent<HarvestingCollider>();
+            level.dataComps.OptionalMissionsUI = new GameObject[2];
+            MissionsManager missions = Obj("MissionsManager", Vector3.zero).AddComponent<MissionsManager>();
+            missions.missionCanvas = new GameObject[2];
+            missions.mission = new[] { new MissionsManager.Mission { mType = MissionsManager.missionType.Collect } };
+            mission = Obj("1", new Vector3(0, 1, 50), Obj("Triggers", Vector3.zero, missions.transform).transform).AddComponent<MissionTrigger>();
+            mission.gameObject.AddComponent<SphereCollider>();
+            mission.collectItems = new[] { new MissionTrigger.CollectItems { cName = CollectName.Wood, cAmmount = 5 } };
+        });
+        Draw(LevelScene.BrokenSword);
+        Press("Fire");
+        EngineHost.Run(0.6f); // the swing lands, and the mission has read its type
+
+        // An enemy walking over a drop leaves it there.
+        Transform first = Spawned<Transform>("Wood")[0];
+        LevelScene.HarmlessEnemy("Boar", first.position);
+        EngineHost.Run(0.1f);
+        Assert.True(first && level.inventory.Wood == 0);
+
+        WalkOver("Wood");
+        Assert.Empty(Spawned<Transform>("Wood"));
+        Assert.Equal(2, level.inventory.Wood);
+        Assert.Equal(2, SaveSystem.GetItemValue(0));
+        Assert.Equal(2, mission.collectItems[0].collected);
+        Transform notes = level.dataComps.notificationSystem_ref.transform;
+        Assert.Contains("Item 100</color> collected", notes.GetChild(notes.childCount - 1).GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void ChestDropsArePickedUpAndTheTrapItemAmongThemCallsTheMonsterItHid()
+    {
+        Open();
+        Magnet();
+        AI mimic = LevelScene.HarmlessEnemy("Mimic", new Vector3(5, 0, 20));
+        GameObject cloth = Drop("Cloth", 112);
+        cloth.AddComponent<MonsterItemTrap>().npcsToTrigger = new[] { mimic.gameObject };
+        Harvest(HarvestUnitType.Chest, Drop("Apple", 125), cloth);
+        AddChest(null);
+        Press("Use");
+        EngineHost.Run(1.2f);
+        Assert.False(mimic.gameObject.activeSelf);
+
+        WalkOver("Apple");
+        Assert.Equal(1, level.inventory.Apples);
+        Assert.False(mimic.gameObject.activeSelf);
+        WalkOver("Cloth");
+        Assert.Equal(1, level.inventory.Cloth);
+        Assert.True(mimic.gameObject.activeSelf);
     }
 }

@@ -260,7 +260,7 @@ public class TrapAndSpawnTests : GameTest
         {
             trap = Trigger<MonsterTrigger>("Trap", new Vector3(0, 1, 5), new Vector3(6, 2, 1));
             trap.npcsToTrigger = new[] { null, ogre.gameObject };
-            // Nothing in the game sends the chest item its private ActivateObject: its monster stays hidden.
+            // A chest item not picked up (no ItemPickup sends it ActivateObject): its monster stays hidden.
             new GameObject("Chest Item").AddComponent<MonsterItemTrap>().npcsToTrigger = new[] { mimic.gameObject };
         });
         EngineHost.Frames(3);

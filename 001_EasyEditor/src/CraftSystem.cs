@@ -134,7 +134,7 @@ public class CraftSystem : MonoBehaviour
 
         for (int j = 0; j < blueprint.ingredients.Count; j++)
         {
-            SetAmount(blueprint.ingredients[j], Owned(blueprint.ingredients[j]) - blueprint.amount[j]);
+            SetAmount(dataComps, blueprint.ingredients[j], Owned(blueprint.ingredients[j]) - blueprint.amount[j]);
         }
 
         if (crafted.itemID < 100)
@@ -164,7 +164,7 @@ public class CraftSystem : MonoBehaviour
         }
         else
         {
-            SetAmount(crafted.itemID, Owned(crafted.itemID) + 1);
+            SetAmount(dataComps, crafted.itemID, Owned(crafted.itemID) + 1);
         }
 
         // Missions know the crafted items by their names.
@@ -184,9 +184,9 @@ public class CraftSystem : MonoBehaviour
     /// <summary>
     /// Sets an owned amount through InventoryDatabase's count properties, which keep their own
     /// counts, the save and the inventories in step; an item without a property goes straight to
-    /// PickUpItem.
+    /// PickUpItem. Static, so ItemPickup can use it while the crafting panel is hidden.
     /// </summary>
-    void SetAmount(int id, int amount)
+    public static void SetAmount(DatabaseComponents dataComps, int id, int amount)
     {
         InventoryDatabase inv = dataComps.inv_ref;
 
