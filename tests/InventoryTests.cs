@@ -204,7 +204,7 @@ public class InventoryTests : GameTest
                 GameObject go = new GameObject("Weapon Box " + (i + 1));
                 SwitchWeapon box = boxes[i] = go.AddComponent<SwitchWeapon>();
                 Set(box, "weaponBoxSlot", i + 1);
-                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 100);
+                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 0);
                 Set(box, "isStoring", i == 0);
                 Set(box, "playerWeapons_ref", level.weapons);
                 Set(box, "ammotext", new GameObject("Ammo").AddComponent<Text>());
@@ -292,7 +292,7 @@ public class InventoryTests : GameTest
             {
                 SwitchWeapon box = new GameObject("Weapon Box " + (i + 1)).AddComponent<SwitchWeapon>();
                 Set(box, "weaponBoxSlot", i + 1);
-                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 100);
+                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 0);
                 Set(box, "isStoring", i == 0);
                 Set(box, "playerWeapons_ref", level.weapons);
                 Set(box, "ammotext", new GameObject("Ammo").AddComponent<Text>());

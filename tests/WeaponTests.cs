@@ -8,7 +8,7 @@ public class WeaponTests : GameTest
     /// <summary>
     /// The six weapon boxes of the HUD, chained box 1 to 6 (WeaponSlots hands crafted weapons to box 1),
     /// each a Button whose click runs SwitchtoCurrentWeapon, as the scene wires them. stored[i] is the
-    /// weapon box i+1 holds; the others are empty (100).
+    /// weapon box i+1 holds; the others are empty (0).
     /// </summary>
     static SwitchWeapon[] AddWeaponBoxes(LevelScene level, params int[] stored)
     {
@@ -24,7 +24,7 @@ public class WeaponTests : GameTest
                 ammo.transform.SetParent(go.transform);
                 SwitchWeapon box = boxes[i] = go.AddComponent<SwitchWeapon>();
                 Set(box, "weaponBoxSlot", i + 1);
-                Set(box, "weaponIndex", i < stored.Length ? stored[i] : 100);
+                Set(box, "weaponIndex", i < stored.Length ? stored[i] : 0);
                 Set(box, "isStoring", i < stored.Length);
                 if (i > 0) Set(boxes[i - 1], "switchWeapon_ref", box);
                 Set(box, "ammotext", ammo);
@@ -150,6 +150,26 @@ public class WeaponTests : GameTest
         EngineHost.Run(0.5f);
         Assert.True(second != null);
         Assert.Equal(2, level.weapons.totalWeapons);
+    }
+
+    [Fact]
+    public void OnReloadingTheIslandThePickedUpGunIsInHandAndAnEmptyBoxIsStillRefused()
+    {
+        LevelScene level = LevelScene.Open();
+        AddWeaponBoxes(level, LevelScene.BrokenSword);
+        EngineHost.Run(2.5f); // the first run has saved the player
+        DropGun(level, LevelScene.Pistol);
+        EngineHost.Run(0.5f);
+
+        level = LevelScene.Open();
+        SwitchWeapon[] boxes = AddWeaponBoxes(level);
+        EngineHost.Run(1f);
+        Assert.Equal(LevelScene.Pistol, level.weapons.currentWeapon);
+        Assert.True(boxes[1].currentEquippedWeapon);
+        Assert.False(boxes[5].currentEquippedWeapon);
+        Click(boxes[2]);
+        EngineHost.Run(0.5f);
+        Assert.Equal(LevelScene.Pistol, level.weapons.currentWeapon);
     }
 
     [Fact]

@@ -133,8 +133,8 @@ public class SwitchWeapon : MonoBehaviour {
     //This is to switch between weapon boxes, if a weapon has been stored
     public void SwitchtoCurrentWeapon()
     {
-        // 100 marks an empty slot, so nothing is selected for it.
-        if (weaponIndex != 100)
+        // 0 marks an empty slot, so nothing is selected for it.
+        if (weaponIndex != 0)
         {
             playerWeapons_ref.StartWeaponSelect(weaponIndex);
             // Unequips all boxes first, then marks this one, in the same order as the store
@@ -151,9 +151,9 @@ public class SwitchWeapon : MonoBehaviour {
     private void Update()
     {
         //Enforce boolean checkup if weapon is removed
-        if(weaponIndex == 100)
+        if(weaponIndex == 0)
         {
-            // Keeps isStoring consistent when the index was reset to 100 from outside this box.
+            // Keeps isStoring consistent when the index was reset to 0 from outside this box.
             isStoring = false;
         }
         
@@ -247,13 +247,13 @@ public class SwitchWeapon : MonoBehaviour {
         // The slot array in WeaponSlots is the source of truth. This box re-reads it after slots
         // have been shuffled.
         weaponIndex = weaponSlots_ref.slotWeaponIndex[weaponBoxSlot-1];
-        if (weaponSlots_ref.slotWeaponIndex[weaponBoxSlot-1] == 100)
+        if (weaponSlots_ref.slotWeaponIndex[weaponBoxSlot-1] == 0)
         {
             isStoring = false;
             currentEquippedWeapon = false;
             ammotext.text = string.Empty;
         }
-        if (weaponSlots_ref.slotWeaponIndex[weaponBoxSlot-1] != 100)
+        if (weaponSlots_ref.slotWeaponIndex[weaponBoxSlot-1] != 0)
         {
             weaponIndex = weaponSlots_ref.slotWeaponIndex[weaponBoxSlot-1];
             isStoring = true;
