@@ -318,7 +318,7 @@ public class ItemAndPlayerTests : GameTest
     }
 
     [Fact]
-    public void FallingIntoTheSeaHurtsAndPutsThePlayerBackAndLavaKillsOutright()
+    public void FallingIntoTheSeaHurtsAndPutsThePlayerBackAndLavaKillsOutrightThroughArmour()
     {
         Open();
         EngineHost.BuildScene(() =>
@@ -338,6 +338,7 @@ public class ItemAndPlayerTests : GameTest
         Assert.Equal(100 - player.fallDamage, player.hitPoints);
         Assert.True(Vector3.Distance(new Vector3(0, 1, 0), player.transform.position) < 0.1f);
 
+        player.ArmorPoints = 30;
         player.transform.position = new Vector3(50, 1, 0);
         EngineHost.Frames(2);
         Assert.Equal(0, player.hitPoints);
