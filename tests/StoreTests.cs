@@ -145,6 +145,23 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void AnOfferWhoseStackIsFullIsRefusedWithTheMaxStackPopupAndCostsNoGold()
+    {
+        Open();
+        SaveSystem.SetGoldCubes(100);
+        WalkTo(InZone);
+        PressUse();
+        Item item = level.store.storeItemitems[0];
+        int[] owned = level.invItems.itemsSaveInventory[0].value;
+        owned[item.itemID - 100] = item.maxStack;
+
+        dc.itemStoreSlots[0].GetComponent<Button>().onClick.Invoke();
+        Assert.True(dc.UIContainer_ref.storePopup_itemMaxStack.activeSelf);
+        Assert.Equal(100, SaveSystem.GetGoldCubes());
+        Assert.Equal(item.maxStack, owned[item.itemID - 100]);
+    }
+
+    [Fact]
     public void TheUpgradeReelStopsFourChangesAfterStopAndTheUpgradeShownIsPaidForSavedAndInHand()
     {
         Open();

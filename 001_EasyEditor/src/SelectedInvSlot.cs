@@ -221,9 +221,14 @@ public class SelectedInvSlot : MonoBehaviour, ISelectHandler
         }
     }
 
-    //The store charges the item's price in gold cubes, or shows its not-enough-gold popup
+    //The store charges the item's price in gold cubes, or shows its max-stack or not-enough-gold popup
     void BuyItem(Item item)
     {
+        if (dataComps.invItems_ref.itemsSaveInventory[0].value[item.itemID - 100] >= item.maxStack)
+        {
+            dataComps.store.DisplayUI(5);
+            return;
+        }
         if (SaveSystem.GetGoldCubes() < item.cubeCost)
         {
             dataComps.store.DisplayUI(2);
