@@ -287,6 +287,7 @@ public class InventoryTests : GameTest
         {
             level.Weapon(LevelScene.Pistol).haveWeapon = true;
             dc.mainInventory_ref.addItemToInventory(LevelScene.Pistol);
+            dc.mainInventory_ref.addItemToInventory(2);
             weaponSlots = dc.transform.Find("WeaponSlots Database").GetComponent<WeaponSlots>();
             for (int i = 0; i < 2; i++)
             {
@@ -318,6 +319,12 @@ public class InventoryTests : GameTest
         Assert.Equal(LevelScene.Pistol, SaveSystem.LoadEquipment().WeaponSlot2);
         // The boxes re-read the slots: box 2 holds the pistol now and draws it.
         Assert.Equal(LevelScene.Pistol, level.weapons.currentWeapon);
+
+        // Another box taking a weapon leaves the pistol's ammo label as it is.
+        PlayerClick(dc.mainInventory_ref.slotsParent.GetChild(Array.IndexOf(Held(dc.mainInventory_ref), 2)));
+        PlayerClick(dc.wepHotbarSlot[2]);
+        Assert.Equal(2, Held(dc.hotbarWeapons_ref)[2]);
+        Assert.Equal("30", Amount(dc.hotbarWeapons_ref, 1));
     }
 
     [Fact]

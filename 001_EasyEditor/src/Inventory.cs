@@ -134,7 +134,8 @@ public class Inventory : MonoBehaviour
 
     /// <summary>
     /// Writes the owned amount of every counted item (id 100 and up) into its amount text
-    /// (child 1); weapons, which are not counted, get an empty text.
+    /// (child 1); weapons, which are not counted, get an empty text, but on the weapon hotbar,
+    /// whose labels show the ammo (SelectedInvSlot.MeleeWeaponValueDisplay), they keep theirs.
     /// </summary>
     public void stackableSettings()
     {
@@ -154,7 +155,7 @@ public class Inventory : MonoBehaviour
                 {
                     itemObj.GetChild(1).GetComponent<Text>().text = string.Empty + dataComps.invItems_ref.itemsSaveInventory[0].value[item.itemID - 100];
                 }
-                else
+                else if (this != dataComps.hotbarWeapons_ref)
                 {
                     itemObj.GetChild(1).GetComponent<Text>().text = string.Empty;
                 }
