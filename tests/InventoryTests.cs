@@ -204,7 +204,7 @@ public class InventoryTests : GameTest
                 GameObject go = new GameObject("Weapon Box " + (i + 1));
                 SwitchWeapon box = boxes[i] = go.AddComponent<SwitchWeapon>();
                 Set(box, "weaponBoxSlot", i + 1);
-                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 100);
+                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 0);
                 Set(box, "isStoring", i == 0);
                 Set(box, "playerWeapons_ref", level.weapons);
                 Set(box, "ammotext", new GameObject("Ammo").AddComponent<Text>());
@@ -287,12 +287,13 @@ public class InventoryTests : GameTest
         {
             level.Weapon(LevelScene.Pistol).haveWeapon = true;
             dc.mainInventory_ref.addItemToInventory(LevelScene.Pistol);
+            dc.mainInventory_ref.addItemToInventory(2);
             weaponSlots = dc.transform.Find("WeaponSlots Database").GetComponent<WeaponSlots>();
             for (int i = 0; i < 2; i++)
             {
                 SwitchWeapon box = new GameObject("Weapon Box " + (i + 1)).AddComponent<SwitchWeapon>();
                 Set(box, "weaponBoxSlot", i + 1);
-                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 100);
+                Set(box, "weaponIndex", i == 0 ? LevelScene.BrokenSword : 0);
                 Set(box, "isStoring", i == 0);
                 Set(box, "playerWeapons_ref", level.weapons);
                 Set(box, "ammotext", new GameObject("Ammo").AddComponent<Text>());
@@ -318,6 +319,12 @@ public class InventoryTests : GameTest
         Assert.Equal(LevelScene.Pistol, SaveSystem.LoadEquipment().WeaponSlot2);
         // The boxes re-read the slots: box 2 holds the pistol now and draws it.
         Assert.Equal(LevelScene.Pistol, level.weapons.currentWeapon);
+
+        // Another box taking a weapon leaves the pistol's ammo label as it is.
+        PlayerClick(dc.mainInventory_ref.slotsParent.GetChild(Array.IndexOf(Held(dc.mainInventory_ref), 2)));
+        PlayerClick(dc.wepHotbarSlot[2]);
+        Assert.Equal(2, Held(dc.hotbarWeapons_ref)[2]);
+        Assert.Equal("30", Amount(dc.hotbarWeapons_ref, 1));
     }
 
     [Fact]
