@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -318,5 +319,36 @@ public class WeaponTests : GameTest
         EngineHost.Frames(5);
         Draw(again, LevelScene.Pistol);
         Assert.Equal(3, again.Weapon(LevelScene.Pistol).force);
+    }
+
+    [Fact]
+    public void ThePistolsAmmoLeftGoesThroughThePortalToTheNextIsland()
+    {
+        LevelScene.AddIsland("island_2");
+        LevelScene level = LevelScene.Open();
+        level.dataManager.levelName = new[] { LevelScene.Name, "island_2" };
+        GameObject portal = null;
+        EngineHost.BuildScene(() =>
+        {
+            GameObject flare = new GameObject("Flare");
+            flare.AddComponent<LensFlare>();
+            portal = new GameObject("Portal");
+            portal.AddComponent<Portal>().flare_animator = flare.AddComponent<Animator>();
+            portal.AddComponent<BoxCollider>().size = Vector3.one * 2;
+            portal.transform.position = new Vector3(0, 1, 10);
+        });
+        EngineHost.Run(2.5f); // past the new game's first 2 s, after which the saves are loaded
+        Draw(level, LevelScene.Pistol);
+        EngineHost.Press("Fire");
+        EngineHost.Step();
+        EngineHost.Release("Fire");
+        Assert.Equal(29, level.Weapon(LevelScene.Pistol).ammo);
+
+        // The pistol drawn on the next island has the 29 rounds saved at the portal, not the scene's 30.
+        level.player.transform.position = portal.transform.position;
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "island_2", 10f));
+        EngineHost.Frames(5);
+        Draw(LevelScene.Current, LevelScene.Pistol);
+        Assert.Equal(29, LevelScene.Current.Weapon(LevelScene.Pistol).ammo);
     }
 }
