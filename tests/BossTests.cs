@@ -175,6 +175,7 @@ public class BossTests : GameTest
             (aura.isTrigger, aura.radius) = (true, 4);
             aura.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             aura.gameObject.AddComponent<NightTrollBuff>().AIComponent = n.GetComponent<AI>();
+            Child<Rigidbody>(n, "Hips", Vector3.up).isKinematic = true;
         });
         // Allies in the aura, one hit through its hit box, and one outside it.
         AI[] allies = { LevelScene.HarmlessEnemy("Ally", new Vector3(2.5f, 0, 7), HitBox), LevelScene.HarmlessEnemy("Brute", new Vector3(-2.5f, 0, 7), n => n.layer = 13), LevelScene.HarmlessEnemy("Stray", new Vector3(-20, 0, 30)) };
@@ -198,6 +199,14 @@ public class BossTests : GameTest
         Vector3 to = level.player.transform.position - new Vector3(0, 3, 20);
         Assert.True(Vector3.Distance(new Vector3(0, 3, 20), rock.position) < 0.01f);
         Assert.True(Vector3.Distance(to + Vector3.up * 0.3f * to.magnitude, rock.velocity) < 0.01f);
+
+        // Killed, it falls as a ragdoll beside the player and slams no more.
+        troll.transform.position = new Vector3(0, 0, 6);
+        Hit(troll, 1000);
+        float hp = level.player.hitPoints;
+        EngineHost.Run(16);
+        Assert.False(troll.enabled);
+        Assert.Equal(hp, level.player.hitPoints);
     }
 
     [Fact]
@@ -348,5 +357,10 @@ public class BossTests : GameTest
         Assert.True(EngineHost.RunUntil(() => !sniper.NPCAttackComponent.shooting, 1));
         EngineHost.Step();
         Assert.True(laser.enabled);
+
+        // Dead, it aims no more.
+        Hit(sniper, 1000);
+        EngineHost.Step();
+        Assert.False(laser.enabled);
     }
 }

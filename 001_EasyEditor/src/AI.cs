@@ -128,6 +128,7 @@ public class AI : MonoBehaviour
 		if (CharacterDamageComponent.hitPoints <= 0.0f)
 		{
 			NPCAttackComponent.firing = false;
+			targetVisible = false;
 			return;
 		}
 		buffed = Time.time < buffEnd;
@@ -325,6 +326,12 @@ public class AI : MonoBehaviour
 		goToPos = pos;
 		goToIgnoresPlayer = ignorePlayer;
 		goingToPos = true;
+	}
+
+	// A ragdoll death switches the AI off; the dead sees nothing.
+	void OnDisable()
+	{
+		targetVisible = false;
 	}
 
 	void OnDestroy()
