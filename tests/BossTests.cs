@@ -239,7 +239,7 @@ public class BossTests : GameTest
         level.dataComps.audioHandler_ref = new GameObject("AudioHandler") { tag = "AudioHandler" }.AddComponent<AudioHandler>();
         level.dataComps.audioHandler_ref.mixer = new AudioMixer("Mixer", new[] { "Sfx" }, new[] { "Default" });
         ElementalMissile missile = Prefab<ElementalMissile>("Missile");
-        string[] elements = { "Fire", "Water" };
+        string[] elements = { "Fire", "Water", "Lighting", "Ice" };
         missile.elementVisuals = elements.Select(e => Child<Transform>(missile.gameObject, e, Vector3.zero).gameObject).ToArray();
         missile.impactEffects = elements.Select(e => new GameObject(e + " Burst")).ToArray();
         SphereCollider impact = Child<SphereCollider>(missile.gameObject, "Impact", Vector3.zero);
@@ -260,6 +260,7 @@ public class BossTests : GameTest
             dragon.missile = missile.gameObject;
             (dragon.flamesDamage, dragon.flamesDamageRate) = (10, 0.5f);
             Set(dragon, "element", DragonEnemy.Element.Water);
+            Set(dragon, "isRandomElement", true);
             Set(dragon, "anim", d.AddComponent<Animator>());
             Set(dragon, "animTrigger", new[] { "spit", "breath", "breathEnd", "idle", "hurt", "death" });
             Set(dragon, "spitPoint", Child<Transform>(d, "Mouth", new Vector3(0, 2, 1)));
@@ -276,14 +277,15 @@ public class BossTests : GameTest
             Set(fire.gameObject.AddComponent<DragonFlames>(), "dragon_ref", dragon);
         });
 
-        // Out of its flames' reach, it spits a missile of its element, which bursts on the player.
+        // Set to random, it rolls ice (on the tests' seed) over its set water at start; out of its
+        // flames' reach, it spits a missile of that element, which bursts on the player.
         Assert.True(EngineHost.RunUntil(() => Named("Missile(Clone)").Length == 1, 4));
         GameObject spat = Named("Missile(Clone)")[0];
-        Assert.Equal(new[] { false, true }, elements.Select(e => spat.transform.Find(e).gameObject.activeSelf));
+        Assert.Equal(new[] { false, false, false, true }, elements.Select(e => spat.transform.Find(e).gameObject.activeSelf));
         Assert.True(EngineHost.RunUntil(() => !spat, 2));
         Assert.Equal(90, level.player.hitPoints);
-        Assert.Single(Named("Water Burst(Clone)"));
-        Assert.Empty(Named("Fire Burst(Clone)"));
+        Assert.Single(Named("Ice Burst(Clone)"));
+        Assert.Empty(Named("Water Burst(Clone)"));
 
         // Close by, it breathes fire over the player, whose death is by fire.
         level.player.transform.position = new Vector3(3, 1, 9);

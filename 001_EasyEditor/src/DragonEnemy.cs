@@ -292,6 +292,9 @@ public class DragonEnemy : MonoBehaviour {
 
     void Start() {
         
+        // A random dragon picks one of the four elements, which its missile then takes.
+        if (isRandomElement)
+            element = (Element)Random.Range(0, 4);
 
         state = State.patrol;
         if (gameObject.activeSelf)
