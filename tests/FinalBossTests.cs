@@ -186,6 +186,7 @@ public class FinalBossTests : GameTest
     [Fact]
     public void TheFinalBossFightRunsFromTheIntroPastCrystalsTotemsAndThreeBossStagesToTheEnding()
     {
+        SaveSystem.SetNewGamePlusStarted(); // a new game plus run
         // First visit: the intro hides the player and HUD and can't be skipped yet.
         Arena arena = new Arena();
         LevelScene level = arena.level;
@@ -300,5 +301,13 @@ public class FinalBossTests : GameTest
         Assert.True(EngineHost.RunUntil(() => arena.moonCamera.activeSelf, 15.5f));
         Assert.Equal(FinalBossState.Defeated, arena.manager.finalBossState);
         Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "EndGame", 15));
+        Assert.True(SaveSystem.GetGameCompleted() && SaveSystem.GetNewGamePlusCompleted());
+
+        // Back on the main menu, Continue starts new game plus again.
+        MainMenuScene.Register();
+        EngineHost.LoadScene(MainMenuScene.Menu);
+        EngineHost.Frames(2);
+        GameObject.Find("ContinueButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == MainMenuScene.CompletedFirstLevel, 20));
     }
 }

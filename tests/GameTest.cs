@@ -24,9 +24,10 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         EngineHost.Reset();
-        // The Steam cloud outlives a test: its save files go with it.
+        // The Steam cloud and the user's stats outlive a test: the save files and stats go with it.
         SteamManager.Initialized = true;
         SaveSystem.DeleteSaveData();
+        Steamworks.SteamUserStats.ResetAllStats(true);
         SteamManager.Initialized = false;
         Directory.Delete(dataPath, true);
     }

@@ -109,6 +109,18 @@ public class MissionTests : GameTest
     }
 
     [Fact]
+    public void ACompletedMissionPaysItsXpOnceWithTheLevelUpItBrings()
+    {
+        Open(new MissionsManager.Mission { mType = MissionsManager.missionType.Craft, xpToAward = 75 },
+            t => t.craftedItems = new[] { new MissionTrigger.CraftedItems { cName = craftItem.Grenade, cAmmount = 1 } });
+        level.leveling.playerLevel = new[] { new PlayerLeveling.PlayerLevel { xpForNextLevel = 50, attributeToIncrease = new[] { Attribute.None }, pointsToIncrease = new[] { 0f } } };
+
+        level.inventory.CallCraftedEvent(craftItem.Grenade, 1);
+        level.inventory.CallCraftedEvent(craftItem.Grenade, 1); // past the goal, the trigger reports it again
+        Assert.Equal((1, 25), (level.leveling.Level, level.leveling.Xp));
+    }
+
+    [Fact]
     public void LinearExplorationCompletesWhenItsSpotsAreReachedInOrder()
     {
         ExplorationMission exploration = null;

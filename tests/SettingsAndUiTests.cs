@@ -282,6 +282,28 @@ public class SettingsAndUiTests : GameTest
     }
 
     [Fact]
+    public void QuittingTheGameSavesThePlayTimeTheStatisticsAndTheEnemiesPositions()
+    {
+        Button exit = null;
+        Open(() =>
+        {
+            exit = Child<Button>("Exit", GameObject.Find("UI Container").transform);
+            exit.onClick.AddListener(exit.gameObject.AddComponent<MainMenuJC>().ExitButton);
+        });
+        EnemyID raider = LevelScene.HarmlessEnemy("Raider", new Vector3(0, 0, 100), npc => npc.AddComponent<EnemyID>().saveMe = true).GetComponent<EnemyID>();
+        raider.savePos = true;
+        EngineHost.Run(3);
+        level.dataManager.treesHarvested = 2;
+        raider.transform.position = new Vector3(5, 0, 7); // where it has walked to
+
+        Click(exit);
+        Assert.True(Application.isQuitting);
+        Assert.Equal(5, PlayerPrefs.GetFloat(raider.enemyID + "x", -1));
+        Assert.Equal(2, SaveSystem.LoadStats().TreesHarvested);
+        Assert.InRange(SaveSystem.GetSeconds(), 2, 4);
+    }
+
+    [Fact]
     public void MainMenuSettingsButtonOpensTheSettingsOnTheirFirstSliderAndCancelSavesThemAndGivesFocusBack()
     {
         SaveSystem.SetSfxVolume(-10);

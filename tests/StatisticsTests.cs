@@ -67,6 +67,38 @@ public class StatisticsTests : GameTest
     }
 
     [Fact]
+    public void StatsAndAchievementsStoredToSteamAtACheckpointOutliveTheDeathsReloadAndWithoutSteamNothingIsStored()
+    {
+        SteamStatsAndAchievements steam = null;
+        LevelScene.Open(l =>
+        {
+            l.dataComps.steamStatsAndAch_ref = steam = Obj("PlatformManagers", "PlatformManagers").AddComponent<SteamStatsAndAchievements>();
+            SphereCollider checkpoint = Obj("Checkpoint 1").AddComponent<SphereCollider>();
+            checkpoint.isTrigger = true;
+            checkpoint.transform.position = new Vector3(0, 1, 20);
+            checkpoint.gameObject.AddComponent<CheckPoint>();
+        });
+        foreach (bool steamOn in new[] { false, true })
+        {
+            SteamManager.Initialized = steamOn;
+            LevelScene.Current.player.transform.position = Vector3.up; // off the checkpoint it respawned at
+            // Two raiders, the second an island king, beaten; then the checkpoint, then a death reloads the island.
+            AI[] raiders = { LevelScene.HarmlessEnemy("Raider", new Vector3(0, 0, 100)), LevelScene.HarmlessEnemy("King", new Vector3(10, 0, 100), npc => npc.GetComponent<CharacterDamage>().isBosstype = true) };
+            EngineHost.Step();
+            foreach (AI raider in raiders) raider.CharacterDamageComponent.ApplyDamage(500, Vector3.forward, Vector3.zero, null, true, false);
+            EngineHost.Run(5.5f);
+            LevelScene.Current.player.transform.position = new Vector3(0, 1, 20);
+            EngineHost.Run(1);
+            SteamManager.Initialized = true;
+            EngineHost.LoadScene(LevelScene.Name);
+            EngineHost.Step();
+            Assert.Equal(steamOn ? (2, 1) : (0, 0), (steam.enemiesBeaten, steam.islandKingsBeaten));
+            Assert.InRange(steam.playTime, steamOn ? 5.5f : 0, steamOn ? 6.5f : 0);
+            Assert.Equal(steamOn, steam.unlockedAchievements.Contains(Achievement.ACH_KillFirstIslandKing));
+        }
+    }
+
+    [Fact]
     public void LevelExitPortalSendsTheIslandCountersAndTheNextIslandStartsThemAtZeroWhileTotalsCarryOn()
     {
         LevelScene.AddIsland("island_2");

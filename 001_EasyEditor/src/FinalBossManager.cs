@@ -571,6 +571,14 @@ public class FinalBossManager : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
 
+        // The run is over: back on the main menu, Continue starts new game plus.
+        SaveSystem.SetGameCompleted(true);
+        if (SaveSystem.GetNewGamePlusStarted())
+        {
+            SaveSystem.SetNewGamePlusCompleted();
+        }
+        SaveSystem.SetFirstTime(true);
+
         if (!dataManager)
         {
             dataComps = GameObject.FindGameObjectWithTag("Database").GetComponent<DatabaseComponents>();

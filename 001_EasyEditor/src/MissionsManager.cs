@@ -183,6 +183,9 @@ public class MissionsManager : MonoBehaviour
             SaveSystem.SetMissionComplete(scene.buildIndex, missNum - 1, true);
             // update analytics
             dataComp_ref.GetComponent<DataBaseManager>().levelMissionsCompleted++;
+            // a mission that awards no xp gives no "You got 0 xp" notice
+            if (mission[missNum - 1].xpToAward > 0)
+                dataComp_ref.playerLev_ref.Xp += mission[missNum - 1].xpToAward;
 
             // Pauses one second before showing the completed banner.
             yield return new WaitForSeconds(1.0f);

@@ -1,10 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Steamworks;
 
 /// <summary>
-/// Keeps the game's platform stats and achievements on the "PlatformManagers" object. No Steam
-/// client runs, so the counters and unlocked achievements are only recorded here; CheckPointUpload
-/// marks the current stats as stored.
+/// Keeps the game's platform stats and achievements on the "PlatformManagers" object. With Steam
+/// initialized, CheckPointUpload stores the stats and unlocked achievements to Steam and Awake reads
+/// them back, so they carry across scene loads; without Steam they are only recorded here.
 /// </summary>
 public class SteamStatsAndAchievements : MonoBehaviour
 {
@@ -24,6 +25,29 @@ public class SteamStatsAndAchievements : MonoBehaviour
 
     public HashSet<Achievement> unlockedAchievements = new HashSet<Achievement>();
     public HashSet<int> completedIslands = new HashSet<int>();
+
+    void Awake()
+    {
+        if (SteamManager.Initialized)
+        {
+            SteamUserStats.GetStat("enemiesBeaten", out enemiesBeaten);
+            SteamUserStats.GetStat("enemiesKilledOnFire", out enemiesKilledOnFire);
+            SteamUserStats.GetStat("islandKingsBeaten", out islandKingsBeaten);
+            SteamUserStats.GetStat("chestsOpened", out chestsOpened);
+            SteamUserStats.GetStat("lootCratesDestroyed", out lootCratesDestroyed);
+            SteamUserStats.GetStat("goldCubes", out goldCubes);
+            SteamUserStats.GetStat("playTime", out playTime);
+            foreach (Achievement achievement in System.Enum.GetValues(typeof(Achievement)))
+            {
+                bool achieved;
+                SteamUserStats.GetAchievement(achievement.ToString(), out achieved);
+                if (achieved)
+                {
+                    unlockedAchievements.Add(achievement);
+                }
+            }
+        }
+    }
 
     public void AddEnemyBeaten()
     {
@@ -60,6 +84,21 @@ public class SteamStatsAndAchievements : MonoBehaviour
         {
             statsUploads++;
             statsChanged = false;
+            if (SteamManager.Initialized)
+            {
+                SteamUserStats.SetStat("enemiesBeaten", enemiesBeaten);
+                SteamUserStats.SetStat("enemiesKilledOnFire", enemiesKilledOnFire);
+                SteamUserStats.SetStat("islandKingsBeaten", islandKingsBeaten);
+                SteamUserStats.SetStat("chestsOpened", chestsOpened);
+                SteamUserStats.SetStat("lootCratesDestroyed", lootCratesDestroyed);
+                SteamUserStats.SetStat("goldCubes", goldCubes);
+                SteamUserStats.SetStat("playTime", playTime);
+                foreach (Achievement achievement in unlockedAchievements)
+                {
+                    SteamUserStats.SetAchievement(achievement.ToString());
+                }
+                SteamUserStats.StoreStats();
+            }
         }
     }
 

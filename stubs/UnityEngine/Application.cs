@@ -26,8 +26,8 @@ namespace UnityEngine
         }
         public static string dataPath => AppContext.BaseDirectory;
 
-        /// <summary>Nothing to close here: the host reads isQuitting.</summary>
-        public static void Quit() { isQuitting = true; }
+        /// <summary>Sends OnApplicationQuit to the live scripts, as Unity does as it quits; the host reads isQuitting.</summary>
+        public static void Quit() { isQuitting = true; Engine.Quit(); }
 
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);

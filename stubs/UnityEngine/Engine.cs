@@ -373,6 +373,8 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Live()) if (mb && mb.isActiveAndEnabled && mb.started) Message(mb, message);
         }
 
+        internal static void Quit() { foreach (MonoBehaviour mb in Live()) Message(mb, "OnApplicationQuit"); }
+
         internal static void Frame(float dt)
         {
             Time.frameCount++;
