@@ -364,10 +364,11 @@ public class WeaponTests : GameTest
         EngineHost.Release("Fire");
         Assert.Equal(29, level.Weapon(LevelScene.Pistol).ammo);
 
-        // The pistol drawn on the next island has the 29 rounds saved at the portal, not the scene's 30.
+        // On the next island the pistol, undrawn and then drawn, has the 29 rounds saved at the portal, not the scene's 30.
         level.player.transform.position = portal.transform.position;
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "island_2", 10f));
         EngineHost.Frames(5);
+        Assert.Equal(29, LevelScene.Current.Weapon(LevelScene.Pistol).ammo); // what its hotbar box shows
         Draw(LevelScene.Current, LevelScene.Pistol);
         Assert.Equal(29, LevelScene.Current.Weapon(LevelScene.Pistol).ammo);
     }

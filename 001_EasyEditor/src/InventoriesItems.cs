@@ -538,6 +538,11 @@ public class InventoriesItems : MonoBehaviour
 				weaponsSaveInventory[0].weaponPlayTime[i] = playerInventoryStatsData.WeaponPlayTime[i];
 				weaponsSaveInventory[0].upgrades[i] = playerInventoryStatsData.WeaponUpgrades[i];
 			}
+		// Weapons not drawn yet take their saved stats too, so the hotbar shows their saved ammo.
+		for (int i = 0; i < playerWeapons_ref.weaponOrder.Length; i++)
+		{
+			playerWeapons_ref.weaponOrder[i].GetComponent<WeaponBehavior>().UpdateWeaponValues();
+		}
 		//Update Inventory
 		dataComps.mainInventory_ref.stackableSettings();
 		dataComps.mainInventory_ref.updateItemList();
