@@ -325,6 +325,14 @@ public class InventoryTests : GameTest
         PlayerClick(dc.wepHotbarSlot[2]);
         Assert.Equal(2, Held(dc.hotbarWeapons_ref)[2]);
         Assert.Equal("30", Amount(dc.hotbarWeapons_ref, 1));
+
+        // Back in play, the box switched to is saved and focused when the hotbar is back.
+        PressOnce("Inventory");
+        PlayerClick(dc.wepHotbarSlot[1]);
+        Assert.Equal(1, SaveSystem.GetPlayerLastEquippedWeaponSlot());
+        PressOnce("Inventory");
+        PressOnce("Inventory");
+        Assert.Same(dc.wepHotbarSlot[1].gameObject, UnityEngine.EventSystems.EventSystem.current.firstSelectedGameObject);
     }
 
     [Fact]

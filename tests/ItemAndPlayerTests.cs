@@ -347,7 +347,7 @@ public class ItemAndPlayerTests : GameTest
     }
 
     [Fact]
-    public void FallingIntoTheSeaHurtsAndPutsThePlayerBackAndLavaKillsOutrightThroughArmour()
+    public void FallingIntoTheSeaHurtsAndPutsThePlayerBackAndLavaKillsOutrightThroughArmourAndTreeSap()
     {
         Open();
         EngineHost.BuildScene(() =>
@@ -368,6 +368,8 @@ public class ItemAndPlayerTests : GameTest
         Assert.True(Vector3.Distance(new Vector3(0, 1, 0), player.transform.position) < 0.1f);
 
         player.ArmorPoints = 30;
+        player.toughTreeDamageReduction = 50;
+        player.BoostToughnessTreeSap(10);
         player.transform.position = new Vector3(50, 1, 0);
         EngineHost.Frames(2);
         Assert.Equal(0, player.hitPoints);
@@ -522,6 +524,7 @@ public class ItemAndPlayerTests : GameTest
         Assert.Equal(2, level.inventory.Wood);
         Assert.Equal(2, SaveSystem.GetItemValue(0));
         Assert.Equal(2, mission.collectItems[0].collected);
+        Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("ActivateObject")); // no trap, no error
         Transform notes = level.dataComps.notificationSystem_ref.transform;
         Assert.Contains("Item 100</color> collected", notes.GetChild(notes.childCount - 1).GetComponent<Text>().text);
     }

@@ -220,15 +220,16 @@ public class FPSPlayer : MonoBehaviour
 
     /// <summary>
     /// The toughness sap removes its percentage first, then armour absorbs what it can and the rest
-    /// comes off the hit points. attacker may be null; fireDamage marks dragon flames.
+    /// comes off the hit points. attacker may be null; fireDamage marks dragon flames; instantDeath
+    /// (lava) is not softened by the sap.
     /// </summary>
-    public void ApplyDamage(float dmg, Transform attacker, bool fireDamage)
+    public void ApplyDamage(float dmg, Transform attacker, bool fireDamage, bool instantDeath = false)
     {
         if (invulnerable || dead)
         {
             return;
         }
-        if (isToughTreeSap)
+        if (isToughTreeSap && !instantDeath)
         {
             dmg -= dmg * Mathf.Clamp(toughTreeDamageReduction, 0f, 100f) / 100f;
         }

@@ -7,8 +7,9 @@ public class InstantDeathCollider : MonoBehaviour
 		if(col.gameObject.tag == "Player")
 		{
 			FPSPlayer plyr = col.GetComponent<FPSPlayer>();
-			// Damage one above maximum hit points and armour kills even at full health and armour.
-			plyr.ApplyDamage(plyr.MaximumHitPoints + plyr.armorPoints + 1, null, false);
+			// Damage one above maximum hit points and armour, which the tree sap does not soften,
+			// kills even at full health and armour.
+			plyr.ApplyDamage(plyr.MaximumHitPoints + plyr.armorPoints + 1, null, false, true);
 		}
 	}
 

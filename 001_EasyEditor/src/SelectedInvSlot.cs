@@ -7,8 +7,8 @@ using System;
 /// A slot object with a Button: weapon and item hotbars, crafting, materials inventory and store.
 /// itemID is the item the slot holds (0 = empty). The hotbar slots follow InventoryDatabase's
 /// interactable events. A click on a weapon or item of its inventory tab picks it for the hotbar,
-/// and a click on a hotbar slot then puts it there; otherwise a click on an item hotbar slot
-/// selects and uses its item, on a materials
+/// and a click on a hotbar slot then puts it there; otherwise a click on a weapon hotbar slot
+/// keeps it as the last equipped one, on an item hotbar slot selects and uses its item, on a materials
 /// slot puts the material into the crafting panel, on a crafting slot takes it back out, and on an
 /// ammo, item or recipe store slot buys its offer. Selecting a slot and clicking it play the
 /// player's menu sounds.
@@ -192,6 +192,12 @@ public class SelectedInvSlot : MonoBehaviour, ISelectHandler
         else if (panel == dataComps.hotbarItems_ref && dataComps.inv_ref.InvState == InventoryState.ItemSelect)
         {
             dataComps.playerInventory_ref.EquipSelectedItem(Array.IndexOf(dataComps.itemHotbarSlot, this));
+        }
+        else if (panel == dataComps.hotbarWeapons_ref && itemID != 0)
+        {
+            // The weapon box on this slot draws its weapon; the slot is kept for the WepSlots focus.
+            dataComps.invItems_ref.lastEquippedWeaponSlot = Array.IndexOf(dataComps.wepHotbarSlot, this);
+            SaveSystem.SetPlayerLastEquippedWeaponSlot(dataComps.invItems_ref.lastEquippedWeaponSlot);
         }
         else if (panel == dataComps.hotbarItems_ref)
         {
