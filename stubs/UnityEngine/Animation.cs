@@ -7,14 +7,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum PlayMode { StopSameLayer = 0 }
 
     public class AnimationClip : Object
     {
         public float length = 1f;
         public WrapMode wrapMode;
-        public bool legacy = true;
     }
 
     public class AnimationState
@@ -26,7 +25,6 @@ namespace UnityEngine
         public bool enabled;
         public WrapMode wrapMode;
         public float length => clip != null ? clip.length : 0f;
-        public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
     }
 
     public class Animation : Behaviour, IEnumerable
@@ -63,7 +61,6 @@ namespace UnityEngine
         public bool IsPlaying(string name) => Current?.name == name;
 
         public bool Play() => clip != null && Play(clip.name);
-        public bool Play(PlayMode mode) => Play();
         public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationState state = this[name];
@@ -79,6 +76,5 @@ namespace UnityEngine
         }
         public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(name, mode);
         public void Stop() { if (playing != null) playing.enabled = false; playing = null; }
-        public void Stop(string name) { if (playing?.name == name) Stop(); }
     }
 }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { Low = 0, BelowNormal = 1 }
 
     public static class Application
     {
@@ -24,14 +24,12 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
 
         /// <summary>Sends OnApplicationQuit to the live scripts, as Unity does as it quits; the host reads isQuitting.</summary>
         public static void Quit() { isQuitting = true; Engine.Quit(); }
 
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-        public static AsyncOperation LoadLevelAsync(int index) => SceneManagement.SceneManager.LoadSceneAsync(index);
         public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
     }
 }

@@ -10,19 +10,18 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public class AudioSource : Behaviour, IActivation
     {
         public AudioClip clip;
         public float volume = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, playOnAwake = true;
         public AudioMixerGroup outputAudioMixerGroup;
         /// <summary>The clip last given to PlayOneShot: what the stand-in heard.</summary>
         public AudioClip lastOneShotClip { get; private set; }
@@ -42,15 +41,6 @@ namespace UnityEngine
             set { startPosition = Position; startedAt = Now; pitchValue = value; }
         }
         public bool isPlaying => isActiveAndEnabled && !paused && ((playing && clip != null && (loop || Position < Length)) || Now < oneShotsEnd);
-        public float time
-        {
-            get
-            {
-                if (!playing || Length <= 0) return 0f;
-                return loop ? Position % Length : Math.Min(Position, Length);
-            }
-            set { startPosition = value; startedAt = Now; if (paused) pausedPosition = value; }
-        }
 
         public void Play()
         {
@@ -76,7 +66,6 @@ namespace UnityEngine
         }
 
         /// <summary>Plays clip at position on a new object, removed once the clip has played, as the engine does.</summary>
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => PlayClipAtPoint(clip, position, 1f);
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
             if (clip == null) return;
@@ -118,7 +107,7 @@ namespace UnityEngine.Audio
             {
                 string path = p == "Master" || p.StartsWith("Master/") ? p : "Master/" + p;
                 if (groups.Any(g => g.path == path)) continue;
-                groups.Add(new AudioMixerGroup { name = path.Substring(path.LastIndexOf('/') + 1), path = path, audioMixer = this });
+                groups.Add(new AudioMixerGroup { name = path.Substring(path.LastIndexOf('/') + 1), path = path });
             }
             foreach (string s in snapshotNames ?? new string[0]) snapshots.Add(new AudioMixerSnapshot { name = s, audioMixer = this });
             activeSnapshot = snapshots.FirstOrDefault();
@@ -142,7 +131,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; internal set; }
         internal string path;
     }
 

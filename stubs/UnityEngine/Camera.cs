@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public float fieldOfView = 60f;
         float? fixedAspect;
 
         /// <summary>Width over height: the screen's unless set.</summary>
@@ -22,11 +22,6 @@ namespace UnityEngine
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float height = 2f * p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return new Vector3(p.x / (height * aspect) + 0.5f, p.y / height + 0.5f, p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
     }
 }

@@ -1,11 +1,8 @@
-// Stand-in for the Unity engine: colliders, each a box or a sphere in world space, and CharacterController.
+// Stand-in for the Unity engine: colliders, each a box or a sphere in world space.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
     /// <summary>A collider is a box in its transform's space (capsules and meshes too) or a world sphere.</summary>
     public class Collider : Component
     {
@@ -111,27 +108,4 @@ namespace UnityEngine
 
     /// <summary>No mesh data is kept here: a mesh collider is the unit cube of its transform (Unity's cube mesh).</summary>
     public class MeshCollider : Collider { }
-
-    /// <summary>An upright capsule (taken as a box) moved by Move, which stops and slides at solid colliders.</summary>
-    public class CharacterController : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalSize => new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius);
-
-        public CollisionFlags Move(Vector3 motion)
-        {
-            var hits = new List<Vector3>();
-            Vector3 moved = Physics.Slide(bounds, motion, o => o != this && !o.transform.IsChildOf(transform) && !Physics.Ignored(this, o), hits);
-            transform.position += moved;
-            velocity = Time.deltaTime > 0 ? moved / Time.deltaTime : Vector3.zero;
-            CollisionFlags flags = CollisionFlags.None;
-            foreach (Vector3 n in hits) flags |= n.y > 0.7f ? CollisionFlags.Below : n.y < -0.7f ? CollisionFlags.Above : CollisionFlags.Sides;
-            return collisionFlags = flags;
-        }
-    }
 }

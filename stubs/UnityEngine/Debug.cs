@@ -6,14 +6,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e);
-        // Drawing is the renderer's part: no renderer runs here.
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
 
         static void Write(string prefix, object message)
         {

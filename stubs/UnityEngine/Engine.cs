@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static float fixedAccumulator;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        internal sealed class InvokeEntry { public MonoBehaviour owner; public string method; public float time, repeat; }
+        internal sealed class InvokeEntry { public MonoBehaviour owner; public string method; public float time; }
 
         internal static void Register(GameObject go)
         {
@@ -51,8 +51,6 @@ namespace UnityEngine
             }
             return methods[(type, name)] = found;
         }
-
-        internal static bool HasMessage(Component c, string name) => c is MonoBehaviour && Find(c.GetType(), name) != null;
 
         internal static object CallForResult(MonoBehaviour mb, string name, object arg)
         {
@@ -170,7 +168,7 @@ namespace UnityEngine
         }
 
         // ---- instantiation ----
-        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation, Transform parent, bool worldPositionStays = true)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -187,7 +185,6 @@ namespace UnityEngine
             rootCopy.name = source.name + "(Clone)";
             foreach (object clone in map.Values.ToList()) if (clone is Component c) CopyFields(c, map);
             Transform rt = rootCopy.transform;
-            if (parent != null) { rt.SetParent(parent, worldPositionStays); }
             if (position.HasValue) rt.position = position.Value;
             if (rotation.HasValue) rt.rotation = rotation.Value;
             if (rootCopy.activeInHierarchy)
@@ -351,15 +348,15 @@ namespace UnityEngine
                 else if (!co.owner) { co.finished = true; coroutines.Remove(co); }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time) =>
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time });
 
         static void RunInvokes()
         {
             foreach (InvokeEntry i in invokes.OrderBy(i => i.time).ToList())
             {
                 if (!invokes.Contains(i) || Time.time < i.time) continue;
-                if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (i.owner) Message(i.owner, i.method);
             }
         }

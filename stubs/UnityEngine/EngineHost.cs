@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public static void Press(string buttonOrKey) => Input.Set(buttonOrKey, true);
         public static void Release(string buttonOrKey) => Input.Set(buttonOrKey, false);
-        public static void Press(KeyCode key) => Input.Set(key.ToString(), true);
-        public static void Release(KeyCode key) => Input.Set(key.ToString(), false);
         public static void SetAxis(string name, float value) => Input.SetAxis(name, value);
     }
 }

@@ -16,42 +16,38 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
-        static readonly HashSet<string> pressedNext = new HashSet<string>(), releasedNext = new HashSet<string>();
+        static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>();
+        static readonly HashSet<string> pressedNext = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static string[] joysticks = new string[0];
-        public static Vector3 mousePosition { get; internal set; }
 
         internal static void Set(string name, bool pressed)
         {
             if (pressed) { held.Add(name); pressedNext.Add(name); }
-            else { held.Remove(name); releasedNext.Add(name); }
+            else held.Remove(name);
         }
         internal static void SetAxis(string name, float value) { axes[name] = value; }
         internal static void NextFrame()
         {
-            down.Clear(); up.Clear();
-            down.UnionWith(pressedNext); up.UnionWith(releasedNext);
-            pressedNext.Clear(); releasedNext.Clear();
+            down.Clear();
+            down.UnionWith(pressedNext);
+            pressedNext.Clear();
         }
         internal static void Clear()
         {
-            held.Clear(); down.Clear(); up.Clear(); pressedNext.Clear(); releasedNext.Clear(); axes.Clear();
+            held.Clear(); down.Clear(); pressedNext.Clear(); axes.Clear();
             joysticks = new string[0];
-            mousePosition = Vector3.zero;
         }
 
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
         public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
         public static bool anyKeyDown => down.Count > 0;
         public static string[] GetJoystickNames() => (string[])joysticks.Clone();
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None }
 
     public static class Cursor
     {

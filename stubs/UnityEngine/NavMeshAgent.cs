@@ -12,7 +12,6 @@ namespace UnityEngine
         public bool hasPath { get; private set; }
 
         public Vector3 destination { get { return destinationValue; } set { SetDestination(value); } }
-        public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; } }
 
         // Unity refuses these calls on a disabled agent and logs why.
         bool Usable(string call)
@@ -32,13 +31,6 @@ namespace UnityEngine
         public void ResetPath() { if (Usable("ResetPath")) { hasPath = false; velocityValue = Vector3.zero; } }
         public void Stop() { if (Usable("Stop")) { isStopped = true; velocityValue = Vector3.zero; } }
         public void Resume() { if (Usable("Resume")) isStopped = false; }
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            hasPath = false;
-            velocityValue = Vector3.zero;
-            return true;
-        }
 
         void Update()
         {

@@ -33,14 +33,13 @@ namespace UnityEngine
     {
         public bool playOnAwake = true;
         public float duration = 5f, startSpeed = 5f, startSize = 1f;
-        public int maxParticles = 1000;
         float rate = 10f, lifetime = 5f;
-        bool emitting = true, looping = true, playing, paused;
-        float playStart, emitEnd, pausedAt, shift;
+        bool emitting = true, looping = true, playing;
+        float playStart, emitEnd;
         readonly List<ParticleBatch> batches = new List<ParticleBatch>();
 
-        /// <summary>The system's own clock: scaled time, standing still while paused.</summary>
-        float Now => paused ? pausedAt : Time.time - shift;
+        /// <summary>The system's own clock: scaled time.</summary>
+        static float Now => Time.time;
         float Alive() => ParticleBatch.Alive(batches, Now);
 
         /// <summary>Closes the emission going on and opens one with the present settings.</summary>
@@ -73,13 +72,10 @@ namespace UnityEngine
         {
             get
             {
-                if (playing && !paused && Now >= emitEnd && Alive() <= 0) playing = false;
-                return playing && !paused;
+                if (playing && Now >= emitEnd && Alive() <= 0) playing = false;
+                return playing;
             }
         }
-        public bool isPaused => paused;
-        public bool isStopped => !isPlaying && !paused;
-        public int particleCount => (int)Math.Min(maxParticles, Math.Floor(Alive()));
 
         IEnumerable<ParticleSystem> Systems(bool withChildren) =>
             withChildren ? new[] { this }.Concat(GetComponentsInChildren<ParticleSystem>().Where(p => p != this)).ToList() : new List<ParticleSystem> { this };
@@ -88,7 +84,6 @@ namespace UnityEngine
         public void Play(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) ps.Begin(); }
         void Begin()
         {
-            if (paused) { shift = Time.time - pausedAt; paused = false; return; }
             if (isPlaying) return;
             playing = true;
             playStart = Now;
@@ -102,49 +97,34 @@ namespace UnityEngine
         {
             foreach (ParticleSystem ps in Systems(withChildren))
             {
-                if (ps.paused) { ps.shift = Time.time - ps.pausedAt; ps.paused = false; }
                 ps.playing = false;
                 ps.Cut();
             }
         }
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-                if (ps.isPlaying) { ps.pausedAt = ps.Now; ps.paused = true; }
-        }
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) { ps.batches.Clear(); ps.Cut(); } }
 
         /// <summary>Whether it still plays or has live particles (withChildren: or any child system does).</summary>
-        public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) => Systems(withChildren).Any(ps => ps.isPlaying || ps.Alive() > 0);
 
         void IActivation.Activated()
         {
-            playing = paused = false;
-            shift = 0;
+            playing = false;
             batches.Clear();
             if (playOnAwake) Begin();
         }
     }
 
-    /// <summary>The legacy emitter: emits while emit is on (a one-shot emitter, one burst each time it is turned on).</summary>
+    /// <summary>The legacy emitter: emits from when its object becomes active (a one-shot emitter, one burst each time).</summary>
     public class ParticleEmitter : Component, IActivation
     {
         public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f;
         public bool oneShot;
-        bool emitting = true;
         readonly List<ParticleBatch> batches = new List<ParticleBatch>();
 
-        public bool emit { get { return emitting; } set { if (value == emitting) return; emitting = value; Cut(); } }
         public int particleCount => (int)Math.Floor(ParticleBatch.Alive(batches, Time.time));
 
         void Cut()
         {
             float now = Time.time, rate = (minEmission + maxEmission) / 2, life = (minEnergy + maxEnergy) / 2;
-            ParticleBatch.Close(batches, now);
-            if (!emitting) return;
             if (oneShot) batches.Add(new ParticleBatch { start = now, end = now, count = (int)rate, life = life });
             else batches.Add(new ParticleBatch { start = now, end = float.PositiveInfinity, rate = rate, life = life });
         }

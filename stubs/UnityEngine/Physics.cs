@@ -47,12 +47,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => layerName != null && names.TryGetValue(layerName, out int l) ? l : -1;
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     public static partial class Physics
@@ -182,12 +176,12 @@ namespace UnityEngine
         }
 
         // ---- the fixed step ----
-        static Component Body(Collider c) => (Component)c.attachedRigidbody ?? (c as CharacterController);
+        static Component Body(Collider c) => c.attachedRigidbody;
         static bool Dynamic(Collider c) { Rigidbody rb = c.attachedRigidbody; return rb && !rb.isKinematic; }
         static Vector3 Velocity(Collider c)
         {
             Rigidbody rb = c.attachedRigidbody;
-            return rb ? (rb.isKinematic ? Vector3.zero : rb.stepVelocity) : c is CharacterController cc ? cc.velocity : Vector3.zero;
+            return rb && !rb.isKinematic ? rb.stepVelocity : Vector3.zero;
         }
 
         internal static void Simulate(float step)

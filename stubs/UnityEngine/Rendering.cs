@@ -16,16 +16,11 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
         internal Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object { }
@@ -41,7 +36,7 @@ namespace UnityEngine
     public class Material : Object
     {
         [Serializable]
-        sealed class Property { public string name; public Color color; public float value; public Texture texture; public Vector2 offset; }
+        sealed class Property { public string name; public Color color; public Vector2 offset; }
 
         public Shader shader;
         readonly List<Property> properties = new List<Property>();
@@ -59,7 +54,7 @@ namespace UnityEngine
             shader = source.shader;
             name = source.name;
             foreach (Property p in source.properties)
-                properties.Add(new Property { name = p.name, color = p.color, value = p.value, texture = p.texture, offset = p.offset });
+                properties.Add(new Property { name = p.name, color = p.color, offset = p.offset });
             keywords.AddRange(source.keywords);
         }
 
@@ -75,10 +70,6 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) => Put(name).color = value;
         public Color GetColor(string name) => Get(name)?.color ?? Color.clear;
-        public void SetFloat(string name, float value) => Put(name).value = value;
-        public float GetFloat(string name) => Get(name)?.value ?? 0f;
-        public void SetTexture(string name, Texture value) => Put(name).texture = value;
-        public Texture GetTexture(string name) => Get(name)?.texture;
         public void SetTextureOffset(string name, Vector2 value) => Put(name).offset = value;
         public Vector2 GetTextureOffset(string name) => Get(name)?.offset ?? Vector2.zero;
     }
@@ -88,7 +79,6 @@ namespace UnityEngine
         public bool enabled = true;
         Material[] shared = new Material[1];
 
-        public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])(value ?? new Material[0]).Clone(); } }
         public Material sharedMaterial
         {
             get { return shared.Length > 0 ? shared[0] : null; }
@@ -96,11 +86,6 @@ namespace UnityEngine
         }
         /// <summary>This renderer's own copy of its first material, made when first read, as the engine does.</summary>
         public Material material { get { return Own(0); } set { sharedMaterial = value; } }
-        public Material[] materials
-        {
-            get { for (int i = 0; i < shared.Length; i++) Own(i); return sharedMaterials; }
-            set { sharedMaterials = value; }
-        }
 
         Material Own(int i)
         {
@@ -118,11 +103,6 @@ namespace UnityEngine
     {
         Vector3[] points = { Vector3.zero, Vector3.forward };
 
-        public int positionCount
-        {
-            get { return points.Length; }
-            set { Array.Resize(ref points, Math.Max(0, value)); }
-        }
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= points.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
@@ -133,14 +113,10 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public float intensity = 1f, range = 10f;
-        public Color color = Color.white;
+        public float intensity = 1f;
     }
 
-    public class LensFlare : Behaviour
-    {
-        public Color color = Color.white;
-    }
+    public class LensFlare : Behaviour { }
 
     /// <summary>Editor drawing: the editor calls OnDrawGizmos, which never runs here.</summary>
     public static class Gizmos

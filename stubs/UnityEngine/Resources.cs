@@ -24,7 +24,6 @@ namespace UnityEngine
         internal static void Reset() { cache.Clear(); files = null; holder = null; }
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = path.Replace('\\', '/').Trim('/').ToLowerInvariant();

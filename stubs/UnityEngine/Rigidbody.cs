@@ -19,14 +19,13 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         Vector3 velocityValue;
-        bool sleeping;
         internal Vector3 stepVelocity;
         public Vector3 angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
         public bool isKinematic, useGravity = true;
         public RigidbodyConstraints constraints;
 
-        public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; sleeping = false; } }
+        public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -45,15 +44,13 @@ namespace UnityEngine
             AddForce((position - (explosionPosition - Vector3.up * upwardsModifier)).normalized * f, mode);
         }
 
-        public void Sleep() { velocityValue = angularVelocity = Vector3.zero; sleeping = true; }
-
         static Vector3 Freeze(Vector3 v, RigidbodyConstraints c, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z) =>
             new Vector3((c & x) != 0 ? 0 : v.x, (c & y) != 0 ? 0 : v.y, (c & z) != 0 ? 0 : v.z);
 
         internal void Step(float dt)
         {
             stepVelocity = velocityValue;
-            if (isKinematic || sleeping) return;
+            if (isKinematic) return;
             Vector3 v = velocityValue;
             if (useGravity) v += Physics.gravity * dt;
             v *= Mathf.Clamp01(1 - drag * dt);

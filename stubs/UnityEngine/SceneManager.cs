@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: scenes. The host names the scenes of the build and may register a
-// builder for each; loading a scene removes what is not kept with DontDestroyOnLoad and runs the builder.
+// builder for each; loading a scene removes every object and runs the builder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -32,7 +32,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string name) => Queue(Resolve(name), name);
         public static void LoadScene(int index) => Queue(Resolve(index), "#" + index);
-        public static void LoadScene(string name, LoadSceneMode mode) => LoadScene(name);
         public static AsyncOperation LoadSceneAsync(string name) => QueueAsync(Resolve(name), name);
         public static AsyncOperation LoadSceneAsync(int index) => QueueAsync(Resolve(index), "#" + index);
 
@@ -51,10 +50,10 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        /// <summary>Loads the scene now: what is not kept is removed, then the scene's builder runs.</summary>
+        /// <summary>Loads the scene now: every object is removed, then the scene's builder runs.</summary>
         internal static void Load(string scene)
         {
-            foreach (GameObject root in Engine.objects.Where(g => g && g.transform.parent == null && !g.keptOnLoad).ToList())
+            foreach (GameObject root in Engine.objects.Where(g => g && g.transform.parent == null).ToList())
                 Engine.DestroyNow(root);
             active = new Scene { handle = ++Engine.sceneHandle, name = scene, buildIndex = buildScenes.IndexOf(scene) };
             Time.timeSinceLevelLoad = 0;

@@ -14,23 +14,14 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
     public class BaseEventData
     {
-        readonly EventSystem eventSystem;
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public BaseInputModule currentInputModule => eventSystem.currentInputModule;
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-        public InputButton button;
-        public Vector2 position;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
@@ -124,7 +115,7 @@ namespace UnityEngine.EventSystems
     /// and sends OnSubmit to the selected object when submitButton goes down.</summary>
     public class StandaloneInputModule : BaseInputModule
     {
-        public string horizontalAxis = "Horizontal", verticalAxis = "Vertical", submitButton = "Submit", cancelButton = "Cancel";
+        public string horizontalAxis = "Horizontal", verticalAxis = "Vertical", submitButton = "Submit";
 
         public override void ActivateModule()
         {
@@ -223,7 +214,7 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         void Press() { if (IsActive() && IsInteractable()) onClick.Invoke(); }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
+        public virtual void OnPointerClick(PointerEventData eventData) => Press();
         public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
@@ -240,26 +231,23 @@ namespace UnityEngine.UI
             set { if (on == value) return; on = value; onValueChanged.Invoke(on); }
         }
         void InternalToggle() { if (IsActive() && IsInteractable()) isOn = !isOn; }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) InternalToggle(); }
+        public virtual void OnPointerClick(PointerEventData eventData) => InternalToggle();
         public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
     }
 
-    /// <summary>The value stays within minValue..maxValue (whole when wholeNumbers); each change raises onValueChanged.</summary>
+    /// <summary>The value stays within minValue..maxValue; each change raises onValueChanged.</summary>
     [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         float min = 0, max = 1, sliderValue;
-        bool whole;
         public float minValue { get { return min; } set { if (min == value) return; min = value; Set(sliderValue); } }
         public float maxValue { get { return max; } set { if (max == value) return; max = value; Set(sliderValue); } }
-        public bool wholeNumbers { get { return whole; } set { if (whole == value) return; whole = value; Set(sliderValue); } }
-        public float value { get { return whole ? Mathf.Round(sliderValue) : sliderValue; } set { Set(value); } }
+        public float value { get { return sliderValue; } set { Set(value); } }
         void Set(float input)
         {
             float v = Mathf.Clamp(input, min, max);
-            if (whole) v = Mathf.Round(v);
             if (v == sliderValue) return;
             sliderValue = v;
             onValueChanged.Invoke(v);
@@ -274,7 +262,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        [Serializable] public class OptionData { public string text; public OptionData() { } public OptionData(string text) { this.text = text; } }
+        [Serializable] public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public DropdownEvent onValueChanged = new DropdownEvent();
         public Text captionText;
@@ -301,7 +289,6 @@ namespace UnityEngine.UI
             if (captionText) captionText.text = options.Count > 0 ? options[Mathf.Clamp(selectedIndex, 0, options.Count - 1)].text ?? "" : "";
         }
         public void AddOptions(List<string> texts) { options.AddRange(texts.Select(t => new OptionData(t))); RefreshShownValue(); }
-        public void AddOptions(List<OptionData> data) { options.AddRange(data); RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); RefreshShownValue(); }
 
         public void Show()
