@@ -40,16 +40,8 @@ public class CallersTests : GameTest
     /// banners. Mission 1 is the one under test; mission 2 collects 99 iron, so it never completes.</summary>
     MissionsManager Missions(MissionsManager.Mission first, params MissionTrigger.CollectItems[] goal)
     {
-        dc.OptionalMissionsUI = new GameObject[2];
-        for (int i = 0; i < 2; i++)
-        {
-            dc.OptionalMissionsUI[i] = Obj("Mission UI " + i);
-            dc.OptionalMissionsUI[i].AddComponent<Image>();
-            NewText("Text", dc.OptionalMissionsUI[i].transform);
-        }
-        MissionsManager missions = Obj("MissionsManager").AddComponent<MissionsManager>();
+        MissionsManager missions = level.AddMissions();
         missions.transform.position = new Vector3(100, 0, 0);
-        missions.missionCanvas = new GameObject[2];
         missions.mission = new[] { first, new MissionsManager.Mission { mType = MissionsManager.missionType.Collect } };
         Transform triggers = Obj("Triggers", missions.transform).transform;
         for (int i = 0; i < 2; i++)

@@ -501,9 +501,7 @@ public class ItemAndPlayerTests : GameTest
             tree.harvestType = HarvestUnitType.Tree;
             Obj("HarvestSpawn", Vector3.zero, tree.transform);
             Obj("Trunk", Vector3.zero, tree.transform).AddComponent<BoxCollider>().gameObject.AddComponent<HarvestingCollider>();
-            level.dataComps.OptionalMissionsUI = new GameObject[2];
-            MissionsManager missions = Obj("MissionsManager", Vector3.zero).AddComponent<MissionsManager>();
-            missions.missionCanvas = new GameObject[2];
+            MissionsManager missions = level.AddMissions();
             missions.mission = new[] { new MissionsManager.Mission { mType = MissionsManager.missionType.Collect } };
             mission = Obj("1", new Vector3(0, 1, 50), Obj("Triggers", Vector3.zero, missions.transform).transform).AddComponent<MissionTrigger>();
             mission.gameObject.AddComponent<SphereCollider>();

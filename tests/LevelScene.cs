@@ -267,10 +267,22 @@ public class LevelScene
         return level;
     }
 
-    /// <summary>
-    /// Adds an enemy soldier standing at position, facing the player: AI, NPCAttack, CharacterDamage,
-    /// NPCAnim, a NavMeshAgent, legacy animations and one capsule collider.
-    /// </summary>
+    /// <summary>The two mission banners (an Image with a Text) and a MissionsManager with two canvas
+    /// slots, for a scene being built.</summary>
+    public MissionsManager AddMissions()
+    {
+        dataComps.OptionalMissionsUI = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject banner = dataComps.OptionalMissionsUI[i] = new GameObject("Mission UI " + i);
+            banner.AddComponent<Image>();
+            new GameObject("Text").AddComponent<Text>().transform.SetParent(banner.transform);
+        }
+        MissionsManager missions = new GameObject("MissionsManager").AddComponent<MissionsManager>();
+        missions.missionCanvas = new GameObject[2];
+        return missions;
+    }
+
     /// <summary>An enemy that does the player no harm, built as its scene holds it; parts adds to it before it wakes.</summary>
     public static AI HarmlessEnemy(string name, Vector3 position, Action<GameObject> parts = null)
     {
@@ -284,6 +296,10 @@ public class LevelScene
         return ai;
     }
 
+    /// <summary>
+    /// Adds an enemy soldier standing at position, facing the player: AI, NPCAttack, CharacterDamage,
+    /// NPCAnim, a NavMeshAgent, legacy animations and one capsule collider.
+    /// </summary>
     public static AI AddEnemy(string name, Vector3 position)
     {
         AI ai = null;

@@ -32,16 +32,7 @@ public class MissionTests : GameTest
         level = LevelScene.Open();
         EngineHost.BuildScene(() =>
         {
-            DatabaseComponents dc = level.dataComps;
-            dc.OptionalMissionsUI = new GameObject[2];
-            for (int i = 0; i < 2; i++)
-            {
-                dc.OptionalMissionsUI[i] = Obj("Mission UI " + i);
-                dc.OptionalMissionsUI[i].AddComponent<Image>();
-                Obj("Text", dc.OptionalMissionsUI[i].transform).AddComponent<Text>();
-            }
-            missions = Obj("MissionsManager").AddComponent<MissionsManager>();
-            missions.missionCanvas = new GameObject[2];
+            missions = level.AddMissions();
             missions.autoTurnoffCanvas = 5;
             missions.mission = new[] { new MissionsManager.Mission { mTitle = "Mine iron", mType = MissionsManager.missionType.Collect }, second };
             Transform parent = Obj("Triggers", missions.transform).transform;

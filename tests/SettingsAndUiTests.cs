@@ -403,16 +403,8 @@ public class SettingsAndUiTests : GameTest
         QuestDisplay quests = null;
         Open(() =>
         {
-            dc.OptionalMissionsUI = new GameObject[2];
-            for (int i = 0; i < 2; i++)
-            {
-                dc.OptionalMissionsUI[i] = new GameObject("Mission UI " + i);
-                dc.OptionalMissionsUI[i].AddComponent<Image>();
-                Child<Text>("Text", dc.OptionalMissionsUI[i].transform);
-            }
-            MissionsManager missions = new GameObject("MissionsManager").AddComponent<MissionsManager>();
+            MissionsManager missions = level.AddMissions();
             missions.transform.position = new Vector3(100, 0, 0);
-            missions.missionCanvas = new GameObject[2];
             missions.mission = new[]
             {
                 new MissionsManager.Mission { mTitle = "Gather wood", mType = MissionsManager.missionType.Collect },

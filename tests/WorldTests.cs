@@ -425,15 +425,7 @@ public class WorldTests : GameTest
             }
 
             // Mission 1, "find the flare recipe": when done, the bridge shows and the barrier goes.
-            dc.OptionalMissionsUI = new GameObject[2];
-            for (int i = 0; i < 2; i++)
-            {
-                dc.OptionalMissionsUI[i] = Obj("Mission UI " + i);
-                dc.OptionalMissionsUI[i].AddComponent<Image>();
-                Obj("Text", dc.OptionalMissionsUI[i].transform).AddComponent<Text>();
-            }
-            missions = Obj("MissionsManager").AddComponent<MissionsManager>();
-            missions.missionCanvas = new GameObject[2];
+            missions = level.AddMissions();
             missions.mission = new[] { new MissionsManager.Mission { mType = MissionsManager.missionType.Collect } };
             GameObject trigger = Obj("1", Obj("Triggers", missions.transform).transform, new Vector3(0, 1, 50));
             trigger.AddComponent<SphereCollider>();
