@@ -59,8 +59,9 @@ public class TrapAndSpawnTests : GameTest
                 (onDeath.objectsToActivate, onDeath.delay) = (new[] { minion }, 1);
                 npc.AddComponent<EnemyID>().saveMe = true;
             });
-            // Registered as a spawner that made it would; nothing in the game spawns through NPCSpawner.
-            spawner.RegisterSpawnedNPC(boss);
+            // Kept as a spawner that made it would; no spawner of the game's is in these files.
+            spawner.spawnedNPCs.Add(boss);
+            (boss.spawned, boss.NPCSpawnerComponent) = (true, spawner);
             EnemyID sentry = LevelScene.HarmlessEnemy("Sentry", new Vector3(10, 0, 30)).gameObject.AddComponent<EnemyID>();
             sentry.saveMe = sentry.savePos = true;
             sentry.myId = 2;
