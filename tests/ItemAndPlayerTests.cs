@@ -494,6 +494,7 @@ public class ItemAndPlayerTests : GameTest
         Magnet();
         GameObject wood = Drop("Wood", 100);
         Harvest(HarvestUnitType.Tree, wood, wood);
+        level.dataComps.harvestData_ref.harvestDesign[0].destroyParticle = null; // none set: still felled
         MissionTrigger mission = null;
         EngineHost.BuildScene(() =>
         {

@@ -291,9 +291,10 @@ public class WorldTests : GameTest
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Crate Debris(Clone)");
         Assert.Equal(1, steam.lootCratesDestroyed);
 
-        // With no food or health pack band, the next crate drops ammo.
+        // With no food or health pack band, the next crate drops ammo, also on a roll of 0 (seed 63).
         level.dataComps.harvestData_ref.cratesAndBarrels[0].foodDropChance = 0;
         level.dataComps.harvestData_ref.cratesAndBarrels[0].ammoDropChance = 100;
+        UnityEngine.Random.InitState(63);
         ShootAt(crates[1]);
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Ammo Box(Clone)");
     }

@@ -150,7 +150,10 @@ IEnumerator UnitExplode()
     {
 
         // particles
-        GameObject p = Instantiate(destroyParticles[0], transform.position, Quaternion.identity) as GameObject;
+        if (destroyParticles[0])
+        {
+            GameObject p = Instantiate(destroyParticles[0], transform.position, Quaternion.identity) as GameObject;
+        }
         // Drop items for collecting
         for (int i = 0; i < harvestDrops.Count; i++)
         {

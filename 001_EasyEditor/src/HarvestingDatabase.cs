@@ -78,7 +78,7 @@ public class HarvestingDatabase : MonoBehaviour
     public GameObject NormalCrateLoot()
     {
         randomNum = Random.Range(0, 100);
-        if (randomNum == 0 || randomNum < cratesAndBarrels[0].foodDropChance)
+        if (randomNum < cratesAndBarrels[0].foodDropChance)
         {
             // Exclusive upper bound, so any element of a non-empty array can be picked; an empty
             // array throws here.
@@ -86,12 +86,12 @@ public class HarvestingDatabase : MonoBehaviour
             crateLootObj = cratesAndBarrels[0].foodToDrop[randomArrayElement];
             return crateLootObj;
         }
-        else if (randomNum == cratesAndBarrels[0].foodDropChance || randomNum < cratesAndBarrels[0].healthPackChance)
+        else if (randomNum < cratesAndBarrels[0].healthPackChance)
         {
             crateLootObj = cratesAndBarrels[0].healthPack;
             return crateLootObj;
         }
-        else if (randomNum == cratesAndBarrels[0].healthPackChance || randomNum < cratesAndBarrels[0].ammoDropChance)
+        else if (randomNum < cratesAndBarrels[0].ammoDropChance)
         {
             randomArrayElement = Random.Range(0, cratesAndBarrels[0].ammoToDrop.Length);
             crateLootObj = cratesAndBarrels[0].ammoToDrop[randomArrayElement];
