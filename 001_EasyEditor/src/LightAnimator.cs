@@ -11,8 +11,8 @@ public class LightAnimator : MonoBehaviour {
     [SerializeField, Range(.1f, 10f)] private float intensityRange;
     float startingIntensity;
 
-    // Use this for initialization
-    void Start ()
+    // Use this for initialization, and again each time the object is enabled
+    void OnEnable ()
     {
         if (light == null)
         {

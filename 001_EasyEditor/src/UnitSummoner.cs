@@ -60,6 +60,9 @@ public class UnitSummoner : MonoBehaviour {
 		{
 			Instantiate(summon.Prefab, newVec2 , Quaternion.identity);
 		}
+
+		// The hidden thrown item is done once the unit is out.
+		Destroy(gameObject);
 	}
 
 	void OnCollisionEnter(Collision coli)
