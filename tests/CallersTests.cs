@@ -252,6 +252,21 @@ public class CallersTests : GameTest
     }
 
     [Fact]
+    public void APainSoundPastTheSpeakersClipsStillHurtsAndKeepsTheClipsItHas()
+    {
+        Open();
+        EngineHost.Frames(1);
+        AudioClip grunt = AudioClip.Create("grunt", 441, 1, 44100, false);
+        Set(dc.playerSpeaker_ref, "sfx", new[] { grunt });
+        level.player.painSfx = 2;
+        level.player.ApplyDamage(10, null, false);
+        level.player.painSfx = 0;
+        level.player.ApplyDamage(10, null, false);
+        Assert.Equal(80, level.player.hitPoints);
+        Assert.Same(grunt, level.player.GetComponent<AudioSource>().lastOneShotClip);
+    }
+
+    [Fact]
     public void BossMissionCountsOnlyTheBossesAndCompletesOnTheLastBossKill()
     {
         MissionsManager missions = null;

@@ -25,7 +25,7 @@ public class PlayerSpeaker : MonoBehaviour
 
             // A missing clip is loaded from Resources on demand and played if found; otherwise
             // nothing plays.
-            if (sfx[playSfx])
+            if (playSfx < sfx.Length && sfx[playSfx])
             {
                 audio.PlayOneShot(sfx[playSfx], volume);
             }
@@ -83,15 +83,15 @@ public class PlayerSpeaker : MonoBehaviour
 
     void CheckForAudioInResources()
     {
-        if (playSfx - 1 <= sfx.Length) // - 1 due to index of array 0
+        if (playSfx < sfx.Length)
         {
             SfxResourceChecker();
         }
 
-        if (playSfx - 1 > sfx.Length) // - 1 due to index of array 0
+        if (playSfx >= sfx.Length)
         {
-            // The new array replaces the old one, so clips already cached in sfx are dropped.
-            sfx = new AudioClip[playSfx];
+            // The array grows to hold the index and keeps the clips already cached in sfx.
+            System.Array.Resize(ref sfx, playSfx + 1);
             SfxResourceChecker();
         }
     }
