@@ -116,7 +116,9 @@ public class HpandHungerUI : MonoBehaviour
                 
                 Image childIcon = healthIcons.transform.GetChild(i).gameObject.GetComponent<Image>();
 
-                if (numberOfHearts > i)
+                // Hearts from emptyHeartNumber on are drawn full below, so they take the full sprite
+                // here too; a partial one first would spawn a falling piece on every redraw.
+                if (numberOfHearts > i || i >= emptyHeartNumber)
                 {
                     ChangeHealthIcon(childIcon, 0);
                 }

@@ -32,6 +32,8 @@ public class IconNavigation : MonoBehaviour {
 
     public void MoveIcon()
     {
+        // A run still going is stopped, so its chain and reset timer do not run beside the new one.
+        StopAllCoroutines();
         activeTicket = true;
         DisplayAll();
         StartCoroutine(MoveIconCo());
@@ -57,7 +59,8 @@ public class IconNavigation : MonoBehaviour {
             }
 
             gameObject.transform.localPosition = Vector3.MoveTowards(gameObject.transform.localPosition, destination.localPosition, speed);
-            gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x + x, gameObject.transform.localPosition.y, 0);
+            if (gameObject.transform.localPosition != destination.localPosition)
+                gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x + x, gameObject.transform.localPosition.y, 0);
 
 
             yield return new WaitForSeconds(0.01f);

@@ -112,7 +112,7 @@ public class MissionTrigger : MonoBehaviour
 
     // color of the gizmo 
     [SerializeField]
-    Color triggerColour = new Color(255, 86, 243, 200);
+    Color triggerColour = new Color(255f / 255, 86f / 255, 243f / 255, 200f / 255);
 
     void Start()
     {
