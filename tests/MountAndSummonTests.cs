@@ -417,6 +417,16 @@ public class MountAndSummonTests : GameTest
 
         Shoot(king.gameObject, Vector3.up);
         Assert.Equal(90, body.hitPoints);
+
+        // A king with no shield objects set loses its shields all the same as its pillars fall.
+        IslandKing bare = Child("Bare King", null).AddComponent<IslandKing>();
+        Set(bare, "shieldCount", 2);
+        pillars = new[] { Child("Pillar", null), Child("Pillar", null) };
+        foreach (GameObject pillar in pillars) Set(pillar.AddComponent<ShieldPillar>(), "islandKing_ref", bare);
+        EngineHost.Step();
+        foreach (GameObject pillar in pillars) Object.Destroy(pillar);
+        EngineHost.Step();
+        Assert.Equal(0, bare.ShieldCount);
     }
 
     [Fact]

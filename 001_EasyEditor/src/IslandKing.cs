@@ -48,9 +48,8 @@ public class IslandKing : MonoBehaviour
             // 0, both visuals are hidden.
             if (shieldCount <= startingShields / 2)
             {
-                // fullShield.activeSelf is read before the null test, so a missing fullShield
-                // fails here rather than being skipped.
-                if (fullShield.activeSelf && fullShield)
+                // A missing fullShield or halfShield is skipped, as Start treats both as optional.
+                if (fullShield && fullShield.activeSelf)
                 {
                     fullShield.SetActive(false);
                 }
@@ -62,11 +61,11 @@ public class IslandKing : MonoBehaviour
 
             if (shieldCount <= 0)
             {
-                if (fullShield.activeSelf && fullShield)
+                if (fullShield && fullShield.activeSelf)
                 {
                     fullShield.SetActive(false);
                 }
-                if (halfShield.activeSelf && halfShield)
+                if (halfShield && halfShield.activeSelf)
                 {
                     halfShield.SetActive(false);
                 }
