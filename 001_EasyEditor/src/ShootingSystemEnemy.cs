@@ -119,13 +119,13 @@ public class ShootingSystemEnemy : MonoBehaviour
         m_lastProjectiles.Clear();
         for (int spawnNumber = 0; spawnNumber < projectileSpawns.Count; spawnNumber++)
         {
-            // Null spawn entries are skipped and use no ammo.
-            if (projectileSpawns[spawnNumber])
+            // Null spawn entries, and spawns left once the ammo runs out, are skipped and use no ammo.
+            if (projectileSpawns[spawnNumber] && ammoCapacity > 0)
             {
                 GameObject bullet = Instantiate(projectile, projectileSpawns[spawnNumber].transform.position, projectileSpawns[spawnNumber].transform.rotation) as GameObject;
                 bullet.GetComponent<BaseProjectile>().FireProjectile(projectileSpawns[spawnNumber], target, damage);
                 // Each spawn point uses one ammo, so a volley costs as many rounds as there are
-                // non-null spawns.
+                // non-null spawns, or the rounds left if fewer.
                 ammoCapacity--;
                 // play fire sound
                 this.gameObject.GetComponent<AudioSource>().clip= firesnd;
