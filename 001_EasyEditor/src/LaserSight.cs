@@ -24,7 +24,9 @@ public class LaserSight : MonoBehaviour {
     IEnumerator updateLaser () {
 		while (enabled) {
 			if (AIComponent.target && AIComponent.targetVisible && !AIComponent.NPCAttackComponent.shooting) {
-				Physics.Raycast(gun.position, AIComponent.target.position - gun.position, out hit, Mathf.Infinity, laserMask);
+				// With nothing in the mask on the way, the laser ends at the target itself.
+				if (!Physics.Raycast(gun.position, AIComponent.target.position - gun.position, out hit, Mathf.Infinity, laserMask))
+					hit.point = AIComponent.target.position;
 				laser.enabled = true;
 				laser.SetPosition(0, gun.position);
 				laser.SetPosition(1, hit.point);
