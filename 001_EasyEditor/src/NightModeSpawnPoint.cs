@@ -70,11 +70,17 @@ public class NightModeSpawnPoint : MonoBehaviour
         // Needs an object tagged "Database" with DatabaseComponents in the scene, or Start throws.
         nightMode_ref = GameObject.FindGameObjectWithTag("Database").GetComponent<DatabaseComponents>().night_ref;
         nightEnemyContainer = nightMode_ref.nightEnemiesContainer_T;
-        // Subscribed once per spawn point and never removed, so handlers from destroyed points
-        // stay on the static events.
+        // Subscribed once per spawn point and removed in OnDestroy.
         nightEnemySpawnedEvent += OnCoolDown;
         NightModeSpawner.endNightCooldownEvent += ResetVariables;
         NightModeSpawner.explodeEnemiesEvent += ResetVariables;
+    }
+
+    void OnDestroy()
+    {
+        nightEnemySpawnedEvent -= OnCoolDown;
+        NightModeSpawner.endNightCooldownEvent -= ResetVariables;
+        NightModeSpawner.explodeEnemiesEvent -= ResetVariables;
     }
 
 
@@ -110,12 +116,12 @@ public class NightModeSpawnPoint : MonoBehaviour
             }
             else if(otherSpawnPoints[0].isInView && !otherSpawnPoints[0].preferGroundSpawn)
             {
-                otherSpawnPoints[0].StartCoroutine(otherSpawnPoints[0].SpawnGroundEnemyCo());
+                otherSpawnPoints[0].SpawnRandomEnemy();
                 return;
             }
             else if(otherSpawnPoints[1].isInView && !otherSpawnPoints[1].preferGroundSpawn)
             {
-                otherSpawnPoints[1].StartCoroutine(otherSpawnPoints[1].SpawnGroundEnemyCo());
+                otherSpawnPoints[1].SpawnRandomEnemy();
                 return;
             }
         }

@@ -275,16 +275,15 @@ public class NightModeSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses &gt;=, so on equal distances the later index wins; a null point keeps its previous
-    /// distance in the comparison.
+    /// Uses &gt;=, so on equal distances the later index wins; a null point is skipped.
     /// </summary>
     void GetMinDistance()
     {
-        minLength = pointDistance[0];
+        minLength = Mathf.Infinity;
 
         for(int i = 0; i < spawnPoints.Count; i++)
         {
-            if(minLength >= pointDistance[i])
+            if(spawnPoints[i] != null && minLength >= pointDistance[i])
             {
                 minLength = pointDistance[i];
                 result = i;
@@ -331,9 +330,11 @@ public class NightModeSpawner : MonoBehaviour
     {
         yield return halfSecondWait;
         explodeEnemiesEvent();
-        // enemiesAlive was zeroed, so this repeats only if deaths or spawns have changed it since.
+        // enemiesAlive was zeroed, so this repeats only if spawns have raised it since, zeroing it
+        // again for the enemies just exploded.
         if(enemiesAlive > 0)
         {
+            enemiesAlive = 0;
             StartCoroutine(ExplodeRemainingEnemies());
         }
     }
@@ -363,6 +364,7 @@ public class NightModeSpawner : MonoBehaviour
     
     private void OnDestroy() 
     {
+        explodeEnemiesEvent -= DoNothing;
         CharacterDamage.deadNightEnemyEvent -= DeadEnemy;
         NightModeSpawnPoint.nightEnemySpawnedEvent -= StartCooldown;
 
@@ -412,11 +414,11 @@ public class NightModeSpawner : MonoBehaviour
         }
 
         //Get Min Distance
-        minLengthKing = pointDistance[0];
+        minLengthKing = Mathf.Infinity;
 
         for(int i = 0; i < spawnPoints.Count; i++)
         {
-            if(minLengthKing >= pointDistance[i])
+            if(spawnPoints[i] != null && minLengthKing >= pointDistance[i])
             {
                 minLengthKing = pointDistance[i];
                 resultKing = i;
