@@ -294,11 +294,14 @@ public class FinalBossTests : GameTest
         }
 
         Assert.True(EngineHost.RunUntil(() => arena.manager.finalBossState == FinalBossState.Defeated, 5));
+        Assert.True(arena.zoneHazards[0].activeSelf);
+        level.player.transform.position = new Vector3(0, 1, -5); // steps out of the camping zone
         EngineHost.Step();
         Assert.True(arena.portal.activeSelf);
         Assert.False(level.player.gameObject.activeSelf || level.hud.gameObject.activeSelf || arena.hotbars.activeSelf);
         Assert.False(level.dataComps.visibleBody_ref.activeSelf || arena.pool.activeSelf);
         Assert.True(EngineHost.RunUntil(() => arena.moonCamera.activeSelf, 15.5f));
+        Assert.False(arena.zoneHazards[0].activeSelf);
         Assert.Equal(FinalBossState.Defeated, arena.manager.finalBossState);
         Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "EndGame", 15));
         Assert.True(SaveSystem.GetGameCompleted() && SaveSystem.GetNewGamePlusCompleted());
@@ -309,5 +312,26 @@ public class FinalBossTests : GameTest
         EngineHost.Frames(2);
         GameObject.Find("ContinueButton").GetComponent<Button>().onClick.Invoke();
         Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == MainMenuScene.CompletedFirstLevel, 20));
+    }
+
+    [Fact]
+    public void ABlowPastTwoQuartersSendsTheStageOneBossAwayOnceAndHazardWavesComeOneByOne()
+    {
+        SaveSystem.SetFinalBossStage(1); // back at stage 1, with hazards 4 s apart
+        Arena arena = new Arena();
+        Set(arena.manager, "hazardsActivationRate", 4f);
+        Assert.True(EngineHost.RunUntil(() => arena.Boss(), 10));
+        // One heavy blow from 40 to 15 passes 30 and 20: the boss comes back once, with 30.
+        arena.Boss().ApplyDamage(25, Vector3.forward, Vector3.zero, null, true, false);
+        EngineHost.Step();
+        Assert.True(EngineHost.RunUntil(() => arena.Boss(), 7));
+        EngineHost.Step();
+        Assert.Equal(30, Object.FindObjectsOfType<CharacterDamage>().Single(b => b.hitPoints > 0).hitPoints);
+        // The next wave starts before the first is out: its hazards follow, 4 s apart.
+        arena.Boss().ApplyDamage(10, Vector3.forward, Vector3.zero, null, true, false);
+        EngineHost.Run(5);
+        Assert.Equal(2, arena.hazards.Count(h => h.activeSelf));
+        EngineHost.Run(6);
+        Assert.Equal(4, arena.hazards.Count(h => h.activeSelf));
     }
 }

@@ -363,7 +363,7 @@ public class FinalBossManager : MonoBehaviour
                 }
 
                 // stage1FinalBoss is inactive while it teleports, so the thresholds are not
-                // checked during the respawn delay.
+                // checked during the respawn delay, and a blow past two fires only the first.
                 if (stage1FinalBoss && stage1FinalBoss.activeSelf)
                 {
                     // With 100 initial HP this fires at 75 HP or below, the next check at 50, and
@@ -371,23 +371,26 @@ public class FinalBossManager : MonoBehaviour
                     if (!stageOneHpActions[0] && (stage1FinalBoss.GetComponent<CharacterDamage>().initialHitPoints * .75f >= stage1FinalBoss.GetComponent<CharacterDamage>().hitPoints))
                     {
                         stageOneHpActions[0] = true;
-                        hazardsToActivateOnOneGo = hazardsAmmountToActivate.GetInt();
+                        hazardsToActivateOnOneGo += hazardsAmmountToActivate.GetInt();
                         StartCoroutine(RespawnOnAnotherPointCo());
-                        StartCoroutine(HazardsActivationCo());
+                        if (!hazardsSpawning)
+                            StartCoroutine(HazardsActivationCo());
                     }
-                    if (stageOneHpActions[0] && (!stageOneHpActions[1]) && (stage1FinalBoss.GetComponent<CharacterDamage>().initialHitPoints * .5f >= stage1FinalBoss.GetComponent<CharacterDamage>().hitPoints))
+                    else if (stageOneHpActions[0] && (!stageOneHpActions[1]) && (stage1FinalBoss.GetComponent<CharacterDamage>().initialHitPoints * .5f >= stage1FinalBoss.GetComponent<CharacterDamage>().hitPoints))
                     {
                         stageOneHpActions[1] = true;
-                        hazardsToActivateOnOneGo = hazardsAmmountToActivate.GetInt();
+                        hazardsToActivateOnOneGo += hazardsAmmountToActivate.GetInt();
                         StartCoroutine(RespawnOnAnotherPointCo());
-                        StartCoroutine(HazardsActivationCo());
+                        if (!hazardsSpawning)
+                            StartCoroutine(HazardsActivationCo());
                     }
-                    if (stageOneHpActions[1] && (!stageOneHpActions[2]) && (stage1FinalBoss.GetComponent<CharacterDamage>().initialHitPoints * .25f >= stage1FinalBoss.GetComponent<CharacterDamage>().hitPoints))
+                    else if (stageOneHpActions[1] && (!stageOneHpActions[2]) && (stage1FinalBoss.GetComponent<CharacterDamage>().initialHitPoints * .25f >= stage1FinalBoss.GetComponent<CharacterDamage>().hitPoints))
                     {
                         stageOneHpActions[2] = true;
-                        hazardsToActivateOnOneGo = hazardsAmmountToActivate.GetInt();
+                        hazardsToActivateOnOneGo += hazardsAmmountToActivate.GetInt();
                         StartCoroutine(RespawnOnAnotherPointCo());
-                        StartCoroutine(HazardsActivationCo());
+                        if (!hazardsSpawning)
+                            StartCoroutine(HazardsActivationCo());
                     }
                 }
 
@@ -667,7 +670,8 @@ public class FinalBossManager : MonoBehaviour
 
     /// <summary>
     /// Runs again after each hazardsWait, counting hazardsToActivateOnOneGo down. Each pass turns
-    /// on one hazard and takes it off the list, so no hazard is turned on twice.
+    /// on one hazard and takes it off the list, so no hazard is turned on twice. A wave that comes
+    /// while one runs adds its count to it.
     /// </summary>
     IEnumerator HazardsActivationCo()
     {
@@ -698,6 +702,7 @@ public class FinalBossManager : MonoBehaviour
         }
         else
         {
+            hazardsSpawning = false;
             yield return null;
         }
     }

@@ -54,12 +54,13 @@ public class HazardsFinalBossActivator : MonoBehaviour
     {
         if (other.tag == "Player")
         {
+            // Cleared in any state, so a running HazardsTimer turns the hazards off.
+            playerInside = false;
             if (finalBossManager.finalBossState == FinalBossState.Stage1 ||
             finalBossManager.finalBossState == FinalBossState.Stage2 ||
             finalBossManager.finalBossState == FinalBossState.Stage3)
             {
                 playerInsideCacheTime = 0;
-                playerInside = false;
                 timerStarted = false;
             }
 
