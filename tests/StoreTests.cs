@@ -222,7 +222,7 @@ public class StoreTests : GameTest
     [Fact]
     public void TheMeleeReelOffersBlockRangedOnlyToASwordThatBlocksOnlyMelee()
     {
-        Open();
+        Open(() => dc.storeWeaponPopUp.SetActive(false)); // saved hidden: first opened before its Start
         level.store.upgradesMultiplierMelee = new[]
         {
             new Store.UpgradesMultiplierMelee { upgradeType = MeleeUpgradeType.BlockRanged, UIname = "Block Ranged" },

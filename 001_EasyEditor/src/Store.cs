@@ -479,7 +479,7 @@ public class Store : MonoBehaviour
 			{
 				dataComps.invItems_ref.weaponsSaveInventory[0].clipSize[currentWeapon.itemID] = 50;
 			}
-			else if(dataComps.invItems_ref.weaponsSaveInventory[0].clipSize[currentWeapon.itemID] < 60)
+			else if(dataComps.invItems_ref.weaponsSaveInventory[0].clipSize[currentWeapon.itemID] < 100)
 			{
 				dataComps.invItems_ref.weaponsSaveInventory[0].clipSize[currentWeapon.itemID] = 100;
 			}

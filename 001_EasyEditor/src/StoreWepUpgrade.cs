@@ -35,8 +35,11 @@ public class StoreWepUpgrade : MonoBehaviour {
 
 	void Start () {
 		LoadReferences();
-		// The pop-up starts hidden after the references are cached.
-		gameObject.SetActive(false);
+		// The pop-up starts hidden after the references are cached, unless its first opening to
+		// spin came before this Start.
+		if (dataComps.store.upgradePopUpStatus != UpgradePopUpStatus.Spinning) {
+			gameObject.SetActive(false);
+		}
 	}
 
 	void Update () {
@@ -155,9 +158,12 @@ public class StoreWepUpgrade : MonoBehaviour {
 	/// The pop-up must be active, since StartCoroutine fails on an inactive GameObject.
 	/// </summary>
 	public void StartSpinning () {
-		// This can run before Start has cached the database.
+		// This can run before Start has cached the database and the audio source.
 		if (!dataComps) {
 			dataComps = GameObject.FindGameObjectWithTag("Database").GetComponent<DatabaseComponents>();
+		}
+		if (!audioS) {
+			audioS = GetComponent<AudioSource>();
 		}
 		StartCoroutine(RandomUpgradeCo());
 		audioS.clip = slotMachineLoop_Sfx;
