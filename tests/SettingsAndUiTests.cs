@@ -184,6 +184,24 @@ public class SettingsAndUiTests : GameTest
     }
 
     [Fact]
+    public void PauseSettingsWithoutTheTogglesApplyAndSaveTheSliders()
+    {
+        SettingsCanvas settings = null;
+        Open(() =>
+        {
+            Audio();
+            level.player.gameObject.AddComponent<SmoothMouseLook>();
+            settings = Settings(ui.panelSettings);
+            settings.invertAxis_Toggle = settings.bulletTime_Toggle = null;
+        });
+        Tap("Pause");
+        Click(ui.settingsButton);
+        settings.masterVol_Slider.value = -30;
+        Tap("Cancel");
+        Assert.Equal(-30f, SaveSystem.GetMasterVolume());
+    }
+
+    [Fact]
     public void GraphicsPanelShowsTheScreenAndQualityAndItsChoicesReachThem()
     {
         GraphicsSettings graphics = null;

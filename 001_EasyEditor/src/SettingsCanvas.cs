@@ -176,10 +176,13 @@ public class SettingsCanvas : MonoBehaviour
         if (mouseHandler)
         {
             mouseHandler.sensitivity = lookSensibility_Slider.value;
-            mouseHandler.invertVerticalLook = invertAxis_Toggle.isOn;
+            if (invertAxis_Toggle)
+            {
+                mouseHandler.invertVerticalLook = invertAxis_Toggle.isOn;
+            }
         }
         // Bullet time reaches the player only through the Database components.
-        if (dataComps)
+        if (dataComps && bulletTime_Toggle)
         {
             dataComps.player_ref.allowBulletTime = bulletTime_Toggle.isOn;
         }
