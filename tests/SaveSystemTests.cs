@@ -37,6 +37,22 @@ public class SaveSystemTests : GameTest
         }
     }
 
+    [Serializable]
+    public class Foreign : Data
+    {
+        public static bool built;
+        [System.Runtime.Serialization.OnDeserialized]
+        void Built(System.Runtime.Serialization.StreamingContext context) => built = true;
+    }
+
+    [Fact]
+    public void ASaveFileNamingAnotherTypeIsRefusedNotBuilt()
+    {
+        SaveSystem.SaveData("Player.sav", new Foreign());
+        Assert.ThrowsAny<Exception>(() => SaveSystem.LoadPlayer());
+        Assert.False(Foreign.built);
+    }
+
     [Fact]
     public void SettingsRoundTripThroughPlayerPrefsFile()
     {

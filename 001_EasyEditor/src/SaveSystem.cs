@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Formats.Nrbf;
+using System.Reflection;
 
 public class SaveSystem {
 
@@ -131,14 +133,32 @@ public class SaveSystem {
         saveFile.Close();
     }
 
+    //Reads what SaveData wrote with the NRBF reader: only the expected save class is built, its
+    //fields set from their recorded values, so a file naming any other type is refused, not built.
+    public static Type ReadSaveData<Type>(Stream data) where Type : new() {
+        ClassRecord record = NrbfDecoder.DecodeClassRecord(data, leaveOpen: true);
+
+        if (!record.TypeNameMatches(typeof(Type))) {
+            throw new InvalidCastException("The save holds " + record.TypeName.FullName + ", not " + typeof(Type).FullName);
+        }
+
+        Type save = new Type();
+        foreach (FieldInfo field in typeof(Type).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+            //The save classes hold primitives, strings and arrays of primitives only.
+            if (record.HasMember(field.Name)) {
+                field.SetValue(save, field.FieldType.IsArray ? record.GetArrayRecord(field.Name)?.GetArray(field.FieldType) : record.GetRawValue(field.Name));
+            }
+        }
+        return save;
+    }
+
     public static Type LoadData<Type>(string fileName) where Type : new() {
         //Try to read cloud save file
         byte[] stream = ReadCloudSaveFile(fileName);
 
         if (stream != null) {
             Stream data = new MemoryStream(stream);
-            BinaryFormatter bf = new BinaryFormatter();
-            Type save_stream = (Type)bf.Deserialize(data);
+            Type save_stream = ReadSaveData<Type>(data);
             
             data.Close();
 
@@ -146,9 +166,8 @@ public class SaveSystem {
         }
         else {
             if (File.Exists(Application.persistentDataPath + "/" + fileName)) {
-                BinaryFormatter bf = new BinaryFormatter();
-                FileStream saveFile = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Open);
-                Type save_stream = (Type)bf.Deserialize(saveFile);
+                using FileStream saveFile = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Open);
+                Type save_stream = ReadSaveData<Type>(saveFile);
                 saveFile.Close();
 
                 return save_stream;
