@@ -370,7 +370,7 @@ public class DataBaseManager : MonoBehaviour
 
         });
 
-        // Only the stored copy is reset. The in-memory level fields keep their values.
+        // The stored level stats are reset, and the in-memory level fields are read back from them.
         ResetLevelVariables();
     }
 
@@ -413,6 +413,8 @@ public class DataBaseManager : MonoBehaviour
         dataToLoad.LevelGoldCubes = 0;
 
         SaveSystem.SaveStats(dataToLoad);
+        // Read back, so a later SaveAnalytics does not write the old level values again.
+        LoadAnalytics();
 
     }
 
