@@ -93,17 +93,18 @@ public class TrapAndSpawnTests : GameTest
         AI brute = LevelScene.HarmlessEnemy("Brute", new Vector3(0, 0, 12), npc =>
         {
             foreach (string bone in new[] { "Hips", "Chest" })
-                Child<Rigidbody>(npc, bone, Vector3.up).isKinematic = true;
-            BoxCollider shaft = Child<BoxCollider>(npc.transform.Find("Chest").gameObject, "Arrow", new Vector3(0, 0.5f, 0));
-            shaft.size = new Vector3(0.05f, 0.05f, 0.6f);
-            shaft.isTrigger = true;
-            shaft.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            arrow = shaft.gameObject.AddComponent<ArrowObject>();
+                Child<BoxCollider>(npc, bone, Vector3.up).gameObject.AddComponent<Rigidbody>().isKinematic = true;
             npc.AddComponent<RemoveBody>();
             npc.GetComponent<CharacterDamage>().removeBody = true;
             npc.GetComponent<CharacterDamage>().bodyStayTime = 2;
         });
         EngineHost.Frames(5);
+        // An arrow shot into its chest while it lives.
+        BoxCollider shaft = Child<BoxCollider>(brute.transform.Find("Chest").gameObject, "Arrow", new Vector3(0.8f, 0, 0));
+        shaft.size = new Vector3(0.05f, 0.05f, 0.6f);
+        shaft.isTrigger = true;
+        shaft.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        arrow = shaft.gameObject.AddComponent<ArrowObject>();
 
         brute.CharacterDamageComponent.ApplyDamage(500, Vector3.forward, Vector3.zero, null, true, false);
         EngineHost.Run(1.9f);

@@ -515,8 +515,9 @@ public class CharacterDamage : MonoBehaviour
         AIComponent.StopAllCoroutines();
         AIComponent.agent.enabled = false;
         AIComponent.enabled = false;
-        // The force is applied after a 0.02 s delay, once the bodies set non-kinematic in Update
-        // can react.
+        // Update turns the bodies non-kinematic on the next frame; the force is applied after a
+        // 0.02 s delay, once they can react.
+        ragdollActive = true;
         this.StartCoroutine(ApplyForce(hitBody, bodyForce));
         if (!animatedDeath)
         {
@@ -747,8 +748,8 @@ public class CharacterDamage : MonoBehaviour
                 else
                     RemoveBodyComponent.enabled = false;
             }
-            // With animatedDeath, destruction is deferred to DeathAnim, which spawns another
-            // deadReplacement after 0.6 s.
+            // With animatedDeath, destruction is deferred to DeathAnim, which keeps this
+            // replacement.
             if (!animatedDeath)
             {
                 if (notParent)
@@ -772,7 +773,7 @@ public class CharacterDamage : MonoBehaviour
         yield return new WaitForSeconds(0.01f);
         npcAnim_ref.AnimationKillCaller(lastDamagedPart);
         yield return new WaitForSeconds(0.6f);
-        if (deadReplacement)
+        if (deadReplacement && !dead)
         {
             Instantiate(deadReplacement, transform.position, transform.rotation);
         }
