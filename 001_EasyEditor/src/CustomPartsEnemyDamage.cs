@@ -39,8 +39,8 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 	#endregion
 
 	/// <summary>
-	/// Every write at or below zero calls DestroyPart, so more hits in the same frame call it
-	/// again.
+	/// A write at or below zero calls DestroyPart, which ends the part's destructibility, so more
+	/// hits in the same frame do not call it again.
 	/// </summary>
 	float DestructiblePartHp {
 		get {return destructiblePartHp;}
@@ -73,6 +73,7 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 	}
 
 	public void DestroyPart () {
+		isDestructible = false;
 		dataComps = GameObject.FindGameObjectWithTag("Database").GetComponent<DatabaseComponents>();
 
 		// The particles outlive this part and are removed after 5 s. The sound plays on their
