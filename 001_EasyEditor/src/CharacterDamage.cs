@@ -441,9 +441,9 @@ public class CharacterDamage : MonoBehaviour
 			if( isAnimal )
 			{
 				RagDollDie(hitBody, bodyForce);
-				// Deaths of animals also spawn the replacement. The cast with as Transform yields
-				// null for a GameObject prefab, so dead is not usable afterwards.
-				dead = Instantiate(deadReplacement, transform.position, transform.rotation) as Transform;
+				// Deaths of animals also spawn the replacement; dead keeps it, so DeathAnim spawns
+				// no second one.
+				dead = (Instantiate(deadReplacement, transform.position, transform.rotation) as GameObject).transform;
 			}
 			else
 			{	//Check if there is only one body in Ragdoll, if so, use Die(), if not, use RagDollDie to activate ragdoll physics
