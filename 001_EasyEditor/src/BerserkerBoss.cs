@@ -40,7 +40,7 @@ public class BerserkerBoss : MonoBehaviour
 	{
 		// Ratio of current to starting hit points, e.g. 35 of 100 gives 0.35, which no longer
 		// exceeds 0.35 and ends the wait.
-		while (AIComponent.CharacterDamageComponent.hitPoints/(float)InitialHP > damageThreshold)
+		while (AIComponent.CharacterDamageComponent.hitPoints/InitialHP > damageThreshold)
 		{
 			yield return new WaitForSeconds(1.0f);
 		}

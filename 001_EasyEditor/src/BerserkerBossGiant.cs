@@ -41,7 +41,7 @@ public class BerserkerBossGiant : MonoBehaviour
 	{
 		// With the default 0.35, a boss starting at 1000 hit points enters phase 2 at 350 or
 		// below.
-		while (AIComponent.CharacterDamageComponent.hitPoints / (float)InitialHP > damageThreshold)
+		while (AIComponent.CharacterDamageComponent.hitPoints / InitialHP > damageThreshold)
 		{
 			yield return new WaitForSeconds(1.0f);
 		}

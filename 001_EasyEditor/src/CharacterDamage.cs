@@ -594,7 +594,7 @@ public class CharacterDamage : MonoBehaviour
             dmgCanvasCounter = 0;
             if (cbtList.Count == 0)
             {
-                GameObject tempText = GameObject.Instantiate(CBTprefab) as GameObject;
+                GameObject tempText = GameObject.Instantiate(CBTprefab);
                 cbtList.Add(tempText);
 
                 tempText.SetActive(true);
@@ -635,7 +635,7 @@ public class CharacterDamage : MonoBehaviour
             // branch always runs in that case.
             if (dmgCanvasCounter == cbtList.Count)
             {
-                GameObject tempText = GameObject.Instantiate(CBTprefab) as GameObject;
+                GameObject tempText = GameObject.Instantiate(CBTprefab);
                 cbtList.Add(tempText);
 
                 tempText.SetActive(true);

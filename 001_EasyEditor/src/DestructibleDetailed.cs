@@ -133,7 +133,7 @@ public class DestructibleDetailed : MonoBehaviour {
 				// overlapping hits each show particles; the copy is removed after 10 seconds.
 				if (damageParticles.isPlaying)
 				{
-					ParticleSystem bla = Instantiate ((Object)damageParticles, damageParticles.transform.position, damageParticles.transform.rotation) as ParticleSystem; 
+					ParticleSystem bla = Instantiate (damageParticles, damageParticles.transform.position, damageParticles.transform.rotation) as ParticleSystem; 
 					if (bla)
 					{
 						Destroy (bla.gameObject, 10);
@@ -244,7 +244,7 @@ public class DestructibleDetailed : MonoBehaviour {
 			if (cbtList.Count == 0) 
 			{
 				GameObject tempCBT;
-				tempCBT = Instantiate (CBTprefab) as GameObject;
+				tempCBT = Instantiate (CBTprefab);
 				cbtList.Add (tempCBT);
 
 				tempCBT.SetActive (true);
@@ -291,7 +291,7 @@ public class DestructibleDetailed : MonoBehaviour {
 				if (dmgCanvasCounter == cbtList.Count) 
 				{
 					GameObject tempCBT;
-					tempCBT = Instantiate (CBTprefab) as GameObject;
+					tempCBT = Instantiate (CBTprefab);
 					cbtList.Add (tempCBT);
 
 					tempCBT.SetActive (true);

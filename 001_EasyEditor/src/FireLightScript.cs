@@ -15,6 +15,6 @@ public class FireLightScript : MonoBehaviour {
         float  noise = Mathf.PerlinNoise(random, Time.time);
 
         //component refrence to the directional fireLight, get the lighting component, intensity is given a linear color space value
-        ((Component)fireLight).GetComponent<Light>().intensity = Mathf.Lerp(minIntensity, maxIntensity,noise); 
+        fireLight.GetComponent<Light>().intensity = Mathf.Lerp(minIntensity, maxIntensity,noise); 
     }
 }

@@ -30,7 +30,7 @@ public class NightTrollBoss : MonoBehaviour {
 	void Start () {
 
 		// Ground slam Code
-		slamParticle = (GameObject)Instantiate(slamParticle);
+		slamParticle = Instantiate(slamParticle);
 		// The prefab reference is swapped for a scene instance, so one effect object can be moved
 		// and shown again on every slam.
 		slamParticle.SetActive(false);

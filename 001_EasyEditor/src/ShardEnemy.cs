@@ -391,7 +391,7 @@ public class ShardEnemy : MonoBehaviour
             if (cbtList.Count == 0)
             {
                 ////instantiate, foun component and reset local variables
-                GameObject newCbt = Instantiate(CBTprefab) as GameObject;
+                GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
                 tempRect1 = newCbt.GetComponent<RectTransform>();
@@ -432,7 +432,7 @@ public class ShardEnemy : MonoBehaviour
             if (dmgCanvasCounter == cbtList.Count)
             {
                 //instantiate, foun component and reset local variables
-                GameObject newCbt = Instantiate(CBTprefab) as GameObject;
+                GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
                 tempRect1 = newCbt.GetComponent<RectTransform>();

@@ -336,7 +336,7 @@ public class Totem_AI : MonoBehaviour {
             if (cbtList.Count == 0)
             {
                 ////instantiate, foun component and reset local variables
-                GameObject newCbt = Instantiate(CBTprefab) as GameObject;
+                GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
                 tempRect1 = newCbt.GetComponent<RectTransform>();
@@ -375,7 +375,7 @@ public class Totem_AI : MonoBehaviour {
             if (dmgCanvasCounter == cbtList.Count)
             {
                 //instantiate, foun component and reset local variables
-                GameObject newCbt = Instantiate(CBTprefab) as GameObject;
+                GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
                 tempRect1 = newCbt.GetComponent<RectTransform>();
