@@ -356,7 +356,7 @@ public class ElementalTotemAI : MonoBehaviour {
 
             Vector3 v = new Vector3(transform.position.x, transform.position.y + 2, transform.position.z);
 
-            GameObject g = Instantiate(destroyParticles, v, Quaternion.identity) as GameObject;
+            Instantiate(destroyParticles, v, Quaternion.identity);
         }
 
         yield return new WaitForSeconds(1f);

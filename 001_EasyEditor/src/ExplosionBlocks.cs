@@ -45,11 +45,9 @@ public class ExplosionBlocks : MonoBehaviour
 
     public Vector3 GetActualCentre()
     {
-        Vector3 actualCentre;
         // The aim point is one unit above the player's pivot. For example, a player at (2, 0, 5)
         // gives (2, 1, 5).
-        actualCentre = new Vector3(m_Player.transform.position.x, m_Player.transform.position.y + 1.0f, m_Player.transform.position.z);
-        return actualCentre;
+        return new Vector3(m_Player.transform.position.x, m_Player.transform.position.y + 1.0f, m_Player.transform.position.z);
     }
 
     //Despawns the gold blocks, if it isn't sucked into a vaccum!

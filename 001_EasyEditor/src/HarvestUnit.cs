@@ -152,7 +152,7 @@ IEnumerator UnitExplode()
         // particles
         if (destroyParticles[0])
         {
-            GameObject p = Instantiate(destroyParticles[0], transform.position, Quaternion.identity) as GameObject;
+            Instantiate(destroyParticles[0], transform.position, Quaternion.identity);
         }
         // Drop items for collecting
         for (int i = 0; i < harvestDrops.Count; i++)

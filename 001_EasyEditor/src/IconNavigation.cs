@@ -50,8 +50,7 @@ public class IconNavigation : MonoBehaviour {
         if (activeTicket == true && gameObject.transform.localPosition != destination.localPosition)
         {
             index += Time.deltaTime;
-            var newPos = this.gameObject.transform.position;
-            if (newPos.y < destination.position.y)
+            if (this.gameObject.transform.position.y < destination.position.y)
             {
                 // The sway only updates while the icon is below the target; above it, the last x
                 // keeps being added.

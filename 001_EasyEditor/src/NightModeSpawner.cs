@@ -435,7 +435,7 @@ public class NightModeSpawner : MonoBehaviour
         kingSpawnEffect.SetActive(true);
         // The effect plays 2.5 seconds before the king appears at the chosen point.
         yield return new WaitForSeconds(2.5f);
-        GameObject enemy = Instantiate(islandKing, spawnPoints[index].transform.position, Quaternion.identity) as GameObject;
+        Instantiate(islandKing, spawnPoints[index].transform.position, Quaternion.identity);
     }
 
     /// <summary>

@@ -102,38 +102,31 @@ public class PlayerSpeaker : MonoBehaviour
         switch (playSfx)
         {
             case 0:
-                AudioClip clip = Resources.Load("UseItemsSfx/jumpPadAirtype_1") as AudioClip;
-                sfx[0] = clip;
+                sfx[0] = Resources.Load("UseItemsSfx/jumpPadAirtype_1") as AudioClip;
                 break;
 
             case 1:
-                clip = Resources.Load("UseItemsSfx/Eat_crunch_sfx") as AudioClip;
-                sfx[1] = clip;
+                sfx[1] = Resources.Load("UseItemsSfx/Eat_crunch_sfx") as AudioClip;
                 break;
 
             case 2:
-                clip = Resources.Load("UseItemsSfx/drink_sfx") as AudioClip;
-                sfx[2] = clip;
+                sfx[2] = Resources.Load("UseItemsSfx/drink_sfx") as AudioClip;
                 break;
 
             case 3:
-                clip = Resources.Load("UseItemsSfx/useWoodArmor_sfx") as AudioClip;
-                sfx[3] = clip;
+                sfx[3] = Resources.Load("UseItemsSfx/useWoodArmor_sfx") as AudioClip;
                 break;
 
             case 4:
-                clip = Resources.Load("UseItemsSfx/useHelmet_Sfx") as AudioClip;
-                sfx[4] = clip;
+                sfx[4] = Resources.Load("UseItemsSfx/useHelmet_Sfx") as AudioClip;
                 break;
 
             case 5:
-                clip = Resources.Load("UseItemsSfx/bodyArmor_Sfx") as AudioClip;
-                sfx[5] = clip;
+                sfx[5] = Resources.Load("UseItemsSfx/bodyArmor_Sfx") as AudioClip;
                 break;
 
             case 6:
-                clip = Resources.Load("UseItemsSfx/heavyArmor_sfx") as AudioClip;
-                sfx[6] = clip;
+                sfx[6] = Resources.Load("UseItemsSfx/heavyArmor_sfx") as AudioClip;
                 break;
         }
     }

@@ -780,9 +780,7 @@ public class SaveSystem {
         float _cy = save.checkpointY + 1f;
         float _cz = save.checkpointZ;
 
-        Vector3 spawnV = new Vector3(_cx, _cy, _cz);
-
-        return spawnV;
+        return new Vector3(_cx, _cy, _cz);
     }
 
     public static void SetCurrentCheckpoint(Vector3 position) {

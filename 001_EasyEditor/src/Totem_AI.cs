@@ -171,7 +171,7 @@ public class Totem_AI : MonoBehaviour {
                             //instantiate partiles
                             if (destroyParticles)
                             {
-                                var g = Instantiate(destroyParticles, transform.position, Quaternion.identity) as GameObject;
+                                Instantiate(destroyParticles, transform.position, Quaternion.identity);
                             }
                             CallDie();
                         }
@@ -269,8 +269,7 @@ public class Totem_AI : MonoBehaviour {
 
         //initiate random direction
         
-            int randomNumber = UnityEngine.Random.Range(0, 10);
-            if (randomNumber > 5)
+            if (UnityEngine.Random.Range(0, 10) > 5)
             {
                 randomDirection = 1;
             }

@@ -52,7 +52,7 @@ public class WaveSpawnerMission : MonoBehaviour {
 			for (int i = 0; i < points; i++)
 			{
                 int whichspawner = Random.Range(0, waveEnemies.Length);
-                Transform waveSpawned = ((GameObject)Instantiate(waveEnemies[whichspawner], spawnPoints[i].position, spawnPoints[i].rotation)).transform;
+                Instantiate(waveEnemies[whichspawner], spawnPoints[i].position, spawnPoints[i].rotation);
 			}
 			InstantiationTimer = WaveSpawnTimer;
             SpawnNumber++;
