@@ -78,20 +78,20 @@ public class BreakableEvent : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Expects 1 &lt;= num &lt;= array length. For a length of 4 and num 3, element 0 is hidden and
+	/// Expects 1 &lt;= remaining &lt;= array length. For a length of 4 and remaining 3, element 0 is hidden and
 	/// element 1 shown.
 	/// </summary>
-	void ManageBreakableObjs(int num)
+	void ManageBreakableObjs(int remaining)
 	{
-		if (breakableObjects [breakableObjects.Length - num - 1]) {  //here we do double checking on each breakableObject field whether there such object exists
-			if (breakableObjects [breakableObjects.Length - num]) { //double checking
-				breakableObjects [breakableObjects.Length - num - 1].SetActive (false); //here we substract one from the array length, deactivate the last breakable object and then subsequently activate the previous breakable object in the array
+		if (breakableObjects [breakableObjects.Length - remaining - 1]) {  //here we do double checking on each breakableObject field whether there such object exists
+			if (breakableObjects [breakableObjects.Length - remaining]) { //double checking
+				breakableObjects [breakableObjects.Length - remaining - 1].SetActive (false); //here we substract one from the array length, deactivate the last breakable object and then subsequently activate the previous breakable object in the array
 			}
 		}
 
 		// On the final remaining hit every stage is cleared before the last element is shown, so
 		// no earlier stage stays visible.
-		if (num == 1) {
+		if (remaining == 1) {
 			if (breakableObjects [breakableObjects.Length - 1]) { //double checking 
 				for (int i = 0; i < breakableObjects.Length; i++) { //when the final object in the array is to be activited we activate the final object and disable all others
 					if (breakableObjects [i]) { //triple checking
@@ -104,8 +104,8 @@ public class BreakableEvent : MonoBehaviour {
 			}
 		}
 
-		if (breakableObjects [breakableObjects.Length - num]) {  //here we do double checking on each breakableObject field whether there such object exists
-			breakableObjects [breakableObjects.Length - num].SetActive (true); //here we just activate the final object in the breakableObjects array after the ammount of breakable objects has been decreased
+		if (breakableObjects [breakableObjects.Length - remaining]) {  //here we do double checking on each breakableObject field whether there such object exists
+			breakableObjects [breakableObjects.Length - remaining].SetActive (true); //here we just activate the final object in the breakableObjects array after the ammount of breakable objects has been decreased
 		}
 	}
 

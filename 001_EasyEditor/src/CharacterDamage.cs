@@ -133,7 +133,7 @@ public class CharacterDamage : MonoBehaviour
 
     [HeaderAttribute("Hit Effects & bullet time")]
     public Color OriginalColour;
-    private float rNum;
+    private float roundedDamage;
     public SkinnedMeshRenderer m_SkinnedMeshRenderer;
     private Coroutine flashCorountine;
     public bool takeFlashDamage;
@@ -150,7 +150,7 @@ public class CharacterDamage : MonoBehaviour
 
     [SerializeField]
     public GameObject CBTprefab;
-    private RectTransform tempRect1;
+    private RectTransform cbtRect;
     private Transform dmgCanvas_T;
     private List<GameObject> cbtList = new List<GameObject>();
     int dmgCanvasCounter = 0;
@@ -465,8 +465,8 @@ public class CharacterDamage : MonoBehaviour
             if (damage != 0.0f)
             {
                 flashCorountine = StartCoroutine(FlashDamage());
-                rNum = Mathf.Round(damage);
-                InitCBT(rNum.ToString());
+                roundedDamage = Mathf.Round(damage);
+                InitCBT(roundedDamage.ToString());
                 takeFlashDamage = true;
             }
         }
@@ -598,16 +598,16 @@ public class CharacterDamage : MonoBehaviour
                 cbtList.Add(tempText);
 
                 tempText.SetActive(true);
-                tempRect1 = tempText.GetComponent<RectTransform>();
+                cbtRect = tempText.GetComponent<RectTransform>();
                 // The canvas is looked up only when the first text is created. Later reuse and
                 // growth depend on this cached transform.
                 dmgCanvas_T = this.transform.FindChild("DamageCanvas").GetComponent<Transform>();
                 tempText.transform.SetParent(dmgCanvas_T);
 
 
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                 tempText.GetComponent<Text>().text = text;
                 return;
 
@@ -619,13 +619,13 @@ public class CharacterDamage : MonoBehaviour
                 {
 
                     cbtList[i].SetActive(true);
-                    tempRect1 = cbtList[i].GetComponent<RectTransform>();
+                    cbtRect = cbtList[i].GetComponent<RectTransform>();
                     cbtList[i].transform.SetParent(dmgCanvas_T);
 
 
-                    tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                    tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                    tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                    cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                    cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                    cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                     cbtList[i].GetComponent<Text>().text = text;
                     return;
                 }
@@ -639,13 +639,13 @@ public class CharacterDamage : MonoBehaviour
                 cbtList.Add(tempText);
 
                 tempText.SetActive(true);
-                tempRect1 = tempText.GetComponent<RectTransform>();
+                cbtRect = tempText.GetComponent<RectTransform>();
 
                 tempText.transform.SetParent(dmgCanvas_T);
 
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                 tempText.GetComponent<Text>().text = text;
 
             }
@@ -717,9 +717,9 @@ public class CharacterDamage : MonoBehaviour
                 hit.rigidbody.AddForce(attackDir2 * 10.0f, ForceMode.Impulse);
             else
             {
-                Component[] cols2 = dead.GetComponentsInChildren(typeof(Rigidbody));
+                Component[] replacementBodies = dead.GetComponentsInChildren(typeof(Rigidbody));
                 Rigidbody tempRb;
-                foreach (Component c in cols2)
+                foreach (Component c in replacementBodies)
                 {
                     tempRb = (Rigidbody)c;
                     if (explosionCheck == true)
@@ -826,17 +826,17 @@ public class CharacterDamage : MonoBehaviour
             if (isBosstype)
             {
                 dataComps.steamStatsAndAch_ref.UnlockAchievement(Achievement.ACH_KillFirstIslandKing);
-                int num = 0;
+                int kingsKilled = 0;
                 // This counts the saved kings killed so far, and the count is reported as the
                 // islands-beaten stat.
-                foreach (bool i in SaveSystem.GetIslandKingsKilled()) 
+                foreach (bool killed in SaveSystem.GetIslandKingsKilled()) 
                 {
-                    if (i)
+                    if (killed)
                     {
-                        num += 1;
+                        kingsKilled += 1;
                     }
                 }
-                dataComps.steamStatsAndAch_ref.IslandKingsBeaten( num);
+                dataComps.steamStatsAndAch_ref.IslandKingsBeaten( kingsKilled);
             }
             if (AIComponent.isBurning > 0)
             {

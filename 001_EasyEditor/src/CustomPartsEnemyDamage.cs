@@ -31,7 +31,7 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 	[SerializeField] private float destructiblePartHp;
 	[SerializeField] private GameObject destroyParticles;
 	[SerializeField] private AudioClip destroySfx;
-	private GameObject g;
+	private GameObject spawnedParticles;
 	#endregion
 
 	#region Optional References
@@ -52,8 +52,8 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 	[SerializeField] private float 
 		damageAug = 1f;
 
-	public void ApplyDamage (float damage, Vector3 vec1, Vector3 vec2, Transform t,
-	                         bool boolOne, bool boolTwo) {
+	public void ApplyDamage (float damage, Vector3 attackDir, Vector3 attackerPos, Transform attacker,
+	                         bool isPlayer, bool isExplosion) {
 		// Damage is scaled by damageAug, which ranges from 0.1 to 8. For example, 50 × 1.5 = 75.
 		var newDmg = damage * damageAug;
 		print ("Body amror damage is " + newDmg);
@@ -62,7 +62,7 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 		switch (enemyType) {
 		case CustomEnemyPart.armorBody:
 			if (character_ref) {
-				character_ref.ApplyDamage (newDmg, vec1, vec2, t, boolOne, boolTwo, GetComponentInParent<Rigidbody>(), 0);
+				character_ref.ApplyDamage (newDmg, attackDir, attackerPos, attacker, isPlayer, isExplosion, GetComponentInParent<Rigidbody>(), 0);
 			}
 			break;
 		}
@@ -80,15 +80,15 @@ public class CustomPartsEnemyDamage : MonoBehaviour {
 		// AudioSource so it survives the part's destruction.
 		if (destroyParticles != null) {
 			if (destroySfx != null) {
-				g = Instantiate (destroyParticles, gameObject.transform.position, Quaternion.identity) as GameObject;
-				Destroy (g, 5);
-				if (g.GetComponent<AudioSource>() && destroySfx)
-				g.GetComponent<AudioSource>().PlayOneShot (destroySfx, dataComps.sfxVolume);
+				spawnedParticles = Instantiate (destroyParticles, gameObject.transform.position, Quaternion.identity) as GameObject;
+				Destroy (spawnedParticles, 5);
+				if (spawnedParticles.GetComponent<AudioSource>() && destroySfx)
+				spawnedParticles.GetComponent<AudioSource>().PlayOneShot (destroySfx, dataComps.sfxVolume);
 				Destroy (gameObject);
 				return;
 			} else {
-				g = Instantiate (destroyParticles, gameObject.transform.position, Quaternion.identity) as GameObject;
-				Destroy (g, 5);
+				spawnedParticles = Instantiate (destroyParticles, gameObject.transform.position, Quaternion.identity) as GameObject;
+				Destroy (spawnedParticles, 5);
 				Destroy (gameObject);
 				Destroy (gameObject);
 			}

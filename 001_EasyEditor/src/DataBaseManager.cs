@@ -314,7 +314,7 @@ public class DataBaseManager : MonoBehaviour
 
     void CheckMostUsedWeapon()
     {
-        Item mostUsedWeaponID = null;
+        Item mostUsedWeaponItem = null;
         int weaponID = 0;
         float highestPlayTime = 0;
 
@@ -345,8 +345,8 @@ public class DataBaseManager : MonoBehaviour
 
         // This lookup runs even when the inventory reference could not be found, and then uses ID
         // 0.
-        mostUsedWeaponID = dataComps.itemDataBaseList_ref.getItemByID(weaponID);
-        mostUsedWeapon = mostUsedWeaponID.itemName;
+        mostUsedWeaponItem = dataComps.itemDataBaseList_ref.getItemByID(weaponID);
+        mostUsedWeapon = mostUsedWeaponItem.itemName;
 
     }
 

@@ -263,10 +263,10 @@ public class DatabaseComponents : MonoBehaviour {
 		//keyboard numbers are child from keyboardHotbarNumbers
 		if(GameObject.Find ("keyboardHotbarNumbers"))
 		{
-			GameObject temp = GameObject.Find ("keyboardHotbarNumbers");
-			for(int i = 0; i < temp.transform.childCount; i++)
+			GameObject keyboardNumbers = GameObject.Find ("keyboardHotbarNumbers");
+			for(int i = 0; i < keyboardNumbers.transform.childCount; i++)
 			{
-				hotbarWepKeysPC [i] = temp.transform.GetChild (i).gameObject;
+				hotbarWepKeysPC [i] = keyboardNumbers.transform.GetChild (i).gameObject;
 
 			}
 		}

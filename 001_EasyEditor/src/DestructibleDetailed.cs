@@ -52,7 +52,7 @@ public class DestructibleDetailed : MonoBehaviour {
 	//Floating Damage
 	[SerializeField]
 	public GameObject CBTprefab;
-	RectTransform tempRect1;
+	RectTransform cbtRect;
 	Transform dmgCanvas_T;
 	/// <summary>
 	/// Counts pooled popups scanned; if it reaches the list size, all are in use and a new one is
@@ -133,10 +133,10 @@ public class DestructibleDetailed : MonoBehaviour {
 				// overlapping hits each show particles; the copy is removed after 10 seconds.
 				if (damageParticles.isPlaying)
 				{
-					ParticleSystem bla = Instantiate (damageParticles, damageParticles.transform.position, damageParticles.transform.rotation) as ParticleSystem; 
-					if (bla)
+					ParticleSystem hitParticlesCopy = Instantiate (damageParticles, damageParticles.transform.position, damageParticles.transform.rotation) as ParticleSystem; 
+					if (hitParticlesCopy)
 					{
-						Destroy (bla.gameObject, 10);
+						Destroy (hitParticlesCopy.gameObject, 10);
 					}
 				} 
 				else 
@@ -249,7 +249,7 @@ public class DestructibleDetailed : MonoBehaviour {
 
 				tempCBT.SetActive (true);
 
-				tempRect1 = tempCBT.GetComponent<RectTransform> ();
+				cbtRect = tempCBT.GetComponent<RectTransform> ();
 				// Requires a child named "DamageCanvas"; it is looked up only when the first popup
 				// is created and reused after that.
 				dmgCanvas_T = transform.FindChild("DamageCanvas").GetComponent<Transform> ();
@@ -258,9 +258,9 @@ public class DestructibleDetailed : MonoBehaviour {
 
 				// Copies the prefab's local transform after parenting, so each popup starts at the
 				// same spot on the canvas.
-				tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-				tempRect1.transform.localScale = CBTprefab.transform.localScale;
-				tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+				cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+				cbtRect.transform.localScale = CBTprefab.transform.localScale;
+				cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
 
 				//Text Change
 				tempCBT.GetComponent<Text> ().text = text;
@@ -274,13 +274,13 @@ public class DestructibleDetailed : MonoBehaviour {
 					{
 						cbtList [i].SetActive (true);
 
-						tempRect1 = cbtList[i].GetComponent<RectTransform> ();
+						cbtRect = cbtList[i].GetComponent<RectTransform> ();
 
 						cbtList [i].transform.SetParent (dmgCanvas_T);
 
-						tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-						tempRect1.transform.localScale = CBTprefab.transform.localScale;
-						tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+						cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+						cbtRect.transform.localScale = CBTprefab.transform.localScale;
+						cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
 
 						//Text Change
 						cbtList [i].GetComponent<Text> ().text = text;
@@ -296,13 +296,13 @@ public class DestructibleDetailed : MonoBehaviour {
 
 					tempCBT.SetActive (true);
 
-					tempRect1 = tempCBT.GetComponent<RectTransform> ();
+					cbtRect = tempCBT.GetComponent<RectTransform> ();
 
 					tempCBT.transform.SetParent (dmgCanvas_T);
 
-					tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-					tempRect1.transform.localScale = CBTprefab.transform.localScale;
-					tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+					cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+					cbtRect.transform.localScale = CBTprefab.transform.localScale;
+					cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
 
 					//Text Change
 					tempCBT.GetComponent<Text> ().text = text;

@@ -77,7 +77,7 @@ public class DragonEnemy : MonoBehaviour {
 
     /// <summary>
     /// Compared against squared distances, so this is in squared units: 25 covers 5 world units.
-    /// detectionRange is squared into checker by Start, but this value is not.
+    /// detectionRange is squared into detectionRangeSqr by Start, but this value is not.
     /// </summary>
     public float flamesRange;
 
@@ -160,7 +160,7 @@ public class DragonEnemy : MonoBehaviour {
     [SerializeField]
     public GameObject CBTprefab;
 
-    private RectTransform tempRect1;
+    private RectTransform cbtRect;
 
     private List<GameObject> cbtList = new List<GameObject>();
 
@@ -266,7 +266,7 @@ public class DragonEnemy : MonoBehaviour {
     /// <summary>
     /// Auxiliar value for detection ranges.
     /// </summary>
-    private float checker;
+    private float detectionRangeSqr;
 
     #endregion
 
@@ -302,7 +302,7 @@ public class DragonEnemy : MonoBehaviour {
 
         // Squared so the polls can compare against sqrMagnitude without a square root. The first
         // poll waits a second, so this is set before it is read.
-        checker = detectionRange * detectionRange;
+        detectionRangeSqr = detectionRange * detectionRange;
         
         flamesCol_T = flamesCol.transform;
 
@@ -327,7 +327,7 @@ public class DragonEnemy : MonoBehaviour {
         // Between the flame radius and the detection radius the dragon spits missiles. Inside the
         // flame radius it breathes fire. At exactly flamesRange neither branch runs and polling
         // goes on.
-        if (tempDistance <= checker && flamesRange < tempDistance) {
+        if (tempDistance <= detectionRangeSqr && flamesRange < tempDistance) {
 
             state = State.attacking;
             navmesh.destination = target.position;
@@ -341,7 +341,7 @@ public class DragonEnemy : MonoBehaviour {
             
         }
         
-        if (tempDistance <= checker && flamesRange > tempDistance) {
+        if (tempDistance <= detectionRangeSqr && flamesRange > tempDistance) {
             state = State.attackingContinous;
             navmesh.destination = target.position;
             navmesh.ResetPath();
@@ -376,7 +376,7 @@ public class DragonEnemy : MonoBehaviour {
 
         // Outside detection range neither branch runs and state stays attacking, so the loop keeps
         // waiting and re-checking.
-        if (tempDistance <= checker && flamesRange < tempDistance) {
+        if (tempDistance <= detectionRangeSqr && flamesRange < tempDistance) {
             anim.SetTrigger(animTrigger[0]);
             yield return missileDelay;
             // With no missile prefab the animation still plays, but nothing is fired.
@@ -403,7 +403,7 @@ public class DragonEnemy : MonoBehaviour {
                 g = Instantiate(missile, spitPoint.position, Quaternion.identity) as GameObject;
                 g.gameObject.GetComponent<ElementalMissile>().StartMissile(target.position, this.transform, indexNum);
             }
-        } else if (tempDistance <= checker && flamesRange >= tempDistance) {
+        } else if (tempDistance <= detectionRangeSqr && flamesRange >= tempDistance) {
             // The state is set before the new loop starts, so the check at the end of this
             // coroutine skips its own restart.
             state = State.attackingContinous;
@@ -432,7 +432,7 @@ public class DragonEnemy : MonoBehaviour {
         offset = target.position - transform.position;
         tempDistance = offset.sqrMagnitude;
 
-        if (tempDistance <= checker && flamesRange >= tempDistance) {
+        if (tempDistance <= detectionRangeSqr && flamesRange >= tempDistance) {
 
             anim.SetTrigger(animTrigger[1]);
             yield return missileDelay;
@@ -494,7 +494,7 @@ public class DragonEnemy : MonoBehaviour {
             flames_p.Stop();
             anim.SetTrigger(animTrigger[2]);
 
-        } else if (tempDistance <= checker && flamesRange < tempDistance) {
+        } else if (tempDistance <= detectionRangeSqr && flamesRange < tempDistance) {
             state = State.attacking;
             StartCoroutine(AttackingCo(false));
         }
@@ -593,7 +593,7 @@ public class DragonEnemy : MonoBehaviour {
                 GameObject t = Instantiate(CBTprefab); ;
                 cbtList.Add(t);
                 t.SetActive(true);
-                tempRect1 = t.GetComponent<RectTransform>();
+                cbtRect = t.GetComponent<RectTransform>();
 
                 // The canvas is looked up only when the pool is first filled, so a child named
                 // "DamageCanvas" must exist before the first hit.
@@ -602,9 +602,9 @@ public class DragonEnemy : MonoBehaviour {
 
                 // Copying the prefab's local transform after reparenting puts each text at the
                 // prefab's offset inside the canvas.
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
 
 
                 t.GetComponent<Text>().text = text;
@@ -620,12 +620,12 @@ public class DragonEnemy : MonoBehaviour {
                     if (!cbtList[i].activeSelf)
                     {
                         cbtList[i].SetActive(true);
-                        tempRect1 = cbtList[i].GetComponent<RectTransform>();
+                        cbtRect = cbtList[i].GetComponent<RectTransform>();
                         cbtList[i].transform.SetParent(dmgCanvas_T);
 
-                        tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                        tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                        tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                        cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                        cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                        cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
 
 
                         cbtList[i].GetComponent<Text>().text = text;
@@ -641,12 +641,12 @@ public class DragonEnemy : MonoBehaviour {
                     GameObject t = Instantiate(CBTprefab); ;
                     cbtList.Add(t);
                     t.SetActive(true);
-                    tempRect1 = t.GetComponent<RectTransform>();
+                    cbtRect = t.GetComponent<RectTransform>();
                     t.transform.SetParent(dmgCanvas_T);
 
-                    tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                    tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                    tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                    cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                    cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                    cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
 
 
                     t.GetComponent<Text>().text = text;

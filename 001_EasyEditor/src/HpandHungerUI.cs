@@ -320,10 +320,10 @@ public class HpandHungerUI : MonoBehaviour
 
     }
 
-    IEnumerator destroyObject(GameObject heartPiece)
+    IEnumerator destroyObject(GameObject piece)
     {
         yield return new WaitForSeconds(5);
-        Destroy(heartPiece);
+        Destroy(piece);
     }
 
 

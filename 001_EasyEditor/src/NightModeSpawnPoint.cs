@@ -186,7 +186,7 @@ public class NightModeSpawnPoint : MonoBehaviour
         Vector3 randomPoint;
         GameObject enemy;
         int randomInt;
-        GameObject groundenemy;
+        GameObject randomEnemy;
         randomPoint = new Vector3(transform.position.x + randomDistanceX, transform.position.y, transform.position.z + randomDistanceZ);
 
         // A ground point always routes to the delayed ground spawn, even when called straight from
@@ -214,10 +214,10 @@ public class NightModeSpawnPoint : MonoBehaviour
             if(enemyToSpawn.Length > 1)
             {
                 randomInt = Random.Range(0,enemyToSpawn.Length);
-                groundenemy = Instantiate(enemyToSpawn[randomInt], randomPoint, Quaternion.identity) as GameObject;
+                randomEnemy = Instantiate(enemyToSpawn[randomInt], randomPoint, Quaternion.identity) as GameObject;
 
-                groundenemy.GetComponent<CharacterDamage>().isNight = true;
-                groundenemy.transform.parent = nightEnemyContainer;
+                randomEnemy.GetComponent<CharacterDamage>().isNight = true;
+                randomEnemy.transform.parent = nightEnemyContainer;
                 onCooldown = true;
                 nightEnemySpawnedEvent();
             }

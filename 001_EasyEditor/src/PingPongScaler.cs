@@ -47,8 +47,8 @@ public class PingPongScaler : MonoBehaviour
         if (isScaling)
         {
             // PingPong moves over MaxSize - MinX units; a larger ScaleTime makes it slower.
-            var scaleRate = MinX + Mathf.PingPong(Time.time / ScaleTime, MaxSize - MinX);
-            transform.localScale = new Vector3(scaleRate * ((!xIsNegative) ? 1 : -1), scaleRate * ((!yIsNegative) ? 1 : -1), (!bIs2DObject) ? scaleRate : 1);
+            var scale = MinX + Mathf.PingPong(Time.time / ScaleTime, MaxSize - MinX);
+            transform.localScale = new Vector3(scale * ((!xIsNegative) ? 1 : -1), scale * ((!yIsNegative) ? 1 : -1), (!bIs2DObject) ? scale : 1);
         }
     }
 }

@@ -19,7 +19,7 @@ public class PlayerLeveling : MonoBehaviour {
 
 	[SerializeField]
     private int xp;
-    private int prevXp;
+    private int xpGained;
     
     [SerializeField]
     private int level;
@@ -62,13 +62,13 @@ public class PlayerLeveling : MonoBehaviour {
         }
         set {
 
-            // prevXp holds the gain, not the old total: it is computed before xp is overwritten,
+            // xpGained is computed before xp is overwritten,
             // so setting Xp from 10 to 35 notifies "You got 25 xp".
-            prevXp = value - xp;
+            xpGained = value - xp;
 
             xp = value;
 
-            dataComps.notificationSystem_ref.Notification("You got " + prevXp + "<color=blue> xp</color>");
+            dataComps.notificationSystem_ref.Notification("You got " + xpGained + "<color=blue> xp</color>");
 
             // The lighter slider jumps straight to the new total and the main slider catches up in
             // AnimateXPSlider; if the new total is below the main bar, the main bar restarts from

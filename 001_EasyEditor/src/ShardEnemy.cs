@@ -121,7 +121,7 @@ public class ShardEnemy : MonoBehaviour
 
     [SerializeField]
     public GameObject CBTprefab;
-    RectTransform tempRect1;
+    RectTransform cbtRect;
     Transform dmgCanvas_T;
     int dmgCanvasCounter;
     List<GameObject> cbtList = new List<GameObject>();
@@ -139,7 +139,7 @@ public class ShardEnemy : MonoBehaviour
     //offset and tempDist for attacking states
     Vector3 offset;
     float tempDistance;
-    float checker;
+    float detectionRangeSqr;
 
     void Awake()
     {
@@ -167,9 +167,9 @@ public class ShardEnemy : MonoBehaviour
         if(gameObject.activeSelf)
             StartCoroutine(CheckForPlayerCo());
 
-        // Distances are compared squared to skip a square root; detectionRange 10 gives checker
+        // Distances are compared squared to skip a square root; detectionRange 10 gives detectionRangeSqr
         // 100. Setting it after the coroutine starts works because the first check waits a second.
-        checker = detectionRange * detectionRange;
+        detectionRangeSqr = detectionRange * detectionRange;
     }
 
     //calculate distance and check if player is close for attack mode
@@ -182,7 +182,7 @@ public class ShardEnemy : MonoBehaviour
         offset = target.position - transform.position;
         tempDistance = offset.sqrMagnitude;
 
-        if (tempDistance <= checker)
+        if (tempDistance <= detectionRangeSqr)
         {
             //set the state to attacking
             state = State.attacking;
@@ -227,7 +227,7 @@ public class ShardEnemy : MonoBehaviour
         tempDistance = offset.sqrMagnitude;
 
         //if the player is close and there is a missile prefab, make the enemy attack!
-        if (missile && tempDistance <= checker)
+        if (missile && tempDistance <= detectionRangeSqr)
         {
             GameObject bullet = null;
 
@@ -394,16 +394,16 @@ public class ShardEnemy : MonoBehaviour
                 GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
-                tempRect1 = newCbt.GetComponent<RectTransform>();
+                cbtRect = newCbt.GetComponent<RectTransform>();
                 // DamageCanvas is looked up only when the first entry is created; later entries
                 // reuse the cached transform.
                 dmgCanvas_T = transform.FindChild("DamageCanvas").GetComponent<Transform>();
                 newCbt.transform.SetParent(dmgCanvas_T);
                 // SetParent keeps world position, so the local position, scale and rotation are
                 // copied from the prefab after parenting.
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                 newCbt.GetComponent<Text>().text = text;
                 return;
             }
@@ -416,11 +416,11 @@ public class ShardEnemy : MonoBehaviour
                 {
                     //instantiate, found component and reset local variables
                     cbtList[i].SetActive(true);
-                    tempRect1 = cbtList[i].GetComponent<RectTransform>();
+                    cbtRect = cbtList[i].GetComponent<RectTransform>();
                     cbtList[i].transform.SetParent(dmgCanvas_T);
-                    tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                    tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                    tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                    cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                    cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                    cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                     cbtList[i].GetComponent<Text>().text = text;
 
                     //i found one, break out 
@@ -435,11 +435,11 @@ public class ShardEnemy : MonoBehaviour
                 GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
-                tempRect1 = newCbt.GetComponent<RectTransform>();
+                cbtRect = newCbt.GetComponent<RectTransform>();
                 newCbt.transform.SetParent(dmgCanvas_T);
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                 newCbt.GetComponent<Text>().text = text;
             }
         }

@@ -25,7 +25,7 @@ public class Store : MonoBehaviour
 	[ReadOnly] public Item[] storeAmmoItems;
 	[SerializeField]public int[] storeItemid;
 	[ReadOnly] public Item[] storeItemitems;
-	float comodin;
+	float randomRoll;
 	int goldcubes;
 	GameObject itemGameObject;
 	[ReadOnly]public Item currentWeapon;
@@ -39,7 +39,7 @@ public class Store : MonoBehaviour
 	[Header("Ranged weapon upgrades")]
 	[SerializeField] public UpgradesMultiplier[] upgradesMultiplier;
 	float multiplier;
-	float tempf;
+	float increase;
 	[SerializeField]
 	[Header("Ranged weapon upgrades")]
 	public UpgradesMultiplierMelee[] upgradesMultiplierMelee;
@@ -201,14 +201,14 @@ public class Store : MonoBehaviour
 		yield return null;
 		AddItem(dataComps.weaponStoreSlot.gameObject.transform, currentWeapon);
 	}
-	void AddItem(Transform tee, Item item)
+	void AddItem(Transform slot, Item item)
 	{
 		// An empty item or an occupied slot leaves the slot unchanged, which keeps one icon per
 		// slot.
-		if(item.itemID != 000 && tee.childCount == 0)
+		if(item.itemID != 000 && slot.childCount == 0)
 		{
 			itemGameObject = (GameObject)Instantiate(Resources.Load("Prefabs/Item"));
-			itemGameObject.transform.SetParent(tee);
+			itemGameObject.transform.SetParent(slot);
 			itemGameObject.GetComponent<RectTransform>().localPosition = Vector3.zero;
 			itemGameObject.GetComponent<RectTransform>().localScale = Vector3.one;
 			itemGameObject.GetComponent<DragItem>().enabled = false;
@@ -230,8 +230,8 @@ public class Store : MonoBehaviour
 		randomRecipe.Max = dataComps.bluePrintData_ref.blueprints.Count;
 		for(int i = 0;i < resultRecipe.Length;i++)
 		{
-			comodin = randomRecipe.Get();
-			resultRecipe[i] = (int)comodin;
+			randomRoll = randomRecipe.Get();
+			resultRecipe[i] = (int)randomRoll;
 		}
 		// A duplicate is rerolled only once per matching pair, and the new value is not checked
 		// again, so duplicates can still remain.
@@ -243,8 +243,8 @@ public class Store : MonoBehaviour
 				{
 					if(resultRecipe[i] == resultRecipe[x])
 					{
-						comodin = randomRecipe.Get();
-						resultRecipe[i] = (int)comodin;
+						randomRoll = randomRecipe.Get();
+						resultRecipe[i] = (int)randomRoll;
 					}
 				}
 			}
@@ -263,8 +263,8 @@ public class Store : MonoBehaviour
 		randomItem.Max = 132;
 		for(int i = 0;i < 4 ;i++)
 		{
-			comodin = randomItem.Get();
-			storeItemid[i] = (int)comodin;
+			randomRoll = randomItem.Get();
+			storeItemid[i] = (int)randomRoll;
 		}
 		// Same single-reroll pass as the recipes, so two material slots can still show the same
 		// item.
@@ -276,8 +276,8 @@ public class Store : MonoBehaviour
 				{
 					if(storeItemid[i] == storeItemid[x])
 					{
-						comodin = randomItem.Get();
-						storeItemid[i] = (int)comodin;
+						randomRoll = randomItem.Get();
+						storeItemid[i] = (int)randomRoll;
 					}
 				}
 			}
@@ -440,8 +440,8 @@ public class Store : MonoBehaviour
 		{
 		case WepUpgradeType.AtkSpd:
 			// Fire rate grows by its own fraction. For example, 2.0 with mult 0.1 becomes 2.2.
-			tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].fireRate[currentWeapon.itemID];
-			dataComps.invItems_ref.weaponsSaveInventory[0].fireRate[currentWeapon.itemID] += tempf ;
+			increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].fireRate[currentWeapon.itemID];
+			dataComps.invItems_ref.weaponsSaveInventory[0].fireRate[currentWeapon.itemID] += increase ;
 			break;
 		case WepUpgradeType.AtkDmg:
 			// Damage first snaps through the tiers 100, 200 and 250. Only after that does it grow
@@ -460,13 +460,13 @@ public class Store : MonoBehaviour
 			}
 			else if(dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID] >= 250)
 			{
-				tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID];
-				dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID] += Mathf.FloorToInt(tempf) ;
+				increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID];
+				dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID] += Mathf.FloorToInt(increase) ;
 			}
 			break;
 		case WepUpgradeType.Force:
-			tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID];
-			dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID] += Mathf.FloorToInt(tempf) ;
+			increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID];
+			dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID] += Mathf.FloorToInt(increase) ;
 			break;
 		case WepUpgradeType.ClipSize:
 			// Clip size steps 30, 50, 100, 150, 200. A value above 150 is left unchanged, even
@@ -505,16 +505,16 @@ public class Store : MonoBehaviour
 			}
 			else if(dataComps.invItems_ref.weaponsSaveInventory[0].projectilecount[currentWeapon.itemID] >= 6)
 			{
-				tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].projectilecount[currentWeapon.itemID];
-				dataComps.invItems_ref.weaponsSaveInventory[0].projectilecount[currentWeapon.itemID] += Mathf.FloorToInt(tempf);
+				increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].projectilecount[currentWeapon.itemID];
+				dataComps.invItems_ref.weaponsSaveInventory[0].projectilecount[currentWeapon.itemID] += Mathf.FloorToInt(increase);
 			}
 			break;
 		case WepUpgradeType.BurnsEnemies:
 			dataComps.invItems_ref.weaponsSaveInventory[0].burnsEnemies[currentWeapon.itemID] = true;
 			break;
 		case WepUpgradeType.Range:
-			tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].range[currentWeapon.itemID];
-			dataComps.invItems_ref.weaponsSaveInventory[0].range[currentWeapon.itemID] += tempf;
+			increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].range[currentWeapon.itemID];
+			dataComps.invItems_ref.weaponsSaveInventory[0].range[currentWeapon.itemID] += increase;
 			break;	
 		}
 		// Stats are saved first. The live weapon is refreshed only when it is the one that was
@@ -565,13 +565,13 @@ public class Store : MonoBehaviour
 			}
 			else if(dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID] >= 200)
 			{
-				tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID];
-				dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID] += Mathf.FloorToInt(tempf) ;
+				increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID];
+				dataComps.invItems_ref.weaponsSaveInventory[0].damage[currentWeapon.itemID] += Mathf.FloorToInt(increase) ;
 			}
 			break;
 		case MeleeUpgradeType.Force:
-			tempf = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID];
-			dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID] += Mathf.FloorToInt(tempf) ;
+			increase = multiplier * dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID];
+			dataComps.invItems_ref.weaponsSaveInventory[0].force[currentWeapon.itemID] += Mathf.FloorToInt(increase) ;
 			break;
 		case MeleeUpgradeType.Range:
 			break;

@@ -52,10 +52,10 @@ public class StoreGuy : MonoBehaviour
 
 		if (audioS && painSfx != null && painSfx.Length > 0)
 		{
-			int rd = Random.Range(0, painSfx.Length);
-			if (painSfx[rd])
+			int clipIndex = Random.Range(0, painSfx.Length);
+			if (painSfx[clipIndex])
 			{
-				audioS.PlayOneShot(painSfx[rd]);
+				audioS.PlayOneShot(painSfx[clipIndex]);
 			}
 		}
 

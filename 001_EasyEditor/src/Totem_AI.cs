@@ -84,7 +84,7 @@ public class Totem_AI : MonoBehaviour {
     [SerializeField]
     public GameObject CBTprefab;
 
-    RectTransform tempRect1;
+    RectTransform cbtRect;
     Transform dmgCanvas_T;
     int dmgCanvasCounter;
     List<GameObject> cbtList = new List<GameObject>();
@@ -338,14 +338,14 @@ public class Totem_AI : MonoBehaviour {
                 GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
-                tempRect1 = newCbt.GetComponent<RectTransform>();
+                cbtRect = newCbt.GetComponent<RectTransform>();
                 // DamageCanvas is looked up only when the first entry is created.
                 dmgCanvas_T = transform.FindChild("DamageCanvas").GetComponent<Transform>();
                 newCbt.transform.SetParent(dmgCanvas_T);
                 // Local values are reset after parenting, since SetParent keeps world position.
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                 newCbt.GetComponent<Text>().text = text;
                 return;
             }
@@ -358,11 +358,11 @@ public class Totem_AI : MonoBehaviour {
                 {
                     //instantiate, found component and reset local variables
                     cbtList[i].SetActive(true);
-                    tempRect1 = cbtList[i].GetComponent<RectTransform>();
+                    cbtRect = cbtList[i].GetComponent<RectTransform>();
                     cbtList[i].transform.SetParent(dmgCanvas_T);
-                    tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                    tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                    tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                    cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                    cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                    cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                     cbtList[i].GetComponent<Text>().text = text;
 
                     //i found one, break out 
@@ -377,11 +377,11 @@ public class Totem_AI : MonoBehaviour {
                 GameObject newCbt = Instantiate(CBTprefab);
                 cbtList.Add(newCbt);
                 newCbt.SetActive(true);
-                tempRect1 = newCbt.GetComponent<RectTransform>();
+                cbtRect = newCbt.GetComponent<RectTransform>();
                 newCbt.transform.SetParent(dmgCanvas_T);
-                tempRect1.transform.localPosition = CBTprefab.transform.localPosition;
-                tempRect1.transform.localScale = CBTprefab.transform.localScale;
-                tempRect1.transform.localRotation = CBTprefab.transform.localRotation;
+                cbtRect.transform.localPosition = CBTprefab.transform.localPosition;
+                cbtRect.transform.localScale = CBTprefab.transform.localScale;
+                cbtRect.transform.localRotation = CBTprefab.transform.localRotation;
                 newCbt.GetComponent<Text>().text = text;
             }
         }

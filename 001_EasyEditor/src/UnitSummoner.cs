@@ -34,31 +34,31 @@ public class UnitSummoner : MonoBehaviour {
 	{
 		// Effects sit slightly above the impact point; the unit spawns a full unit higher to avoid
 		// clipping into the ground.
-		Vector3 newVec = new Vector3(summonPoint.x, summonPoint.y + 0.25f, summonPoint.z);
+		Vector3 effectPosition = new Vector3(summonPoint.x, summonPoint.y + 0.25f, summonPoint.z);
 		if (summon.initialSpawnEffect)
 		{
-			Instantiate(summon.initialSpawnEffect, newVec , Quaternion.identity);
+			Instantiate(summon.initialSpawnEffect, effectPosition , Quaternion.identity);
 		}
 
 		if (summon.spawningSculpture)
 		{
-			Instantiate (summon.spawningSculpture, newVec, Quaternion.identity); 
+			Instantiate (summon.spawningSculpture, effectPosition, Quaternion.identity); 
 		} 
 
 		yield return waitTime;
 
 		if (summon.finalSpawnEffect) {
-			Instantiate (summon.finalSpawnEffect, newVec, Quaternion.identity);
+			Instantiate (summon.finalSpawnEffect, effectPosition, Quaternion.identity);
 		}
 
-		Vector3 newVec2 = new Vector3(summonPoint.x, summonPoint.y + 1.25f, summonPoint.z);
+		Vector3 unitPosition = new Vector3(summonPoint.x, summonPoint.y + 1.25f, summonPoint.z);
 
 
 		yield return spawnPrefabTimer;
 
 		if (summon.Prefab)
 		{
-			Instantiate(summon.Prefab, newVec2 , Quaternion.identity);
+			Instantiate(summon.Prefab, unitPosition , Quaternion.identity);
 		}
 
 		// The hidden thrown item is done once the unit is out.

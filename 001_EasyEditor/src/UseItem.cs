@@ -376,12 +376,12 @@ public class UseItem : MonoBehaviour
 
     bool RestoreHealthCheck(Item item)
     {
-        float restoreFoodPoints = item.pointsToGrant;
+        float healPoints = item.pointsToGrant;
 
         if (fpsPlayer_ref.MaximumHitPoints > fpsPlayer_ref.hitPoints)
         {
-            if (fpsPlayer_ref.hitPoints + restoreFoodPoints < fpsPlayer_ref.MaximumHitPoints)  // If the player is not full health after use
-                fpsPlayer_ref.HealPlayer(restoreFoodPoints, false);    // Heal full amt
+            if (fpsPlayer_ref.hitPoints + healPoints < fpsPlayer_ref.MaximumHitPoints)  // If the player is not full health after use
+                fpsPlayer_ref.HealPlayer(healPoints, false);    // Heal full amt
             else // If the players health exceeds , some amt left MHP - PHP gives the exact amt we need to restore if we exceed max hp
                 fpsPlayer_ref.HealPlayer(fpsPlayer_ref.MaximumHitPoints - fpsPlayer_ref.hitPoints, false); // Restore the diff amt needed to heal fully
 
@@ -397,10 +397,10 @@ public class UseItem : MonoBehaviour
     /// </summary>
     void RestoreHealth(Item item)
     {
-        float restoreFoodPoints = item.pointsToGrant;
+        float healPoints = item.pointsToGrant;
 
-        if (fpsPlayer_ref.hitPoints + restoreFoodPoints < fpsPlayer_ref.MaximumHitPoints)  // If the player is not full health after use
-            fpsPlayer_ref.HealPlayer(restoreFoodPoints, false);    // Heal full amt
+        if (fpsPlayer_ref.hitPoints + healPoints < fpsPlayer_ref.MaximumHitPoints)  // If the player is not full health after use
+            fpsPlayer_ref.HealPlayer(healPoints, false);    // Heal full amt
         else // If the players health exceeds , some amt left MHP - PHP gives the exact amt we need to restore if we exceed max hp
             fpsPlayer_ref.HealPlayer(fpsPlayer_ref.MaximumHitPoints - fpsPlayer_ref.hitPoints, false); // Restore the diff amt needed to heal fully
     }

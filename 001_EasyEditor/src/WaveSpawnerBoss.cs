@@ -55,8 +55,8 @@ public class WaveSpawnerBoss : MonoBehaviour {
             int points = Random.Range(2, spawnPoints.Length + 1);
             for (int i = 0; i < points; i++)
 			{
-                int whichspawner = Random.Range(0, waveEnemies.Length);
-                Instantiate(waveEnemies[whichspawner], spawnPoints[i].position, spawnPoints[i].rotation);
+                int enemyIndex = Random.Range(0, waveEnemies.Length);
+                Instantiate(waveEnemies[enemyIndex], spawnPoints[i].position, spawnPoints[i].rotation);
 			}
 			InstantiationTimer = WaveSpawnTimer;
 			SpawnNumber++;

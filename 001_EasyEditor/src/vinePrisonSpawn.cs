@@ -17,20 +17,20 @@ public class vinePrisonSpawn : MonoBehaviour
 	{
 		if (col.gameObject.layer == 13)
 		{
-			CharacterDamage CharacterDamage = col.gameObject.GetComponentInParent<CharacterDamage>();
-			if (CharacterDamage.isBosstype)
+			CharacterDamage characterDamage = col.gameObject.GetComponentInParent<CharacterDamage>();
+			if (characterDamage.isBosstype)
 			{
 				col.gameObject.GetComponent<LocationDamage>().AIComponent.Freeze(1f);
-				GameObject gO = Instantiate(VinePrison, col.transform.parent.position, col.transform.parent.rotation) as GameObject;
-				gO.transform.parent = col.transform.parent;
-				gO.GetComponent<deFrost>().lifeTime = 0f;
+				GameObject prison = Instantiate(VinePrison, col.transform.parent.position, col.transform.parent.rotation) as GameObject;
+				prison.transform.parent = col.transform.parent;
+				prison.GetComponent<deFrost>().lifeTime = 0f;
 			}
-			else if (!CharacterDamage.isBosstype)
+			else if (!characterDamage.isBosstype)
 			{
 				col.gameObject.GetComponent<LocationDamage>().AIComponent.Freeze(trapped);
-				GameObject gOb = Instantiate(VinePrison, col.transform.parent.position, col.transform.parent.rotation) as GameObject;
-				gOb.transform.parent = col.transform.parent;
-				gOb.GetComponent<deFrost>().lifeTime = trapped / 2;
+				GameObject prison = Instantiate(VinePrison, col.transform.parent.position, col.transform.parent.rotation) as GameObject;
+				prison.transform.parent = col.transform.parent;
+				prison.GetComponent<deFrost>().lifeTime = trapped / 2;
 			}
 		}
 	}
