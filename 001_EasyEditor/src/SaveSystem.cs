@@ -135,15 +135,15 @@ public class SaveSystem {
 
     //Reads what SaveData wrote with the NRBF reader: only the expected save class is built, its
     //fields set from their recorded values, so a file naming any other type is refused, not built.
-    public static Type ReadSaveData<Type>(Stream data) where Type : new() {
+    public static T ReadSaveData<T>(Stream data) where T : new() {
         ClassRecord record = NrbfDecoder.DecodeClassRecord(data, leaveOpen: true);
 
-        if (!record.TypeNameMatches(typeof(Type))) {
-            throw new InvalidCastException("The save holds " + record.TypeName.FullName + ", not " + typeof(Type).FullName);
+        if (!record.TypeNameMatches(typeof(T))) {
+            throw new InvalidCastException("The save holds " + record.TypeName.FullName + ", not " + typeof(T).FullName);
         }
 
-        Type save = new Type();
-        foreach (FieldInfo field in typeof(Type).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+        T save = new T();
+        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
             //The save classes hold primitives, strings and arrays of primitives only.
             if (record.HasMember(field.Name)) {
                 field.SetValue(save, field.FieldType.IsArray ? record.GetArrayRecord(field.Name)?.GetArray(field.FieldType) : record.GetRawValue(field.Name));
@@ -152,29 +152,29 @@ public class SaveSystem {
         return save;
     }
 
-    public static Type LoadData<Type>(string fileName) where Type : new() {
+    public static T LoadData<T>(string fileName) where T : new() {
         //Try to read cloud save file
         byte[] stream = ReadCloudSaveFile(fileName);
 
         if (stream != null) {
             Stream data = new MemoryStream(stream);
-            Type save_stream = ReadSaveData<Type>(data);
+            T save = ReadSaveData<T>(data);
             
             data.Close();
 
-            return save_stream;
+            return save;
         }
         else {
             if (File.Exists(Application.persistentDataPath + "/" + fileName)) {
                 using FileStream saveFile = File.Open(Application.persistentDataPath + "/" + fileName, FileMode.Open);
-                Type save_stream = ReadSaveData<Type>(saveFile);
+                T save = ReadSaveData<T>(saveFile);
                 saveFile.Close();
 
-                return save_stream;
+                return save;
             }
         }
 
-        return default(Type) != null ? default(Type) : new Type();
+        return default(T) != null ? default(T) : new T();
     }
 
     public static void SavePlayer(PlayerData save) {
