@@ -1125,8 +1125,8 @@ public class InventoryDatabase : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts are loaded in Awake, before any Start runs. The private fields are assigned directly,
-    /// so loading does not trigger saves or notices.
+    /// Counts are loaded in Awake, before any Start runs. The fields behind the properties are set
+    /// directly, so loading does not trigger saves or notices.
     /// </summary>
     void Awake()
     {
