@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Riding a mount (MountDino, mountedAnimalBehaviour, unMountDino), summon items (UnitSummoner with
-/// its Summons), the 002_part projectiles (SimpleBullet, rocket), and the small world scripts
+/// its Summons), the projectiles (SimpleBullet, rocket), and the small world scripts
 /// (Shrinker, deFrost, ShieldPillar, CameraPanning, LookAtPlayer).
 /// </summary>
 public class MountAndSummonTests : GameTest
